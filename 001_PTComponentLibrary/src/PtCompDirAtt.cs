@@ -1,0 +1,215 @@
+using System.Collections.Generic;
+
+using Grasshopper.Kernel;
+using Grasshopper.Kernel.Data;
+using Grasshopper.Kernel.Types;
+using Rhino.Geometry;
+
+using PanelingTools;
+
+namespace PTComponentLibrary
+{
+
+	/// <summary>
+	/// Grasshopper Component | Direction Attractor
+	/// </summary>
+	public class PtCompDirAtt : GH_Component
+	{
+
+		/// <summary>
+		/// Initializes a new instance of the PtCompDirAtt class.
+		/// </summary>
+		public PtCompDirAtt() : base(
+			"Direction Attraction",
+			"ptDirAtts",
+			"Shuffle grid using a direction attractor",
+			"PanelingTools",
+			"Grid Attractors") { }
+
+
+		#region Inputs and Outputs
+
+		/// <summary>
+		/// Registers all the input parameters for this component.
+		/// </summary>
+		protected override void RegisterInputParams(GH_InputParamManager pManager)
+		{
+			if (pManager == null) { throw new System.ArgumentNullException(nameof(pManager)); }
+
+			pManager.AddPointParameter("Grid", "Gd",
+				"Grid points", GH_ParamAccess.tree);
+
+			pManager.AddNumberParameter("Magnitude", "M",
+				"Magnitude", GH_ParamAccess.item, 1.0);
+
+			pManager.AddVectorParameter("Dir", "D",
+				"Direction", GH_ParamAccess.item, new Vector3d(1, 0, 1));
+		}
+
+
+		/// <summary>
+		/// Registers all the output parameters for this component.
+		/// </summary>
+		protected override void RegisterOutputParams(GH_OutputParamManager pManager)
+		{
+			if (pManager == null) { throw new System.ArgumentNullException(nameof(pManager)); }
+			pManager.Register_PointParam("Grid", "Gd", "Paneling Grid");
+			pManager.Register_DoubleParam("Weights", "W", "Weight Map");
+		}
+
+		#endregion
+
+
+		#region Main Computation
+
+		/// <summary>
+		/// This is the method that actually does the work.
+		/// </summary>
+		/// <param name="DA">The DA object is used to retrieve from inputs and store in outputs.</param>
+		protected override void SolveInstance(IGH_DataAccess DA)
+		{
+			// input value containers
+			GH_Structure<GH_Point> ghTree_Grid;
+			double magnitude = double.NaN;
+			bool isPull = true;
+			Vector3d dir = Vector3d.Unset;
+
+			// rhino類型轉換 containers
+			List<List<Point3d[]>> plGrid = new List<List<Point3d[]>>();
+
+			// straight-run variables
+			List<List<double[]>> CRV_weights = new List<List<double[]>>();
+
+
+			// #1 collect input
+
+			// grid points
+			if (!DA.GetDataTree("Grid", out ghTree_Grid)) { return; }
+
+			// magnitude
+			if (!DA.GetData("Magnitude", ref magnitude)) { return; }
+
+			// direction
+			if (!DA.GetData("Dir", ref dir)) { return; }
+
+			// check
+			if (ghTree_Grid.PathCount < 1)
+			{
+				AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "Invalid grid. There is less than 1 path.");
+				return;
+			}
+
+			// A negative magnitude switches the move from pull to push and keeps the magnitude
+			// positive, so -2 means push with strength 2.
+			if (magnitude < 0) { isPull = false; magnitude *= -1.0; }
+
+
+			// #2 type casting
+
+			// GH_Structure<GH_Point> -> List<List<Point3d[]>>
+			if (!PtUtility.PtGhTreeToListOfListArrayPoint(ghTree_Grid, ref plGrid))
+			{
+				AddRuntimeMessage(GH_RuntimeMessageLevel.Error,
+					"Failed to convert GH tree to Rhino list array.");
+				return;
+			}
+
+
+
+			// #3 main pt shuffle
+
+			for (int i = 0; i < plGrid.Count; i++)
+			{
+				// copy input grid
+				List<Point3d[]> grid_before = new List<Point3d[]>(plGrid[i]);
+				List<Point3d[]> grid_after = new List<Point3d[]>(plGrid[i]);
+
+				List<double[]> weights = new List<double[]>();
+				// Unlike curve attraction, a null surface is passed to the shuffle call rather
+				// than falling back to weights only.
+				NurbsSurface surfGrid = Utility.SurfaceFromGrid(grid_after, true);
+
+				// Any failure aborts the whole solve, so no output is set for any branch.
+				if (!Utility.ShuffleGrid_Vector(ref grid_after, ref  weights, surfGrid, magnitude, isPull, dir))
+				{
+					AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "Unable to shuffle grid.");
+					return;
+				}
+
+				// match grids after flip
+				PtUtility.PtMatchGrids(grid_before, ref grid_after, ref weights);
+
+				// replace
+				plGrid[i] = grid_after;
+				// Weights are added in the same order as plGrid, so index i pairs each grid with
+				// its weight map.
+				CRV_weights.Add(weights);
+			}
+
+
+
+			// #4 type casting
+			GH_Structure<GH_Point> ghTree_GridNew = new GH_Structure<GH_Point>();
+			GH_Structure<GH_Number> ghTree_Weights = new GH_Structure<GH_Number>();
+
+			// Both lists are bounded because a grid without a matching weight list must not be
+			// written.
+			for (int i = 0; i < plGrid.Count && i < CRV_weights.Count; i++)
+			{
+				// grid
+				List<Point3d[]> grid = plGrid[i];
+				// Output paths extend the target path of the Grid input with the branch index,
+				// e.g. {0;2} for the third branch under {0}.
+				GH_Path ghPath = new GH_Path(DA.ParameterTargetPath(0));
+				ghPath = ghPath.AppendElement(i);
+
+				if (!PtUtility.PtListArrayToGhTreePoint(grid, ref ghTree_GridNew, ghPath))
+				{
+					AddRuntimeMessage(GH_RuntimeMessageLevel.Error,
+						"Failed to convert Rhino list array to GH tree.");
+					return;
+				}
+
+				// weights
+				List<double[]> wgUV = CRV_weights[i];
+
+				if (!PtUtility.PtListArrayToGhTreeNumber(wgUV, ref ghTree_Weights, ghPath))
+				{
+					AddRuntimeMessage(GH_RuntimeMessageLevel.Error,
+						"Failed to convert Rhino list array to GH tree.");
+					return;
+				}
+			}
+
+
+			// #5 collect results
+			DA.SetDataTree(0, ghTree_GridNew);
+			// Both outputs share the same paths, so points and weights line up branch by branch.
+			DA.SetDataTree(1, ghTree_Weights);
+
+		} // method
+
+		#endregion
+
+
+		/// <summary>
+		/// Provides an Icon for the component.
+		/// </summary>
+		protected override System.Drawing.Bitmap Icon
+		{
+			get
+			{
+				return Properties.Resources.att_dir;
+			}
+		}
+
+
+		/// <summary>
+		/// Gets the unique ID for this component. Do not change this ID after release.
+		/// </summary>
+		public override System.Guid ComponentGuid
+		{
+			get { return new System.Guid("36A74083-ACC0-4123-A363-BA5F5758FB5C"); }
+		}
+	} // class
+}
