@@ -151,7 +151,7 @@ namespace PTComponentLibrary
             {
                 GH_Structure<GH_Point> flat1;
                 GH_Structure<GH_Point> flat2;
-                PanelingTools.PtUtility.PtFlatten3DGhTree(grid1, grid2, out flat1, out flat2, ref loopPath);
+                PtUtility.PtFlatten3DGhTree(grid1, grid2, out flat1, out flat2, ref loopPath);
                 if (!PtUtility.PtGhTreeToListOfListArrayPoint(flat1, ref ptLst1))
                 {
                     AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "Failed to convert GH tree to Rhino list array.");

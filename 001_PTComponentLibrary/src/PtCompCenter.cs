@@ -100,7 +100,7 @@ namespace PTComponentLibrary
             for (int i = 0; i < gridList.Count && i < srfList.Count; i++)
             {
                 var pts = gridList[i];
-                var item = ExtractCenterGrid(pts, srfList[i]);
+                var item = ExtractCenterGrid(pts, srfList[i]?.ToBrep());
                 if (item == null || item.Count < 1)
                 {
                     AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "Failed to change grid direction");

@@ -1,0 +1,114 @@
+// Part of the stand-in for the node editor: the canvas attributes of an object (Grasshopper.Kernel,
+// Grasshopper.Kernel.Attributes): layout, drawing with System.Drawing, tooltips and mouse responses.
+using System.Drawing;
+using Grasshopper.GUI;
+using Grasshopper.GUI.Canvas;
+
+namespace Grasshopper.Kernel
+{
+    /// <summary>How an object looks and behaves on the canvas.</summary>
+    public interface IGH_Attributes
+    {
+        GH_DocumentObject DocObject { get; }
+        bool Selected { get; set; }
+        PointF Pivot { get; set; }
+        RectangleF Bounds { get; set; }
+        bool HasInputGrip { get; }
+        bool HasOutputGrip { get; }
+        PointF InputGrip { get; }
+        PointF OutputGrip { get; }
+        void PerformLayout();
+        void RenderToCanvas(GH_Canvas canvas, Graphics graphics, GH_CanvasChannel channel);
+        void SetupTooltip(PointF point, GH_TooltipDisplayEventArgs e);
+        GH_ObjectResponse RespondToMouseMove(GH_Canvas sender, GH_CanvasMouseEvent e);
+        GH_ObjectResponse RespondToMouseDown(GH_Canvas sender, GH_CanvasMouseEvent e);
+        GH_ObjectResponse RespondToMouseDoubleClick(GH_Canvas sender, GH_CanvasMouseEvent e);
+    }
+
+    /// <summary>Base of attributes belonging to an owner of type T.</summary>
+    public abstract class GH_Attributes<T> : IGH_Attributes where T : GH_DocumentObject
+    {
+        protected GH_Attributes(T owner)
+        {
+            Owner = owner;
+        }
+
+        public T Owner { get; private set; }
+
+        public GH_DocumentObject DocObject { get { return Owner; } }
+
+        public bool Selected { get; set; }
+
+        public PointF Pivot { get; set; }
+
+        public RectangleF Bounds { get; set; }
+
+        public virtual bool HasInputGrip { get { return true; } }
+
+        public virtual bool HasOutputGrip { get { return true; } }
+
+        public PointF InputGrip { get { return new PointF(Bounds.Left, Bounds.Top + Bounds.Height / 2f); } }
+
+        public PointF OutputGrip { get { return new PointF(Bounds.Right, Bounds.Top + Bounds.Height / 2f); } }
+
+        /// <summary>Sets Bounds from Pivot (a 120 x 30 box unless overridden).</summary>
+        protected virtual void Layout()
+        {
+            Bounds = new RectangleF(Pivot, new SizeF(120f, 30f));
+        }
+
+        public void PerformLayout() { Layout(); }
+
+        /// <summary>Draws one channel (a capsule with the nickname in the Objects channel unless overridden).</summary>
+        protected virtual void Render(GH_Canvas canvas, Graphics graphics, GH_CanvasChannel channel)
+        {
+            if (channel != GH_CanvasChannel.Objects) return;
+            var active = Owner as GH_ActiveObject;
+            using (var capsule = GH_Capsule.CreateCapsule(Bounds, GH_Palette.Normal))
+            {
+                if (HasInputGrip) capsule.AddInputGrip(InputGrip);
+                if (HasOutputGrip) capsule.AddOutputGrip(OutputGrip);
+                capsule.Render(graphics, Selected, active != null && active.Locked, false);
+            }
+            using (var brush = new SolidBrush(GH_CapsuleRenderEngine.GetImpliedStyle(GH_Palette.Normal, this).Text))
+            using (var format = new StringFormat { Alignment = StringAlignment.Center, LineAlignment = StringAlignment.Center })
+                graphics.DrawString(Owner.NickName ?? string.Empty, GH_FontServer.Standard, brush, Bounds, format);
+        }
+
+        public void RenderToCanvas(GH_Canvas canvas, Graphics graphics, GH_CanvasChannel channel)
+        {
+            Render(canvas, graphics, channel);
+        }
+
+        /// <summary>Shows the owner's name and description unless overridden.</summary>
+        public virtual void SetupTooltip(PointF point, GH_TooltipDisplayEventArgs e)
+        {
+            e.Title = Owner.Name;
+            e.Text = Owner.Description;
+        }
+
+        public virtual GH_ObjectResponse RespondToMouseMove(GH_Canvas sender, GH_CanvasMouseEvent e)
+        {
+            return GH_ObjectResponse.Ignore;
+        }
+
+        public virtual GH_ObjectResponse RespondToMouseDown(GH_Canvas sender, GH_CanvasMouseEvent e)
+        {
+            return GH_ObjectResponse.Ignore;
+        }
+
+        public virtual GH_ObjectResponse RespondToMouseDoubleClick(GH_Canvas sender, GH_CanvasMouseEvent e)
+        {
+            return GH_ObjectResponse.Ignore;
+        }
+    }
+}
+
+namespace Grasshopper.Kernel.Attributes
+{
+    /// <summary>The attributes an object gets when it makes no attributes of its own.</summary>
+    internal sealed class GH_PlainAttributes : GH_Attributes<GH_DocumentObject>
+    {
+        public GH_PlainAttributes(GH_DocumentObject owner) : base(owner) { }
+    }
+}
