@@ -24,7 +24,7 @@ namespace PanelingTools.Tests
 
         /// <summary>
         /// Creates the component and gives input i the value inputs[i]: null leaves it empty, a
-        /// Point3d[][] is a grid (row r at {r}), a Tree is given as is, any other IEnumerable (not a
+        /// Tree is given as is, any other IEnumerable (not a
         /// string) is a list at {0}, anything else one item at {0}. Then computes it.
         /// </summary>
         public static GH_Component Run(string name, params object[] inputs)
@@ -43,10 +43,6 @@ namespace PanelingTools.Tests
             switch (value)
             {
                 case null:
-                    return;
-                case Point3d[][] grid:
-                    for (int r = 0; r < grid.Length; r++)
-                        param.AddVolatileDataList(new GH_Path(r), grid[r]);
                     return;
                 case Tree tree:
                     foreach (var branch in tree)
@@ -85,6 +81,15 @@ namespace PanelingTools.Tests
         public static Point3d[][] Grid(int rows, int cols, double spacing = 1.0, double z = 0.0) =>
             Enumerable.Range(0, rows).Select(r =>
                 Enumerable.Range(0, cols).Select(c => new Point3d(c * spacing, r * spacing, z)).ToArray()).ToArray();
+
+        /// <summary>A grid as a tree: row r at {r}.</summary>
+        public static Tree T(Point3d[][] rows)
+        {
+            var tree = new Tree();
+            for (int r = 0; r < rows.Length; r++)
+                tree.Add(new GH_Path(r), rows[r]);
+            return tree;
+        }
 
         public static void Near(Point3d expected, Point3d actual, double tol = 1e-9) =>
             Assert.True(expected.DistanceTo(actual) <= tol, $"expected {expected}, got {actual}");
