@@ -100,6 +100,10 @@ namespace PanelingTools.Tests
 
             var cols = Branches<Point3d>(Run("Extract Column", T(g), new[] { -1 }), 0);
             Assert.Equal(g.Select(r => r[3]), cols.Single());
+            // Each row wraps the index by its own length: rows of 4, 2 and 4 points, column 3.
+            var ragged = new[] { g[0], g[1].Take(2).ToArray(), g[2] };
+            cols = Branches<Point3d>(Run("Extract Column", T(ragged), new[] { 3 }), 0);
+            Assert.Equal(new[] { g[0][3], g[1][1], g[2][3] }, cols.Single());
 
             var items = Branches<Point3d>(Run("Extract Item", T(g), new[] { 0, 2 }, new[] { 0, 3 }), 0);
             Assert.Equal(new[] { g[0][0], g[2][3] }, items.Single());

@@ -80,15 +80,13 @@ namespace PTComponentLibrary
                 for (int i = 0; i < inList.Count; i++)
                 {
                     var resultList = new List<Point3d>();
-                    int itemNumber = inList[i];
                     for (int j = 0; j < array2d.Count; j++)
                     {
                         var items = array2d[j];
                         Point3d ptItem = Point3d.Unset;
-                        // itemNumber is wrapped again in each row by that row's own length and is
-                        // not reset between rows. In a ragged grid the wrapped value carries over
-                        // to later rows, so those rows may yield a different column. An empty row
+                        // The index is wrapped in each row by that row's own length. An empty row
                         // makes % throw.
+                        int itemNumber = inList[i];
                         itemNumber %= items.Length;
                         if (itemNumber < 0)
                         {

@@ -764,11 +764,11 @@ namespace PTComponentLibrary
                 // Get the number of full cycle of curve
                 v_num = (int)(360.0 / totalAngle) * num_v_spacing;
 
-                // Figure out the remain angle
-                double remainAngle = v_num * totalAngle;
+                // Figure out the remain angle; the row at the remain angle itself is the first extra row
+                double remainAngle = (v_num / num_v_spacing) * totalAngle;
                 if(remainAngle < 360)
                 {
-                    int j = 0;
+                    int j = 1;
                     for (int i = 0; i < v_angle.Count; i++)
                     {
                         if (remainAngle + v_angle[i] < 360)
