@@ -80,6 +80,17 @@ namespace PanelingTools.Tests
             Assert.All(Branches<Vector3d>(c, 3).SelectMany(r => r), z => Assert.True((z - Vector3d.ZAxis).Length < 1e-9));
             Assert.Contains("Input surfaces ignored. Number of input surfaces is not equal to number of input grids. Surfaces will be created from grid.",
                 Messages(c, GH_RuntimeMessageLevel.Warning));
+
+            // Two grids and one surface: the surface is replaced by one per grid, and each grid's
+            // last row gets its column vectors too.
+            var two = new Tree();
+            for (int g = 0; g < 2; g++)
+                for (int r = 0; r < 3; r++)
+                    two.Add(new GH_Path(g, r), Grid(3, 3, 1, g)[r]);
+            var surface = NurbsSurface.CreateFromCorners(new Point3d(0, 0, 5), new Point3d(1, 0, 5), new Point3d(1, 1, 5), new Point3d(0, 1, 5));
+            c = Run("Coordinates", two, new[] { surface });
+            Assert.Equal(new[] { "{0;0}", "{0;1}", "{0;2}", "{1;0}", "{1;1}", "{1;2}" }, Paths(c, 2));
+            Assert.Equal(new Point3d(2, 2, 1), Branches<Point3d>(c, 0)[5][2]);
         }
 
         [Fact]

@@ -76,11 +76,12 @@ namespace PTComponentLibrary
                 return;
             }
 
-            // Surfaces are used only when there is exactly one per grid; otherwise every given
-            // surface is kept and built ones are appended after them.
+            // Surfaces are used only when there is exactly one per grid; otherwise they are
+            // replaced by ones built from the grids.
             if ( surfaces.Count != gridsRH.Count)
             {
                 AddRuntimeMessage(GH_RuntimeMessageLevel.Warning, "Input surfaces ignored. Number of input surfaces is not equal to number of input grids. Surfaces will be created from grid.");
+                surfaces.Clear();
                 for (int g = 0; g < gridsRH.Count; g++)
                 {
                     var grid = gridsRH[g];
@@ -216,9 +217,7 @@ namespace PTComponentLibrary
                             ghVector = new GH_Vector(vector);
                         }
                         vectorsColumn.Insert(ghVector, path1, vectorIndex);
-                        // This compares against the branch count of the whole input tree, not the
-                        // row count of this grid.
-                        if (calcEnds && (j + 1) == PointsGH.PathCount)
+                        if (calcEnds && (j + 1) == grid.Count)
                         {
                             vectorsColumn.Insert(ghVector, path2, vectorIndex);
                         }
