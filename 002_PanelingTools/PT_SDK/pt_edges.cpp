@@ -44,6 +44,16 @@ EdgeSample Sample(const EdgeMap& map, double t)
   return s;
 }
 
+// A brep point as an edge sample.
+bool Take(bool found, const RhBrepPoint& c, EdgeSample& s)
+{
+  if (!found) return false;
+  s.face = c.face;
+  s.uv = {c.u, c.v};
+  s.p = c.point;
+  return true;
+}
+
 // Appends the samples after a up to b, halving [a, b] while its chord is off the mapped midpoint.
 void Refine(const EdgeMap& map, const EdgeSample& a, const EdgeSample& b, double tol, int depth,
             std::vector<EdgeSample>& out)
@@ -70,9 +80,8 @@ void Refine(const EdgeMap& map, const EdgeSample& a, const EdgeSample& b, double
 // surface. The (u,v) run is the piece's two ends.
 ON_NurbsCurve* IsoEdge(const ON_NurbsSurface& S, UV e0, UV e1, double tol, std::vector<UV>* run)
 {
-  const ON_3dPoint pb = S.PointAt(e1.u, e1.v);
-  const bool same_u = S.PointAt(e0.u, e1.v).DistanceTo(pb) <= tol;
-  const bool same_v = !same_u && S.PointAt(e1.u, e0.v).DistanceTo(pb) <= tol;
+  const bool same_u = SameParam(S, e0, e1, 0, tol);
+  const bool same_v = !same_u && SameParam(S, e0, e1, 1, tol);
   if (same_u || same_v)
   {
     const double c = same_u ? 0.5 * (e0.u + e1.u) : 0.5 * (e0.v + e1.v);
@@ -122,7 +131,7 @@ ON_NurbsCurve* ShortEdge(const ON_NurbsSurface& S, UV e0, UV e1, double tol, std
       for (int i = 1; i < n; i++)
       {
         UV q = uv[i];
-        RhSrf::ClosestPointNear(S, (P[i - 1] + P[i + 1]) * 0.5, &q.u, &q.v);
+        S.GetLocalClosestPoint((P[i - 1] + P[i + 1]) * 0.5, q.u, q.v, &q.u, &q.v);
         const ON_3dPoint p = S.PointAt(q.u, q.v);
         moved = std::max(moved, p.DistanceTo(P[i]));
         uv[i] = q;
@@ -138,7 +147,7 @@ ON_NurbsCurve* ShortEdge(const ON_NurbsSurface& S, UV e0, UV e1, double tol, std
     {
       UV q = {0.5 * (uv[i].u + uv[i + 1].u), 0.5 * (uv[i].v + uv[i + 1].v)};
       const ON_3dPoint m = (P[i] + P[i + 1]) * 0.5;
-      RhSrf::ClosestPointNear(S, m, &q.u, &q.v);
+      S.GetLocalClosestPoint(m, q.u, q.v, &q.u, &q.v);
       mid_uv.push_back(q);
       mid_p.push_back(S.PointAt(q.u, q.v));
       worst = std::max(worst, m.DistanceTo(mid_p.back()));
@@ -177,6 +186,12 @@ double Tolerance()
 {
   const double t = RhDocTolerance();
   return t > 0 ? t : 0.001;
+}
+
+bool SameParam(const ON_NurbsSurface& S, UV a, UV b, int which, double tol)
+{
+  const ON_3dPoint moved = which == 0 ? S.PointAt(a.u, b.v) : S.PointAt(b.u, a.v);
+  return moved.DistanceTo(S.PointAt(b.u, b.v)) <= tol;
 }
 
 int BestFace(const ON_Brep& brep, const ON_3dPoint* pts, int count, UV* uv)
@@ -254,7 +269,8 @@ ON_NurbsCurve* BuildEdge(const ON_Brep* brep, int face, const ON_3dPoint& a, con
     // Each point of the line goes to its closest point on the brep (or on the given face).
     EdgeMap map = [&](double t, EdgeSample& s) {
       const ON_3dPoint q = a + (b - a) * t;
-      if (face < 0) return RhSrf::BrepClosestPoint(*brep, q, &s.face, &s.uv.u, &s.uv.v, &s.p);
+      RhBrepPoint c;
+      if (face < 0) return Take(RhBrepClosestPoint(brep, q, &c), c, s);
       const ON_NurbsSurface& S = *brep->m_F[face];
       if (!S.GetClosestPoint(q, &s.uv.u, &s.uv.v)) return false;
       s.face = face;
@@ -308,7 +324,8 @@ RH_C_FUNCTION bool PTC_CalcEdges(const ON_Brep* brep, int line_count, const ON_L
     }
     if (!line.from.IsValid() || !line.to.IsValid() || line.Length() <= ON_ZERO_TOLERANCE) continue;
     EdgeMap map = [&](double t, EdgeSample& s) {
-      return RhSrf::BrepLineHit(*brep, line.PointAt(t), dir, tol, &s.face, &s.uv.u, &s.uv.v, &s.p);
+      RhBrepPoint c;
+      return Take(RhBrepLineHit(brep, line.PointAt(t), dir, tol, &c), c, s);
     };
     std::vector<std::vector<EdgeSample>> runs;
     SampleRuns(map, 16, tol, runs);

@@ -8,6 +8,7 @@
 #pragma once
 
 #include "pt_grid.h"
+#include "rhino_brep_ops.h"
 #include "rhino_surface_ops.h"
 
 #include <functional>
@@ -17,13 +18,11 @@ namespace pt
 {
 enum EdgeKind { kStraight = 0, kPull = 1, kIso = 2, kShort = 3, kProject = 4 };
 
-struct UV
-{
-  double u, v;
-};
-
 // The document tolerance (0.001 when the document gives none).
 double Tolerance();
+
+// True when a and b share u (which 0) or v (which 1): moving b onto a's value moves it by <= tol.
+bool SameParam(const ON_NurbsSurface& S, UV a, UV b, int which, double tol);
 
 // The face of the brep nearest to all the points (least largest distance) and the points' (u,v)
 // on it; -1 when the brep has no usable face.

@@ -61,17 +61,41 @@ inline int CellCountInStrip(const PointGrid& g, int r)
   return n > 1 ? n - 1 : 0;
 }
 
+// Row and column offsets of a cell's corners from (r,k), in cyclic order.
+const int kCellCorner[4][2] = {{0, 0}, {0, 1}, {1, 1}, {1, 0}};
+
 // The four corners of cell (r,k) in cyclic order; false when the cell does not exist or one of
-// its corners is Unset.
-inline bool GetCell(const PointGrid& g, int r, int k, ON_3dPoint c[4])
+// its corners is Unset. A cell may span several rows and columns (corner offsets scaled).
+inline bool GetCell(const PointGrid& g, int r, int k, ON_3dPoint c[4], int rows = 1, int cols = 1)
 {
-  if (k < 0 || k >= CellCountInStrip(g, r)) return false;
-  c[0] = g[r][k];
-  c[1] = g[r][k + 1];
-  c[2] = g[r + 1][k + 1];
-  c[3] = g[r + 1][k];
-  return c[0].IsValid() && c[1].IsValid() && c[2].IsValid() && c[3].IsValid();
+  if (r < 0 || k < 0 || r + rows >= g.Count() || k + cols >= std::min(g[r].Count(), g[r + rows].Count())) return false;
+  bool ok = true;
+  for (int i = 0; i < 4; i++)
+  {
+    c[i] = g[r + rows * kCellCorner[i][0]][k + cols * kCellCorner[i][1]];
+    ok = ok && c[i].IsValid();
+  }
+  return ok;
 }
+
+// The average of a cell's four corners.
+inline ON_3dPoint CellCentre(const ON_3dPoint c[4]) { return (c[0] + c[1] + c[2] + c[3]) * 0.25; }
+
+// The bilinear blend at (s,t) of four values at the unit square's corners (0,0), (1,0), (1,1),
+// (0,1), as a cell's corners in cyclic order take them (s along a row, t across the rows).
+template <class T>
+inline T Bilinear(const T c[4], double s, double t)
+{
+  return c[0] * ((1 - s) * (1 - t)) + c[1] * (s * (1 - t)) + c[2] * (s * t) + c[3] * ((1 - s) * t);
+}
+
+// A point in a surface's parameter plane.
+struct UV
+{
+  double u = 0, v = 0;
+  UV operator+(const UV& o) const { return {u + o.u, v + o.v}; }
+  UV operator*(double f) const { return {u * f, v * f}; }
+};
 
 // Copies a grid row by row.
 inline void CopyGrid(const PointGrid& src, PointGrid& dst)

@@ -81,7 +81,7 @@ RH_C_FUNCTION bool PTC_ExtractCenterGrid(const PointGrid* grid, PointGrid* cente
     {
       ON_3dPoint c[4];
       if (!GetCell(*grid, r, k, c)) { row.Append(UnsetPoint()); continue; }
-      ON_3dPoint p = (c[0] + c[1] + c[2] + c[3]) * 0.25;
+      ON_3dPoint p = CellCentre(c);
       RhBrepPoint cp;
       if (base_srf && RhBrepClosestPoint(base_srf, p, &cp)) p = cp.point;
       row.Append(p);

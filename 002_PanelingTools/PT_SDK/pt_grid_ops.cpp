@@ -102,7 +102,7 @@ RH_C_FUNCTION bool PTC_ConvertToDiamondGrid(PointGrid* grid)
     {
       ON_3dPoint c[4];
       if (!GetCell(*grid, r, k, c)) continue;
-      out[r + k + 1][k - r + n - 1] = (c[0] + c[1] + c[2] + c[3]) * 0.25;
+      out[r + k + 1][k - r + n - 1] = CellCentre(c);
       centres++;
     }
   }

@@ -22,7 +22,8 @@
 #pragma once
 
 #include "pt_grid.h"
-#include "rhino_morph_ops.h"
+#include "rhino_fitting.h"
+#include "rhino_surface_ops.h"
 
 #include <functional>
 
@@ -33,17 +34,18 @@ typedef std::function<ON_3dPoint(const ON_3dPoint&)> PointMap;
 const int kMaxRefinements = 8;     // refinement halves a span at most this many times
 const int kMaxRefinedCVs = 40000;  // and stops past this many control points
 
-// Point at (s,t) of the bilinear patch over the corners c[0] (0,0), c[1] (1,0), c[2] (1,1), c[3] (0,1).
-inline ON_3dPoint Bilinear(const ON_3dPoint c[4], double s, double t)
+// Partial derivatives at (s,t) of the bilinear patch over the corners c (Bilinear in pt_grid.h).
+inline void BilinearDerivatives(const ON_3dPoint c[4], double s, double t, ON_3dVector& ds, ON_3dVector& dt)
 {
-  return c[0] * ((1 - s) * (1 - t)) + c[1] * (s * (1 - t)) + c[2] * (s * t) + c[3] * ((1 - s) * t);
+  ds = (c[1] - c[0]) * (1 - t) + (c[2] - c[3]) * t;
+  dt = (c[3] - c[0]) * (1 - s) + (c[2] - c[1]) * s;
 }
 
 // Unit normal of that patch at (s,t) (zero vector where it degenerates).
 inline ON_3dVector BilinearNormal(const ON_3dPoint c[4], double s, double t)
 {
-  ON_3dVector ds = (c[1] - c[0]) * (1 - t) + (c[2] - c[3]) * t;
-  ON_3dVector dt = (c[3] - c[0]) * (1 - s) + (c[2] - c[1]) * s;
+  ON_3dVector ds, dt;
+  BilinearDerivatives(c, s, t, ds, dt);
   ON_3dVector n = ON_CrossProduct(ds, dt);
   if (!n.Unitize()) return ON_3dVector(0, 0, 0);
   return n;
@@ -62,13 +64,13 @@ bool ForEachSelectedCell(const PointGrid& g, int shift_x, int shift_y, int base_
 // Mean weight of cell (r,k) (corners as in GetCell), clamped to [0,1].
 inline double CellWeight(const DoubleGrid* w, int r, int k)
 {
-  const int idx[4][2] = {{r, k}, {r, k + 1}, {r + 1, k + 1}, {r + 1, k}};
   double sum = 0.0;
   int n = 0;
-  for (const auto& rc : idx)
+  for (const auto& o : kCellCorner)
   {
-    if (!w || rc[0] >= w->Count() || rc[1] >= (*w)[rc[0]].Count()) continue;
-    sum += (*w)[rc[0]][rc[1]];
+    const int i = r + o[0], j = k + o[1];
+    if (!w || i >= w->Count() || j >= (*w)[i].Count()) continue;
+    sum += (*w)[i][j];
     n++;
   }
   const double m = n > 0 ? sum / n : 0.0;
@@ -100,8 +102,8 @@ struct CellOnSurface
   }
   void Param(double s, double t, double* pu, double* pv) const
   {
-    *pu = (1 - s) * (1 - t) * u[0] + s * (1 - t) * u[1] + s * t * u[2] + (1 - s) * t * u[3];
-    *pv = (1 - s) * (1 - t) * v[0] + s * (1 - t) * v[1] + s * t * v[2] + (1 - s) * t * v[3];
+    *pu = Bilinear(u, s, t);
+    *pv = Bilinear(v, s, t);
   }
   ON_3dPoint At(double s, double t) const
   {
@@ -110,6 +112,16 @@ struct CellOnSurface
     return srf->PointAt(a, b);
   }
 };
+
+// The domain's ends and the distinct knots between them (the borders of the knot spans).
+inline std::vector<double> SpanBreaks(const std::vector<double>& knots, const ON_Interval& d)
+{
+  std::vector<double> b(1, d.m_t[0]);
+  for (double k : knots)
+    if (k > b.back() && k < d.m_t[1]) b.push_back(k);
+  b.push_back(d.m_t[1]);
+  return b;
+}
 
 // Maps knots affinely so that the domain d becomes [0,1].
 inline void NormalizeKnots(std::vector<double>& knots, const ON_Interval& d)

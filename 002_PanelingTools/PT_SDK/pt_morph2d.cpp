@@ -22,12 +22,8 @@ ON_NurbsCurve* MorphCurve(const ON_NurbsCurve& c, const PointMap& map, double to
     ON_NurbsCurve* out = new ON_NurbsCurve(work);
     for (ON_3dPoint& p : out->m_cv) p = map(p);
     if (iter == kMaxRefinements || work.CVCount() > kMaxRefinedCVs) return out;
-    const ON_Interval d = work.Domain();
-    std::vector<double> breaks, split;
-    breaks.push_back(d.m_t[0]);
-    for (double k : work.m_knot)
-      if (k > breaks.back() && k < d.m_t[1]) breaks.push_back(k);
-    breaks.push_back(d.m_t[1]);
+    const std::vector<double> breaks = SpanBreaks(work.m_knot, work.Domain());
+    std::vector<double> split;
     for (size_t i = 0; i + 1 < breaks.size(); i++)
     {
       const double a = breaks[i], b = breaks[i + 1];

@@ -29,11 +29,7 @@ ON_NurbsSurface* MorphSurface(const ON_NurbsSurface& s, const PointMap& map, dou
     std::vector<char> split[2];
     for (int dir = 0; dir < 2; dir++)
     {
-      const ON_Interval d = work.Domain(dir);
-      br[dir].push_back(d.m_t[0]);
-      for (double k : work.m_knot[dir])
-        if (k > br[dir].back() && k < d.m_t[1]) br[dir].push_back(k);
-      br[dir].push_back(d.m_t[1]);
+      br[dir] = SpanBreaks(work.m_knot[dir], work.Domain(dir));
       split[dir].assign(br[dir].size() - 1, 0);
     }
     // Each patch is tested at 3 x 3 inner points; a patch off by more than tol splits both ways.

@@ -18,6 +18,7 @@
 //    normal, rigid or not), so flat patterns on the reference plane are not changed by it.
 //  - Return: the number of objects made; 0 (failure) for bad input or when nothing was placed.
 #include "pt_morph.h"
+#include "rhino_brep_ops.h"
 
 using namespace pt;
 
@@ -26,42 +27,29 @@ namespace
 // Nearest face of a brep to a point (nullptr when there is none).
 const ON_NurbsSurface* NearestFace(const ON_Brep* brep, const ON_3dPoint& p)
 {
-  const ON_NurbsSurface* best = nullptr;
-  double best_d = 0.0;
-  if (!brep) return nullptr;
-  for (const ON_NurbsSurface* f : brep->m_F)
-  {
-    double u, v;
-    if (!f || !f->GetClosestPoint(p, &u, &v)) continue;
-    const double d = f->PointAt(u, v).DistanceTo(p);
-    if (!best || d < best_d) best = f, best_d = d;
-  }
-  return best;
+  RhBrepPoint c;
+  return RhBrepClosestPoint(brep, p, &c) ? brep->m_F[c.face] : nullptr;
 }
 
-// (s,t) with bilinear(q, s, t) = (a, b) for a quad q of plane coordinates (Newton from the
-// parallelogram guess).
-void InverseBilinear(const double q[4][2], double a, double b, double* ps, double* pt)
+// (s,t) with Bilinear(q, s, t) = (a, b) for a quad q of plane coordinates (z = 0), by Newton steps
+// from the parallelogram guess.
+void InverseBilinear(const ON_3dPoint q[4], double a, double b, double* ps, double* pt)
 {
   double s = 0.0, t = 0.0;
   {
-    const double ex[2] = {q[1][0] - q[0][0], q[1][1] - q[0][1]}, ey[2] = {q[3][0] - q[0][0], q[3][1] - q[0][1]};
-    const double det = ex[0] * ey[1] - ex[1] * ey[0];
-    const double dx = a - q[0][0], dy = b - q[0][1];
-    if (det != 0.0) s = (dx * ey[1] - dy * ey[0]) / det, t = (ex[0] * dy - ex[1] * dx) / det;
+    const ON_3dVector ex = q[1] - q[0], ey = q[3] - q[0];
+    const double det = ex.x * ey.y - ex.y * ey.x;
+    const double dx = a - q[0].x, dy = b - q[0].y;
+    if (det != 0.0) s = (dx * ey.y - dy * ey.x) / det, t = (ex.x * dy - ex.y * dx) / det;
   }
   for (int iter = 0; iter < 30; iter++)
   {
-    double f[2], ds[2], dt[2];
-    for (int i = 0; i < 2; i++)
-    {
-      f[i] = (1 - s) * (1 - t) * q[0][i] + s * (1 - t) * q[1][i] + s * t * q[2][i] + (1 - s) * t * q[3][i] - (i ? b : a);
-      ds[i] = (1 - t) * (q[1][i] - q[0][i]) + t * (q[2][i] - q[3][i]);
-      dt[i] = (1 - s) * (q[3][i] - q[0][i]) + s * (q[2][i] - q[1][i]);
-    }
-    const double det = ds[0] * dt[1] - ds[1] * dt[0];
+    const ON_3dVector f = Bilinear(q, s, t) - ON_3dPoint(a, b, 0);
+    ON_3dVector ds, dt;
+    BilinearDerivatives(q, s, t, ds, dt);
+    const double det = ds.x * dt.y - ds.y * dt.x;
     if (det == 0.0) break;
-    const double step_s = (f[0] * dt[1] - f[1] * dt[0]) / det, step_t = (ds[0] * f[1] - ds[1] * f[0]) / det;
+    const double step_s = (f.x * dt.y - f.y * dt.x) / det, step_t = (ds.x * f.y - ds.y * f.x) / det;
     s -= step_s;
     t -= step_t;
     if (std::fabs(step_s) + std::fabs(step_t) < 1e-14) break;
@@ -87,8 +75,8 @@ RH_C_FUNCTION int PTC_OrientToGrid(const ConstGeometryArray* objs, ON_SimpleArra
   const ON_3dVector Y = ON_CrossProduct(Z, X);
   // the reference quad in plane coordinates along X, Y
   const ON_3dPoint ref[4] = {O, *x_pt, R, *y_pt};
-  double q[4][2];
-  for (int i = 0; i < 4; i++) q[i][0] = (ref[i] - O) * X, q[i][1] = (ref[i] - O) * Y;
+  ON_3dPoint q[4];
+  for (int i = 0; i < 4; i++) q[i] = ON_3dPoint((ref[i] - O) * X, (ref[i] - O) * Y, 0);
   const double side = flip ? -1.0 : 1.0;
   const double tol = RhDocTolerance();
 
@@ -98,23 +86,15 @@ RH_C_FUNCTION int PTC_OrientToGrid(const ConstGeometryArray* objs, ON_SimpleArra
     const PointRow &row0 = (*grid)[r], &row1 = (*grid)[r + y_Length];
     for (int k = base_y; k + x_Length < std::min(row0.Count(), row1.Count()); k += shift_y)
     {
-      const ON_3dPoint c[4] = {row0[k], row0[k + x_Length], row1[k + x_Length], row1[k]};
-      if (!c[0].IsValid() || !c[1].IsValid() || !c[2].IsValid() || !c[3].IsValid()) continue;
+      ON_3dPoint c[4];
+      if (!GetCell(*grid, r, k, c, y_Length, x_Length)) continue;
       ON_3dVector cell_n = ON_CrossProduct(c[2] - c[0], c[3] - c[1]);
       if (!cell_n.Unitize()) continue;
       if (regid)
       {
         ON_3dVector N = cell_n;
-        if (base_brep)
-        {
-          double u, v;
-          const ON_NurbsSurface* f = NearestFace(base_brep, c[0]);
-          if (f && f->GetClosestPoint(c[0], &u, &v))
-          {
-            ON_3dVector fn = f->NormalAt(u, v);
-            if (fn.Unitize()) N = fn;
-          }
-        }
+        RhBrepPoint cp;
+        if (RhBrepClosestPoint(base_brep, c[0], &cp) && cp.normal.Unitize()) N = cp.normal;
         ON_3dVector Xc = c[1] - c[0];
         Xc = Xc - N * (Xc * N);
         if (!Xc.Unitize()) continue;

@@ -145,7 +145,8 @@ RH_C_FUNCTION bool PTC_BoxPaneling(const PointGrid* grid, LineArray* wires, Poin
     {
       ON_3dPoint c[4];
       if (!GetCell(*grid, r, k, c)) continue;
-      const NodeId id[4] = {{0, r, k}, {0, r, k + 1}, {0, r + 1, k + 1}, {0, r + 1, k}};
+      NodeId id[4];
+      for (int q = 0; q < 4; q++) id[q] = NodeId{0, r + kCellCorner[q][0], k + kCellCorner[q][1]};
       if (cells) cells->AppendNew().Append(4, c);
       for (int e = 0; e < 4; e++) wire_set.Add(id[e], id[(e + 1) % 4], c[e], c[(e + 1) % 4]);
     }
@@ -200,12 +201,7 @@ RH_C_FUNCTION bool PTC_Box3DPaneling(const PointGrid* grid1, const PointGrid* gr
       ON_3dPoint v[8];
       if (!GetCell(*grid1, r, k, v) || !GetCell(*grid2, r, k, v + 4)) continue;
       NodeId id[8];
-      const int rr[4] = {r, r, r + 1, r + 1}, cc[4] = {k, k + 1, k + 1, k};
-      for (int q = 0; q < 4; q++)
-      {
-        id[q] = NodeId{0, rr[q], cc[q]};
-        id[q + 4] = NodeId{1, rr[q], cc[q]};
-      }
+      for (int q = 0; q < 8; q++) id[q] = NodeId{q / 4, r + kCellCorner[q % 4][0], k + kCellCorner[q % 4][1]};
 
       if (cells) cells->AppendNew().Append(8, v);
       for (int e = 0; e < 12; e++)

@@ -60,13 +60,6 @@ struct Boundary
   }
 };
 
-// True when a and b share u (which 0) or v (which 1): moving b onto a's value moves it by <= tol.
-bool SameParam(const ON_NurbsSurface& S, UV a, UV b, int which, double tol)
-{
-  const ON_3dPoint moved = which == 0 ? S.PointAt(a.u, b.v) : S.PointAt(b.u, a.v);
-  return moved.DistanceTo(S.PointAt(b.u, b.v)) <= tol;
-}
-
 // The part of the base surface bounded by the cell's edges of the given shape, on the face
 // nearest to the corners. The stand-in brep has no trims, so: when the four edges run along
 // iso-lines (iso edges between corners on iso-lines; pulled or shortest edges where they
@@ -108,11 +101,9 @@ ON_NurbsSurface* CellPatch(const ON_Brep& brep, const ON_3dPoint c[4], int shape
   const Boundary B(S, runs[0], false), R(S, runs[1], false), T(S, runs[2], true), L(S, runs[3], true);
   const ON_Interval du = S.Domain(0), dv = S.Domain(1);
   auto at = [&](double s, double t) {
-    const UV b = B.At(s), tp = T.At(s), l = L.At(t), r = R.At(t);
-    double u = (1 - t) * b.u + t * tp.u + (1 - s) * l.u + s * r.u -
-               ((1 - s) * (1 - t) * cuv[0].u + s * (1 - t) * cuv[1].u + s * t * cuv[2].u + (1 - s) * t * cuv[3].u);
-    double v = (1 - t) * b.v + t * tp.v + (1 - s) * l.v + s * r.v -
-               ((1 - s) * (1 - t) * cuv[0].v + s * (1 - t) * cuv[1].v + s * t * cuv[2].v + (1 - s) * t * cuv[3].v);
+    const UV b = B.At(s), tp = T.At(s), l = L.At(t), r = R.At(t), c = Bilinear(cuv, s, t);
+    double u = (1 - t) * b.u + t * tp.u + (1 - s) * l.u + s * r.u - c.u;
+    double v = (1 - t) * b.v + t * tp.v + (1 - s) * l.v + s * r.v - c.v;
     u = std::min(std::max(u, du.Min()), du.Max());
     v = std::min(std::max(v, dv.Min()), dv.Max());
     return S.PointAt(u, v);

@@ -22,18 +22,9 @@
 
 using namespace pt;
 
-// In pt_weights.cpp.
-RH_C_FUNCTION bool PTC_FindNormalizedGrid_Points(const PointGrid* in_grid, DoubleGrid* weight_grid, int count,
-                                                 const ON_3dPoint* points, double dis_min, double dis_max);
-
 namespace
 {
 typedef ON_SimpleArray<ON_Curve*> CurveArray;
-
-struct UV
-{
-  double u = 0, v = 0;
-};
 
 struct Node
 {
@@ -206,7 +197,7 @@ bool DirectionWeights(const PointGrid& g, const ON_NurbsSurface* srf, const ON_3
 
 // Weights from each node's distance to the nearest attractor (distance < 0: none), mapped onto
 // [dis_min, dis_max] with the nearest node at dis_max and the farthest at dis_min (all dis_max
-// when equally far), as PTC_FindNormalizedGrid_Points does; Unset nodes weigh 0.
+// when equally far); Unset nodes weigh 0. False when no node has a distance.
 bool DistanceWeights(const PointGrid& g, const std::function<double(const ON_3dPoint&)>& distance, double dis_min,
                      double dis_max, DoubleGrid* w)
 {
@@ -250,6 +241,32 @@ double CurveDistance(const CurveArray& crvs, const ON_3dPoint& p)
   return best;
 }
 }  // namespace
+
+// Fills weight_grid (cleared first; same shape as the grid) with each node's attraction weight
+// from the nearest attractor point; the grid itself is unchanged.
+// Weight convention (shared with the point-attractor shuffle, where points move towards high
+// weights): the node nearest to an attractor gets dis_max, the farthest node dis_min, linearly in
+// between by its distance to the nearest attractor point:
+//   w = dis_max - (d - d_near) / (d_far - d_near) * (dis_max - dis_min)
+// The component passes dis_min = 0, dis_max = 1, so near = 1 and far = 0 ("normalized weights").
+// When all nodes are equally far, every weight is dis_max. Unset nodes get weight 0, as the
+// components' grid matching inserts for holes. Fails without attractor points, or when neither the
+// grid nor the attractors have a valid point.
+RH_C_FUNCTION bool PTC_FindNormalizedGrid_Points(const PointGrid* in_grid, DoubleGrid* weight_grid, int count,
+                                                 const ON_3dPoint* points, double dis_min, double dis_max)
+{
+  if (!in_grid || !weight_grid || !points || count < 1) return false;
+  std::vector<ON_3dPoint> atts;
+  for (int i = 0; i < count; i++)
+    if (points[i].IsValid()) atts.push_back(points[i]);
+  if (atts.empty()) return false;
+  auto distance = [&atts](const ON_3dPoint& p) {
+    double d = std::numeric_limits<double>::max();
+    for (const ON_3dPoint& a : atts) d = std::min(d, p.DistanceTo(a));
+    return d;
+  };
+  return DistanceWeights(*in_grid, distance, dis_min, dis_max, weight_grid);
+}
 
 // Weights from attractor curves: each node's distance to the nearest curve mapped onto
 // [dis_min, dis_max], nearest node dis_max (the component passes 0, 1: near = 1, far = 0), as

@@ -1,6 +1,8 @@
 // Part of the stand-in for the CAD host's native geometry SDK: brep queries over the plain model
-// (a brep is a list of untrimmed NURBS faces): closest point with normal, solid test, containment.
+// (a brep is a list of untrimmed NURBS faces): closest point with normal, a line meeting the brep,
+// solid test, containment.
 #include "rhino_brep_ops.h"
+#include "rhc_internal.h"
 #include <algorithm>
 #include <cmath>
 
@@ -25,6 +27,57 @@ bool RhBrepClosestPoint(const ON_Brep* brep, const ON_3dPoint& p, RhBrepPoint* o
     if (d < best) { best = d; *out = c; }
   }
   return best < 1e300;
+}
+
+bool RhBrepLineHit(const ON_Brep* brep, const ON_3dPoint& p, const ON_3dVector& dir, double tol, RhBrepPoint* hit)
+{
+  ON_3dVector d = dir;
+  if (!brep || !p.IsValid() || !d.IsValid() || !d.Unitize()) return false;
+  const ON_3dVector p3(p.x, p.y, p.z);
+  auto perp = [&](const ON_3dVector& x) { return x - d * (x * d); };
+  double best = -1;
+  RhBrepPoint found;
+  for (int f = 0; f < (int)brep->m_F.size(); f++)
+  {
+    const ON_NurbsSurface* s = brep->m_F[f];
+    if (!s || !s->IsValid()) continue;
+    const ON_Interval du = s->Domain(0), dv = s->Domain(1);
+    // Distance to the line squared, minimized by Gauss-Newton steps from the samples nearest to it.
+    auto objective = [&](double u, double v, rhc::Objective2& ob) -> bool {
+      ON_3dVector e[3];
+      if (!rhc::EvaluateSurface(*s, u, v, 1, e)) return false;
+      const ON_3dVector r = perp(e[0] - p3), a = perp(e[1]), b = perp(e[2]);
+      ob.f = 0.5 * (r * r);
+      ob.g[0] = a * r;
+      ob.g[1] = b * r;
+      ob.h[0] = a * a;
+      ob.h[1] = a * b;
+      ob.h[2] = b * b;
+      ob.hessian_ok = true;
+      return true;
+    };
+    for (const auto& st : rhc::NearestSamples(*s, rhc::SurfaceSamples(*s, 0, 4, 60), rhc::SurfaceSamples(*s, 1, 4, 60), 8,
+                                              [&](const ON_3dPoint& q) { return perp(q - p).Length(); }))
+    {
+      double u = st.first, v = st.second;
+      rhc::Minimize2(objective, du.m_t[0], du.m_t[1], dv.m_t[0], dv.m_t[1], &u, &v);
+      const ON_3dPoint q = s->PointAt(u, v);
+      if (perp(q - p).Length() > tol) continue;
+      const double along = std::fabs((q - p) * d);
+      if (best < 0 || along < best)
+      {
+        best = along;
+        found.face = f;
+        found.u = u;
+        found.v = v;
+        found.point = q;
+      }
+    }
+  }
+  if (best < 0) return false;
+  found.normal = brep->m_F[found.face]->NormalAt(found.u, found.v);
+  if (hit) *hit = found;
+  return true;
 }
 
 // One side of a face's parameter rectangle: the fixed parameter `dir` (0 = u, 1 = v) at value c.

@@ -52,37 +52,7 @@ bool ON_NurbsCurve::IsClosed() const
 
 bool ON_NurbsCurve::IsValid() const
 {
-  const int n = CVCount();
-  if (m_order < 2 || n < m_order || (int)m_knot.size() != n + m_order - 2) return false;
-  for (size_t i = 0; i < m_knot.size(); i++)
-  {
-    if (!std::isfinite(m_knot[i]) || m_knot[i] == ON_UNSET_VALUE) return false;
-    if (i > 0 && m_knot[i] < m_knot[i - 1]) return false;
-  }
-  if (!(m_knot[m_order - 2] < m_knot[n - 1])) return false;
-  for (const ON_3dPoint& p : m_cv)
-    if (!p.IsValid()) return false;
-  if (!m_w.empty())
-  {
-    if ((int)m_w.size() != n) return false;
-    for (double w : m_w)
-      if (!(w > 0.0) || !std::isfinite(w)) return false;
-  }
-  return true;
-}
-
-// Distinct knots inside (a, b), with a and b, in increasing order: the pieces on which the curve is
-// a single polynomial (or rational) arc.
-static std::vector<double> Breaks(const ON_NurbsCurve& c, double a, double b)
-{
-  std::vector<double> r;
-  r.push_back(a);
-  // Knots are sorted: visit only those strictly inside (a, b).
-  auto it = std::upper_bound(c.m_knot.begin(), c.m_knot.end(), a);
-  for (; it != c.m_knot.end() && *it < b; ++it)
-    if (*it > r.back()) r.push_back(*it);
-  r.push_back(b);
-  return r;
+  return rhc::KnotsValid(m_knot, CVCount(), m_order) && rhc::ControlPointsValid(m_cv, m_w);
 }
 
 static double Speed(const ON_NurbsCurve& c, double t)
@@ -116,7 +86,7 @@ static double AdaptiveLength(const ON_NurbsCurve& c, double a, double b, double 
 static double ArcLength(const ON_NurbsCurve& c, double t0, double t1)
 {
   if (!(t1 > t0)) return 0.0;
-  std::vector<double> br = Breaks(c, t0, t1);
+  std::vector<double> br = rhc::SpanBreaks(c.m_knot, t0, t1);
   double L = 0.0;
   if (c.m_order == 2 && !c.IsRational())
   {
@@ -143,7 +113,7 @@ bool ON_NurbsCurve::LengthParameter(double s, double* t) const
 {
   if (!t || !IsValid()) return false;
   const ON_Interval dom = Domain();
-  std::vector<double> br = Breaks(*this, dom.m_t[0], dom.m_t[1]);
+  std::vector<double> br = rhc::SpanBreaks(m_knot, dom.m_t[0], dom.m_t[1]);
   std::vector<double> piece(br.size() - 1);
   double total = 0.0;
   for (size_t i = 0; i + 1 < br.size(); i++)
@@ -188,7 +158,7 @@ bool ON_NurbsCurve::GetClosestPoint(const ON_3dPoint& P, double* t) const
 {
   if (!t || !IsValid() || !P.IsValid()) return false;
   const ON_Interval dom = Domain();
-  std::vector<double> br = Breaks(*this, dom.m_t[0], dom.m_t[1]);
+  std::vector<double> br = rhc::SpanBreaks(m_knot, dom.m_t[0], dom.m_t[1]);
   const int samples = std::max(8, 4 * m_order);
   double best_t = dom.m_t[0], best_d = PointAt(best_t).DistanceTo(P);
   auto objective = [&](double x, double, rhc::Objective2& ob) -> bool {
@@ -236,7 +206,7 @@ ON_BoundingBox ON_NurbsCurve::BoundingBox() const
     return box;
   }
   const ON_Interval dom = Domain();
-  std::vector<double> br = Breaks(*this, dom.m_t[0], dom.m_t[1]);
+  std::vector<double> br = rhc::SpanBreaks(m_knot, dom.m_t[0], dom.m_t[1]);
   const int samples = 8 * m_order;
   bool first = true;
   for (size_t i = 0; i + 1 < br.size(); i++)
@@ -276,26 +246,4 @@ ON_BoundingBox ON_NurbsCurve::BoundingBox() const
   return box;
 }
 
-bool ON_NurbsCurve::Transform(const ON_Xform& xf)
-{
-  const double(&m)[4][4] = xf.m_xform;
-  const bool affine = m[3][0] == 0.0 && m[3][1] == 0.0 && m[3][2] == 0.0 && m[3][3] == 1.0;
-  if (affine && m_w.empty())
-  {
-    for (ON_3dPoint& p : m_cv) p = xf * p;
-    return true;
-  }
-  // Rational (or projective): transform homogeneous control points.
-  if (m_w.empty()) m_w.assign(m_cv.size(), 1.0);
-  for (size_t i = 0; i < m_cv.size(); i++)
-  {
-    const double w = m_w[i];
-    const double h[4] = {m_cv[i].x * w, m_cv[i].y * w, m_cv[i].z * w, w};
-    double r[4];
-    for (int a = 0; a < 4; a++) r[a] = m[a][0] * h[0] + m[a][1] * h[1] + m[a][2] * h[2] + m[a][3] * h[3];
-    if (r[3] == 0.0) return false;
-    m_cv[i] = ON_3dPoint(r[0] / r[3], r[1] / r[3], r[2] / r[3]);
-    m_w[i] = r[3];
-  }
-  return true;
-}
+bool ON_NurbsCurve::Transform(const ON_Xform& xf) { return rhc::TransformControlPoints(xf, m_cv, m_w); }

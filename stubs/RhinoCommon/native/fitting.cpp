@@ -1,5 +1,5 @@
-// Part of the stand-in for the CAD host's native geometry SDK: NURBS surfaces from a grid of points
-// (control points, global interpolation), second derivatives and curvature of a surface.
+// Part of the stand-in for the CAD host's native geometry SDK: NURBS curves and surfaces through
+// points (global interpolation), surfaces with a grid of control points, and surface curvature.
 #include "rhino_fitting.h"
 #include "rhc_internal.h"
 #include <cmath>
@@ -165,15 +165,38 @@ ON_NurbsSurface* RhSurfaceThroughPoints(const ON_3dPoint* pts, int u_count, int 
   return s;
 }
 
-bool RhSurfaceEvaluate2(const ON_NurbsSurface& s, double u, double v, ON_3dVector d[6])
+ON_NurbsCurve* RhCurveInterpolate(const ON_3dPoint* pts, int count, int degree)
 {
-  return d && rhc::EvaluateSurface(s, u, v, 2, d);
+  if (!pts || count < 2 || degree < 1) return nullptr;
+  const int order = std::min(degree, count - 1) + 1;
+  std::vector<double> t;
+  if (!AveragedChordParameters([pts](int, int k) -> const ON_3dPoint& { return pts[k]; }, 1, count, t))
+  {
+    double length = 0.0;
+    for (int k = 1; k < count; k++) length += pts[k].DistanceTo(pts[k - 1]);
+    if (length > 0.0) return nullptr;
+    for (int k = 1; k < count; k++) t[k] = (double)k / (count - 1);
+  }
+  ON_NurbsCurve* c = new ON_NurbsCurve();
+  c->m_order = order;
+  c->m_knot = AveragedKnots(t, order - 1);
+  Collocation col;
+  if (!col.Factor(t, c->m_knot, order))
+  {
+    delete c;
+    return nullptr;
+  }
+  std::vector<ON_3dVector> b(count);
+  for (int k = 0; k < count; k++) b[k] = pts[k] - ON_3dPoint::Origin;
+  col.Solve(b);
+  for (int k = 0; k < count; k++) c->m_cv.push_back(ON_3dPoint(b[k].x, b[k].y, b[k].z));
+  return c;
 }
 
 bool RhSurfaceCurvature(const ON_NurbsSurface& s, double u, double v, double* gaussian, double* mean)
 {
   ON_3dVector d[6];
-  if (!RhSurfaceEvaluate2(s, u, v, d)) return false;
+  if (!rhc::EvaluateSurface(s, u, v, 2, d)) return false;
   ON_3dVector n = ON_CrossProduct(d[1], d[2]);
   const double len = n.Length();
   if (!(len > 1e-12 * d[1].Length() * d[2].Length()) || !n.Unitize()) return false;

@@ -22,13 +22,6 @@ struct Piece
   }
 };
 
-double Choose(int n, int k)
-{
-  double r = 1.0;
-  for (int i = 1; i <= k; i++) r = r * (n - k + i) / i;
-  return r;
-}
-
 // One Bezier piece per non-empty knot span: the span's homogeneous polynomial from its derivatives
 // at the span start (Taylor coefficients in the normalized span parameter), in the Bernstein basis.
 std::vector<Piece> BezierPieces(const ON_NurbsCurve& c)
@@ -67,7 +60,7 @@ std::vector<Piece> BezierPieces(const ON_NurbsCurve& c)
     for (int i = 0; i <= p; i++)
       for (int d = 0; d <= i; d++)
       {
-        const double f = Choose(i, d) / Choose(p, d);
+        const double f = rhc::Binomial(i, d) / rhc::Binomial(p, d);
         for (int q = 0; q < 4; q++) pc.h[4 * i + q] += f * m[4 * d + q];
       }
     out.push_back(pc);

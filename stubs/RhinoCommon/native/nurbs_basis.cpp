@@ -1,5 +1,6 @@
 // Part of the stand-in for the CAD host's native geometry SDK: NURBS basis functions, knot vectors,
-// a small 2-parameter minimizer and string conversion shared by the curve, surface and array code.
+// validity and transforms of control points, a small 2-parameter minimizer and string conversion
+// shared by the curve, surface and array code.
 #include "rhc_internal.h"
 #include <algorithm>
 #include <cmath>
@@ -102,6 +103,16 @@ void BasisDerivatives(int k, double t, int order, int der, const double* K, doub
   }
 }
 
+std::vector<double> SpanBreaks(const std::vector<double>& K, double a, double b)
+{
+  std::vector<double> r(1, a);
+  // Knots are sorted: visit only those strictly inside (a, b).
+  for (auto it = std::upper_bound(K.begin(), K.end(), a); it != K.end() && *it < b; ++it)
+    if (*it > r.back()) r.push_back(*it);
+  r.push_back(b);
+  return r;
+}
+
 std::vector<double> ClampedUniformKnots(int n, int order)
 {
   // n + order - 2 knots: (order-1) copies of 0, interior 1..n-order, (order-1) copies of n-order+1.
@@ -114,11 +125,56 @@ std::vector<double> ClampedUniformKnots(int n, int order)
   return k;
 }
 
-static double Binomial(int n, int k)
+double Binomial(int n, int k)
 {
   double r = 1.0;
   for (int i = 1; i <= k; i++) r = r * (n - k + i) / i;
   return r;
+}
+
+bool KnotsValid(const std::vector<double>& k, int n, int order)
+{
+  if (order < 2 || n < order || (int)k.size() != n + order - 2) return false;
+  for (size_t i = 0; i < k.size(); i++)
+  {
+    if (!std::isfinite(k[i]) || k[i] == ON_UNSET_VALUE) return false;
+    if (i > 0 && k[i] < k[i - 1]) return false;
+  }
+  return k[order - 2] < k[n - 1];
+}
+
+bool ControlPointsValid(const std::vector<ON_3dPoint>& cv, const std::vector<double>& w)
+{
+  for (const ON_3dPoint& p : cv)
+    if (!p.IsValid()) return false;
+  if (w.empty()) return true;
+  if (w.size() != cv.size()) return false;
+  for (double x : w)
+    if (!(x > 0.0) || !std::isfinite(x)) return false;
+  return true;
+}
+
+bool TransformControlPoints(const ON_Xform& xf, std::vector<ON_3dPoint>& cv, std::vector<double>& w)
+{
+  const double(&m)[4][4] = xf.m_xform;
+  const bool affine = m[3][0] == 0.0 && m[3][1] == 0.0 && m[3][2] == 0.0 && m[3][3] == 1.0;
+  if (affine && w.empty())
+  {
+    for (ON_3dPoint& p : cv) p = xf * p;
+    return true;
+  }
+  // Rational (or projective): transform homogeneous control points.
+  if (w.empty()) w.assign(cv.size(), 1.0);
+  for (size_t i = 0; i < cv.size(); i++)
+  {
+    const double h[4] = {cv[i].x * w[i], cv[i].y * w[i], cv[i].z * w[i], w[i]};
+    double r[4];
+    for (int a = 0; a < 4; a++) r[a] = m[a][0] * h[0] + m[a][1] * h[1] + m[a][2] * h[2] + m[a][3] * h[3];
+    if (r[3] == 0.0) return false;
+    cv[i] = ON_3dPoint(r[0] / r[3], r[1] / r[3], r[2] / r[3]);
+    w[i] = r[3];
+  }
+  return true;
 }
 
 bool EvaluateCurve(const ON_NurbsCurve& c, double t, int der, ON_3dVector* out)

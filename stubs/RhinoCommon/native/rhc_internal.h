@@ -1,9 +1,11 @@
 // Part of the stand-in for the CAD host's native geometry SDK: helpers shared by its own .cpp files
-// (NURBS basis functions, a small 2-parameter minimizer, UTF-16 <-> wide string). Not for PT_SDK.
+// (NURBS basis functions, validity, transforms and sampling, a small 2-parameter minimizer, UTF-16 <->
+// wide string). Not for PT_SDK.
 #pragma once
 #include "rhino_native.h"
 #include <functional>
 #include <string>
+#include <utility>
 
 namespace rhc
 {
@@ -15,9 +17,37 @@ int FindSpan(int cv_count, int order, const double* knot, double t);
 // out[d * order + j] is the d-th derivative of the basis function of control point k - degree + j.
 void BasisDerivatives(int k, double t, int order, int der, const double* knot, double* out);
 
+// a, the distinct knots inside (a, b) in increasing order, and b: the pieces of [a, b] on which a
+// curve or surface direction with these knots is a single polynomial (or rational).
+std::vector<double> SpanBreaks(const std::vector<double>& knots, double a, double b);
+
 // Clamped uniform knots (no phantom knots) for cv_count control points of the given order,
 // parameters 0 .. cv_count - order + 1.
 std::vector<double> ClampedUniformKnots(int cv_count, int order);
+
+// Binomial coefficient n over k.
+double Binomial(int n, int k);
+
+// True when the knots (no phantom knots) fit cv_count control points of the given order: the right
+// count, finite, set, non-decreasing, over a non-empty domain.
+bool KnotsValid(const std::vector<double>& knots, int cv_count, int order);
+
+// True when every control point is valid and the weights (empty = non-rational) are positive and
+// finite, one per control point.
+bool ControlPointsValid(const std::vector<ON_3dPoint>& cv, const std::vector<double>& w);
+
+// Transforms control points (and weights; a projective transform makes them rational) in place.
+// False where a transformed weight is 0.
+bool TransformControlPoints(const ON_Xform& xf, std::vector<ON_3dPoint>& cv, std::vector<double>& w);
+
+// Parameters sampling one direction of a surface: the distinct knots of the domain, each span cut
+// into `per_span` pieces (fewer on surfaces with very many spans, about max_count values at most).
+std::vector<double> SurfaceSamples(const ON_NurbsSurface& s, int dir, int per_span, int max_count);
+
+// The `keep` samples (u,v) of the grid us x vs of the surface with the least dist(point), nearest first.
+std::vector<std::pair<double, double>> NearestSamples(const ON_NurbsSurface& s, const std::vector<double>& us,
+                                                      const std::vector<double>& vs, size_t keep,
+                                                      const std::function<double(const ON_3dPoint&)>& dist);
 
 // Surface point and derivatives up to order 2 at (u,v):
 // out[0]=S, [1]=Su, [2]=Sv, [3]=Suu, [4]=Suv, [5]=Svv (only up to [2] when der == 1).

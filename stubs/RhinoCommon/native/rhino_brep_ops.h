@@ -1,5 +1,5 @@
 // Part of the stand-in for the CAD host's native geometry SDK: brep queries (closest point with the
-// face normal, solid test, point containment, point over a face).
+// face normal, a line meeting the brep, solid test, point containment, point over a face).
 #pragma once
 #include "rhino_native.h"
 
@@ -17,6 +17,10 @@ struct RhBrepPoint
 
 // The brep point closest to p (over all faces). False for a null/invalid brep or an unset p.
 bool RhBrepClosestPoint(const ON_Brep* brep, const ON_3dPoint& p, RhBrepPoint* out);
+
+// Where the line through p along dir meets the brep: of the points found within tol of the line,
+// the one nearest to p. False for a null brep or when the line misses every face.
+bool RhBrepLineHit(const ON_Brep* brep, const ON_3dPoint& p, const ON_3dVector& dir, double tol, RhBrepPoint* hit);
 
 // True when the brep is closed: every face edge that is not collapsed to a point lies, within tol,
 // on another face edge (of another face, or the opposite edge of the same face, as on a seam).

@@ -1,5 +1,5 @@
-// Part of the stand-in for the CAD host's native geometry SDK: NURBS surfaces from a grid of points
-// (as control points, or interpolating them), second derivatives and curvature of a surface.
+// Part of the stand-in for the CAD host's native geometry SDK: NURBS curves and surfaces through
+// points (global interpolation), surfaces with a grid of control points, and surface curvature.
 // Point (i,j) of a grid given here is at index i * v_count + j, i along u (as ON_NurbsSurface::CV).
 #pragma once
 #include "rhino_native.h"
@@ -18,8 +18,11 @@ ON_NurbsSurface* RhSurfaceFromControlPoints(const ON_3dPoint* pts, int u_count, 
 ON_NurbsSurface* RhSurfaceThroughPoints(const ON_3dPoint* pts, int u_count, int v_count, int u_degree,
                                         int v_degree);
 
-// Point and derivatives up to order 2 at (u,v): d[0]=S, d[1]=Su, d[2]=Sv, d[3]=Suu, d[4]=Suv, d[5]=Svv.
-bool RhSurfaceEvaluate2(const ON_NurbsSurface& s, double u, double v, ON_3dVector d[6]);
+// A new non-rational curve of the given degree (lowered to count - 1 when needed) through the
+// points: global interpolation at chord-length parameters (uniform when all points coincide),
+// knots by averaging, domain [0,1]. nullptr for fewer than 2 points, a degree below 1 or
+// consecutive points that coincide.
+ON_NurbsCurve* RhCurveInterpolate(const ON_3dPoint* points, int count, int degree);
 
 // Gaussian and mean curvature at (u,v) (the mean curvature's sign follows the normal Su x Sv).
 // False where the surface is singular (Su x Sv vanishes).

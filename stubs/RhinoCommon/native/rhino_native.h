@@ -303,6 +303,8 @@ public:
   ON_3dPoint PointAt(double u, double v) const;
   ON_3dVector NormalAt(double u, double v) const;
   bool GetClosestPoint(const ON_3dPoint& p, double* u, double* v) const;
+  // Closest point found by a local search from (s0, t0).
+  bool GetLocalClosestPoint(const ON_3dPoint& p, double s0, double t0, double* u, double* v) const;
 
   ON_GeometryType GeometryType() const override { return ON_GEOMETRY_SURFACE; }
   ON_BoundingBox BoundingBox() const override;

@@ -1,25 +1,19 @@
-// Part of the stand-in for the CAD host's native geometry SDK: the surface, curve and brep
-// operations that panel borders, faces and edges on surfaces need (closest points on breps, a
-// line meeting a brep, iso-curves, sub-curves and sub-surfaces by knot insertion, curve joining).
+// Part of the stand-in for the CAD host's native geometry SDK: NURBS curve and surface operations
+// beyond rhino_native.h (knot insertion, iso-curves, sub-curves and sub-surfaces, curve joining).
 #pragma once
 #include "rhino_native.h"
 
 #pragma GCC visibility push(default)
 
+// Inserts the knot t once, keeping the curve's shape and parameterization. False when t is not
+// strictly inside the domain or already has multiplicity = degree there.
+bool RhCurveInsertKnot(ON_NurbsCurve& curve, double t);
+
+// The same for a surface in direction dir (0 = u, 1 = v).
+bool RhSurfaceInsertKnot(ON_NurbsSurface& surface, int dir, double t);
+
 namespace RhSrf
 {
-// Closest point to p on any face of the brep: the face index, its (u,v) and the point.
-// False for an invalid point or a brep without valid faces.
-bool BrepClosestPoint(const ON_Brep& brep, const ON_3dPoint& p, int* face, double* u, double* v, ON_3dPoint* q);
-
-// Closest point to p on the surface found by a local search from (*u,*v), which it updates.
-bool ClosestPointNear(const ON_NurbsSurface& s, const ON_3dPoint& p, double* u, double* v);
-
-// Where the line through p along dir meets the brep: of the points found within tol of the line,
-// the one nearest to p. False when the line misses every face.
-bool BrepLineHit(const ON_Brep& brep, const ON_3dPoint& p, const ON_3dVector& dir, double tol, int* face,
-                 double* u, double* v, ON_3dPoint* hit);
-
 // The iso-curve at parameter c: dir 0 = the curve along u at v = c, dir 1 = along v at u = c.
 // Exact (same degree, knots and weights as the surface in that direction). Null when invalid.
 ON_NurbsCurve* IsoCurve(const ON_NurbsSurface& s, int dir, double c);

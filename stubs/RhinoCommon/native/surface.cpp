@@ -44,41 +44,14 @@ ON_3dVector ON_NurbsSurface::NormalAt(double u, double v) const
 
 bool ON_NurbsSurface::IsValid() const
 {
-  for (int dir = 0; dir < 2; dir++)
-  {
-    const int n = m_cv_count[dir], o = m_order[dir];
-    const std::vector<double>& k = m_knot[dir];
-    if (o < 2 || n < o || (int)k.size() != n + o - 2) return false;
-    for (size_t i = 0; i < k.size(); i++)
-    {
-      if (!std::isfinite(k[i]) || k[i] == ON_UNSET_VALUE) return false;
-      if (i > 0 && k[i] < k[i - 1]) return false;
-    }
-    if (!(k[o - 2] < k[n - 1])) return false;
-  }
-  if ((int)m_cv.size() != m_cv_count[0] * m_cv_count[1]) return false;
-  for (const ON_3dPoint& p : m_cv)
-    if (!p.IsValid()) return false;
-  if (!m_w.empty())
-  {
-    if (m_w.size() != m_cv.size()) return false;
-    for (double w : m_w)
-      if (!(w > 0.0) || !std::isfinite(w)) return false;
-  }
-  return true;
+  return rhc::KnotsValid(m_knot[0], m_cv_count[0], m_order[0]) && rhc::KnotsValid(m_knot[1], m_cv_count[1], m_order[1]) &&
+         (int)m_cv.size() == m_cv_count[0] * m_cv_count[1] && rhc::ControlPointsValid(m_cv, m_w);
 }
 
-// Parameters at which to sample one direction: the distinct knots of the domain, each span cut
-// into `per_span` pieces.
-static std::vector<double> SampleParameters(const ON_NurbsSurface& s, int dir, int per_span, int max_count)
+std::vector<double> rhc::SurfaceSamples(const ON_NurbsSurface& s, int dir, int per_span, int max_count)
 {
   const ON_Interval d = s.Domain(dir);
-  std::vector<double> br;
-  br.push_back(d.m_t[0]);
-  for (double k : s.m_knot[dir])
-    if (k > br.back() && k < d.m_t[1]) br.push_back(k);
-  br.push_back(d.m_t[1]);
-  // Keep the grid affordable on surfaces with very many spans.
+  const std::vector<double> br = rhc::SpanBreaks(s.m_knot[dir], d.m_t[0], d.m_t[1]);
   const int spans = (int)br.size() - 1;
   if (spans * per_span > max_count) per_span = std::max(1, max_count / spans);
   std::vector<double> r;
@@ -88,19 +61,26 @@ static std::vector<double> SampleParameters(const ON_NurbsSurface& s, int dir, i
   return r;
 }
 
-bool ON_NurbsSurface::GetClosestPoint(const ON_3dPoint& P, double* pu, double* pv) const
+std::vector<std::pair<double, double>> rhc::NearestSamples(const ON_NurbsSurface& s, const std::vector<double>& us,
+                                                           const std::vector<double>& vs, size_t keep,
+                                                           const std::function<double(const ON_3dPoint&)>& dist)
 {
-  if (!pu || !pv || !IsValid() || !P.IsValid()) return false;
-  const ON_Interval du = Domain(0), dv = Domain(1);
-  const std::vector<double> us = SampleParameters(*this, 0, std::max(2, m_order[0] - 1), 100);
-  const std::vector<double> vs = SampleParameters(*this, 1, std::max(2, m_order[1] - 1), 100);
   struct Cand { double d, u, v; };
   std::vector<Cand> cands;
   for (double u : us)
-    for (double v : vs) cands.push_back({PointAt(u, v).DistanceTo(P), u, v});
-  const size_t keep = std::min<size_t>(4, cands.size());
+    for (double v : vs) cands.push_back({dist(s.PointAt(u, v)), u, v});
+  keep = std::min(keep, cands.size());
   std::partial_sort(cands.begin(), cands.begin() + keep, cands.end(),
                     [](const Cand& a, const Cand& b) { return a.d < b.d; });
+  std::vector<std::pair<double, double>> r;
+  for (size_t i = 0; i < keep; i++) r.push_back({cands[i].u, cands[i].v});
+  return r;
+}
+
+bool ON_NurbsSurface::GetLocalClosestPoint(const ON_3dPoint& P, double s0, double t0, double* pu, double* pv) const
+{
+  if (!pu || !pv || !P.IsValid() || !IsValid()) return false;
+  const ON_Interval du = Domain(0), dv = Domain(1);
   const ON_3dVector pv3(P.x, P.y, P.z);
   auto objective = [&](double u, double v, rhc::Objective2& ob) -> bool {
     ON_3dVector d[6];
@@ -122,11 +102,25 @@ bool ON_NurbsSurface::GetClosestPoint(const ON_3dPoint& P, double* pu, double* p
     ob.hessian_ok = true;
     return true;
   };
-  double best = 1e300, bu = cands[0].u, bv = cands[0].v;
-  for (size_t i = 0; i < keep; i++)
+  *pu = s0;
+  *pv = t0;
+  rhc::Minimize2(objective, du.m_t[0], du.m_t[1], dv.m_t[0], dv.m_t[1], pu, pv);
+  return true;
+}
+
+bool ON_NurbsSurface::GetClosestPoint(const ON_3dPoint& P, double* pu, double* pv) const
+{
+  if (!pu || !pv || !IsValid() || !P.IsValid()) return false;
+  // Local searches from the samples nearest to P; the best result wins.
+  const std::vector<std::pair<double, double>> starts = rhc::NearestSamples(
+      *this, rhc::SurfaceSamples(*this, 0, std::max(2, m_order[0] - 1), 100),
+      rhc::SurfaceSamples(*this, 1, std::max(2, m_order[1] - 1), 100), 4,
+      [&P](const ON_3dPoint& q) { return q.DistanceTo(P); });
+  double best = 1e300, bu = starts[0].first, bv = starts[0].second;
+  for (const auto& st : starts)
   {
-    double u = cands[i].u, v = cands[i].v;
-    rhc::Minimize2(objective, du.m_t[0], du.m_t[1], dv.m_t[0], dv.m_t[1], &u, &v);
+    double u, v;
+    GetLocalClosestPoint(P, st.first, st.second, &u, &v);
     double d = PointAt(u, v).DistanceTo(P);
     if (d < best) { best = d; bu = u; bv = v; }
   }
@@ -146,8 +140,8 @@ ON_BoundingBox ON_NurbsSurface::BoundingBox() const
     return box;
   }
   const ON_Interval du = Domain(0), dv = Domain(1);
-  const std::vector<double> us = SampleParameters(*this, 0, 2 * m_order[0], 200);
-  const std::vector<double> vs = SampleParameters(*this, 1, 2 * m_order[1], 200);
+  const std::vector<double> us = rhc::SurfaceSamples(*this, 0, 2 * m_order[0], 200);
+  const std::vector<double> vs = rhc::SurfaceSamples(*this, 1, 2 * m_order[1], 200);
   // For each coordinate and side, the extreme sample, refined by a local search.
   double ext_val[6], ext_u[6], ext_v[6];
   for (int i = 0; i < 6; i++) ext_val[i] = 1e300;
@@ -190,28 +184,7 @@ ON_BoundingBox ON_NurbsSurface::BoundingBox() const
   return box;
 }
 
-bool ON_NurbsSurface::Transform(const ON_Xform& xf)
-{
-  const double(&m)[4][4] = xf.m_xform;
-  const bool affine = m[3][0] == 0.0 && m[3][1] == 0.0 && m[3][2] == 0.0 && m[3][3] == 1.0;
-  if (affine && m_w.empty())
-  {
-    for (ON_3dPoint& p : m_cv) p = xf * p;
-    return true;
-  }
-  if (m_w.empty()) m_w.assign(m_cv.size(), 1.0);
-  for (size_t i = 0; i < m_cv.size(); i++)
-  {
-    const double w = m_w[i];
-    const double h[4] = {m_cv[i].x * w, m_cv[i].y * w, m_cv[i].z * w, w};
-    double r[4];
-    for (int a = 0; a < 4; a++) r[a] = m[a][0] * h[0] + m[a][1] * h[1] + m[a][2] * h[2] + m[a][3] * h[3];
-    if (r[3] == 0.0) return false;
-    m_cv[i] = ON_3dPoint(r[0] / r[3], r[1] / r[3], r[2] / r[3]);
-    m_w[i] = r[3];
-  }
-  return true;
-}
+bool ON_NurbsSurface::Transform(const ON_Xform& xf) { return rhc::TransformControlPoints(xf, m_cv, m_w); }
 
 // ---- Brep ---------------------------------------------------------------------------------------
 

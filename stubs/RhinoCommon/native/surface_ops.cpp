@@ -1,6 +1,6 @@
-// Part of the stand-in for the CAD host's native geometry SDK: closest points on breps, a line
-// meeting a brep, iso-curves, sub-curves and sub-surfaces (knot insertion in homogeneous
-// coordinates), curve reversal and joining (with degree raising). Declared in rhino_surface_ops.h.
+// Part of the stand-in for the CAD host's native geometry SDK: knot insertion (in homogeneous
+// coordinates), iso-curves, sub-curves and sub-surfaces, curve reversal and joining (with degree
+// raising). Declared in rhino_surface_ops.h.
 #include "rhino_surface_ops.h"
 #include "rhc_internal.h"
 #include <algorithm>
@@ -85,16 +85,23 @@ bool CurveToLine(const ON_NurbsCurve& c, std::vector<double>& K, std::vector<H>&
   return true;
 }
 
+void SetCurve(ON_NurbsCurve& c, int order, const std::vector<double>& K, const std::vector<H>& L, bool rational)
+{
+  c.m_order = order;
+  c.m_knot = K;
+  c.m_cv.clear();
+  c.m_w.clear();
+  for (const H& h : L)
+  {
+    c.m_cv.push_back(FromH(h));
+    if (rational) c.m_w.push_back(h.w);
+  }
+}
+
 ON_NurbsCurve* LineToCurve(int order, const std::vector<double>& K, const std::vector<H>& L, bool rational)
 {
   ON_NurbsCurve* c = new ON_NurbsCurve();
-  c->m_order = order;
-  c->m_knot = K;
-  for (const H& h : L)
-  {
-    c->m_cv.push_back(FromH(h));
-    if (rational) c->m_w.push_back(h.w);
-  }
+  SetCurve(*c, order, K, L, rational);
   return c;
 }
 
@@ -151,16 +158,10 @@ void ElevateClamped(std::vector<double>& K, std::vector<H>& L, int order, int ne
 {
   const int p = order - 1, P = new_order - 1;
   Lines lines(1, L);
-  std::vector<double> breaks;
-  for (double k : K)
-    if (k > K.front() && k < K.back() && (breaks.empty() || k > breaks.back())) breaks.push_back(k);
-  for (double t : breaks)
-    while (Multiplicity(K, t) < p) InsertKnot(K, order, lines, t);
+  const std::vector<double> params = rhc::SpanBreaks(K, K.front(), K.back());
+  for (size_t m = 1; m + 1 < params.size(); m++)
+    while (Multiplicity(K, params[m]) < p) InsertKnot(K, order, lines, params[m]);
   const std::vector<H>& C = lines[0];
-  std::vector<double> params;
-  params.push_back(K.front());
-  params.insert(params.end(), breaks.begin(), breaks.end());
-  params.push_back(K.back());
   std::vector<double> NK;
   std::vector<H> NL;
   for (size_t m = 0; m + 1 < params.size(); m++)
@@ -174,137 +175,34 @@ void ElevateClamped(std::vector<double>& K, std::vector<H>& L, int order, int ne
   K.swap(NK);
   L.swap(NL);
 }
-
-// Parameters sampling one direction of a surface: the distinct knots of the domain, each span cut
-// into pieces, at most about max_count values.
-std::vector<double> Samples(const ON_NurbsSurface& s, int dir, int per_span, int max_count)
-{
-  const ON_Interval d = s.Domain(dir);
-  std::vector<double> br(1, d.m_t[0]);
-  for (double k : s.m_knot[dir])
-    if (k > br.back() && k < d.m_t[1]) br.push_back(k);
-  br.push_back(d.m_t[1]);
-  const int spans = (int)br.size() - 1;
-  if (spans * per_span > max_count) per_span = std::max(1, max_count / spans);
-  std::vector<double> r;
-  for (int i = 0; i < spans; i++)
-    for (int k = 0; k < per_span; k++) r.push_back(br[i] + (br[i + 1] - br[i]) * k / per_span);
-  r.push_back(br.back());
-  return r;
-}
 }  // namespace
 
-namespace RhSrf
+bool RhCurveInsertKnot(ON_NurbsCurve& c, double t)
 {
-bool ClosestPointNear(const ON_NurbsSurface& s, const ON_3dPoint& P, double* pu, double* pv)
-{
-  if (!pu || !pv || !P.IsValid() || !s.IsValid()) return false;
-  const ON_Interval du = s.Domain(0), dv = s.Domain(1);
-  const ON_3dVector pv3(P.x, P.y, P.z);
-  auto objective = [&](double u, double v, rhc::Objective2& ob) -> bool {
-    ON_3dVector d[6];
-    if (!rhc::EvaluateSurface(s, u, v, 2, d)) return false;
-    const ON_3dVector r = d[0] - pv3;
-    ob.f = 0.5 * (r * r);
-    ob.g[0] = d[1] * r;
-    ob.g[1] = d[2] * r;
-    ob.h[0] = d[1] * d[1] + d[3] * r;
-    ob.h[1] = d[1] * d[2] + d[4] * r;
-    ob.h[2] = d[2] * d[2] + d[5] * r;
-    if (!(ob.h[0] > 0 && ob.h[0] * ob.h[2] - ob.h[1] * ob.h[1] > 0))
-    {
-      ob.h[0] = d[1] * d[1];
-      ob.h[1] = d[1] * d[2];
-      ob.h[2] = d[2] * d[2];
-    }
-    ob.hessian_ok = true;
-    return true;
-  };
-  rhc::Minimize2(objective, du.m_t[0], du.m_t[1], dv.m_t[0], dv.m_t[1], pu, pv);
+  if (!c.IsValid()) return false;
+  const ON_Interval d = c.Domain();
+  if (!(t > d.m_t[0] && t < d.m_t[1]) || Multiplicity(c.m_knot, t) >= c.m_order - 1) return false;
+  std::vector<double> K;
+  Lines lines(1);
+  CurveToLine(c, K, lines[0]);
+  InsertKnot(K, c.m_order, lines, t);
+  SetCurve(c, c.m_order, K, lines[0], c.IsRational());
   return true;
 }
 
-bool BrepClosestPoint(const ON_Brep& brep, const ON_3dPoint& p, int* face, double* u, double* v, ON_3dPoint* q)
+bool RhSurfaceInsertKnot(ON_NurbsSurface& s, int dir, double t)
 {
-  double best = -1;
-  for (int f = 0; f < (int)brep.m_F.size(); f++)
-  {
-    const ON_NurbsSurface* s = brep.m_F[f];
-    double fu, fv;
-    if (!s || !s->IsValid() || !s->GetClosestPoint(p, &fu, &fv)) continue;
-    const ON_3dPoint fq = s->PointAt(fu, fv);
-    const double d = fq.DistanceTo(p);
-    if (best < 0 || d < best)
-    {
-      best = d;
-      if (face) *face = f;
-      if (u) *u = fu;
-      if (v) *v = fv;
-      if (q) *q = fq;
-    }
-  }
-  return best >= 0;
+  if ((dir != 0 && dir != 1) || !s.IsValid()) return false;
+  const ON_Interval d = s.Domain(dir);
+  if (!(t > d.m_t[0] && t < d.m_t[1]) || Multiplicity(s.m_knot[dir], t) >= s.m_order[dir] - 1) return false;
+  Lines lines = SurfaceLines(s, dir);
+  InsertKnot(s.m_knot[dir], s.m_order[dir], lines, t);
+  SetSurfaceLines(s, dir, lines, !s.m_w.empty());
+  return true;
 }
 
-bool BrepLineHit(const ON_Brep& brep, const ON_3dPoint& p, const ON_3dVector& dir, double tol, int* face,
-                 double* pu, double* pv, ON_3dPoint* hit)
+namespace RhSrf
 {
-  ON_3dVector d = dir;
-  if (!p.IsValid() || !d.IsValid() || !d.Unitize()) return false;
-  const ON_3dVector p3(p.x, p.y, p.z);
-  auto perp = [&](const ON_3dVector& x) { return x - d * (x * d); };
-  double best = -1;
-  for (int f = 0; f < (int)brep.m_F.size(); f++)
-  {
-    const ON_NurbsSurface* s = brep.m_F[f];
-    if (!s || !s->IsValid()) continue;
-    const ON_Interval du = s->Domain(0), dv = s->Domain(1);
-    // Start points: the samples nearest to the line.
-    struct Cand { double d, u, v; };
-    std::vector<Cand> cands;
-    for (double u : Samples(*s, 0, 4, 60))
-      for (double v : Samples(*s, 1, 4, 60))
-      {
-        const ON_3dPoint q = s->PointAt(u, v);
-        cands.push_back({perp(q - p).Length(), u, v});
-      }
-    const size_t keep = std::min<size_t>(8, cands.size());
-    std::partial_sort(cands.begin(), cands.begin() + keep, cands.end(),
-                      [](const Cand& a, const Cand& b) { return a.d < b.d; });
-    // Distance to the line squared, minimized by Gauss-Newton steps.
-    auto objective = [&](double u, double v, rhc::Objective2& ob) -> bool {
-      ON_3dVector e[3];
-      if (!rhc::EvaluateSurface(*s, u, v, 1, e)) return false;
-      const ON_3dVector r = perp(e[0] - p3), a = perp(e[1]), b = perp(e[2]);
-      ob.f = 0.5 * (r * r);
-      ob.g[0] = a * r;
-      ob.g[1] = b * r;
-      ob.h[0] = a * a;
-      ob.h[1] = a * b;
-      ob.h[2] = b * b;
-      ob.hessian_ok = true;
-      return true;
-    };
-    for (size_t i = 0; i < keep; i++)
-    {
-      double u = cands[i].u, v = cands[i].v;
-      rhc::Minimize2(objective, du.m_t[0], du.m_t[1], dv.m_t[0], dv.m_t[1], &u, &v);
-      const ON_3dPoint q = s->PointAt(u, v);
-      if (perp(q - p).Length() > tol) continue;
-      const double along = std::fabs((q - p) * d);
-      if (best < 0 || along < best)
-      {
-        best = along;
-        if (face) *face = f;
-        if (pu) *pu = u;
-        if (pv) *pv = v;
-        if (hit) *hit = q;
-      }
-    }
-  }
-  return best >= 0;
-}
-
 ON_NurbsCurve* IsoCurve(const ON_NurbsSurface& s, int dir, double c)
 {
   if ((dir != 0 && dir != 1) || !s.IsValid()) return nullptr;
