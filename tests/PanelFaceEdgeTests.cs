@@ -93,6 +93,40 @@ namespace PanelingTools.Tests
         }
 
         [Fact]
+        public void GenerateBordersWithoutAMatchingSurfaceUseTheSurfaceThroughTheGrid()
+        {
+            // A saddle grid: without a surface (or with a surface count other than the grid count)
+            // shapes 1-3 lay the borders on the surface interpolated through the grid.
+            var g = Enumerable.Range(0, 3).Select(r => Enumerable.Range(0, 3)
+                .Select(c => new Point3d(2 * c, 2 * r, 0.3 * (c - 1) * (c - 1) - 0.2 * (r - 1) * (r - 1))).ToArray()).ToArray();
+            var s = Utility.SurfaceFromGrid(g.ToList(), true);
+            var straight = Branches<Curve>(Run("Generate Borders", T(g), 0), 0).SelectMany(b => b).ToList();
+            Assert.All(straight, c => Assert.True(MaxOff(s, Samples(c)) > 0.01));
+            var far = NurbsSurface.CreateFromCorners(new Point3d(0, 0, 9), new Point3d(4, 0, 9), new Point3d(4, 4, 9), new Point3d(0, 4, 9)).ToBrep();
+            for (int shape = 1; shape <= 3; shape++)
+            {
+                var rebuilt = Run("Generate Borders", T(g), shape);
+                Assert.Empty(Messages(rebuilt, GH_RuntimeMessageLevel.Warning));
+                var borders = Branches<Curve>(rebuilt, 0).SelectMany(b => b).ToList();
+                Assert.Equal(4, borders.Count);
+                for (int i = 0; i < 4; i++)
+                {
+                    Assert.True(borders[i].IsClosed);
+                    Near(g[i / 2][i % 2], borders[i].PointAtStart, 1e-3);
+                    Assert.True(MaxOff(s, Samples(borders[i])) <= 1e-3);
+                }
+                // Two surfaces for one grid are ignored, with a warning: the same borders.
+                var ignored = Run("Generate Borders", T(g), shape, new[] { far, far });
+                Assert.Contains("Input surfaces ignored. Number of input surfaces is not equal to number of input grids. " +
+                    "Surfaces will be created from grid.", Messages(ignored, GH_RuntimeMessageLevel.Warning));
+                var again = Branches<Curve>(ignored, 0).SelectMany(b => b).ToList();
+                Assert.Equal(4, again.Count);
+                for (int i = 0; i < 4; i++)
+                    Assert.All(Samples(again[i]).Zip(Samples(borders[i]), (a, b) => a.DistanceTo(b)), d => Assert.True(d <= 1e-9));
+            }
+        }
+
+        [Fact]
         public void GenerateFacesSpansCellsOrFollowsTheSurface()
         {
             var flat = Run("Generate Faces", T(Grid(3, 3)), 0);

@@ -94,6 +94,7 @@ namespace PTComponentLibrary
                 }
 
                 // Create new surfaces from points
+                iSurfaces.Clear();
                 foreach (List<Point3d[]> localGrid in gridArr)
                 {
                     // A single grid that cannot become a surface stops the whole solve, even if
