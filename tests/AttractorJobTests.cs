@@ -212,6 +212,11 @@ namespace PanelingTools.Tests
             Assert.True(rows[1][2].X < cyl[1][2].X - 0.01);   // towards the top
             Assert.Equal(1.0, new Vector3d(rows[1][2].X, 0, rows[1][2].Z).Length, 2);
 
+            // A flat grid whose normals all stand across the direction: all weights 0, no move.
+            var flat = Run("Direction Attraction", T(G55), 1.0, new Vector3d(1, 0, 0));
+            Assert.All(Weights(flat), w => Assert.All(w, x => Assert.Equal(0.0, x)));
+            Assert.Equal(G55, Branches<Point3d>(flat, 0));
+
             var ragged = Run("Direction Attraction", T(new[] { G55[0], G55[1].Take(3).ToArray() }), 1.0);
             Assert.Contains("Unable to shuffle grid.", Messages(ragged, GH_RuntimeMessageLevel.Error));
         }

@@ -203,6 +203,10 @@ namespace PanelingTools.Tests
 
             var bad = Run("Pull Edges", new[] { new Line(a, a) }, s.ToBrep());
             Assert.Contains("Failed to pull curves.", Messages(bad, GH_RuntimeMessageLevel.Warning));
+            // A line wholly beyond one corner of the surface pulls onto that corner: no curve.
+            var corner = s.PointAt(0, 0);
+            bad = Run("Pull Edges", new[] { new Line(corner + new Vector3d(-5, -5, -5), corner + new Vector3d(-6, -5, -5)) }, s.ToBrep());
+            Assert.Contains("Failed to pull curves.", Messages(bad, GH_RuntimeMessageLevel.Warning));
         }
 
         [Fact]

@@ -280,6 +280,10 @@ ON_NurbsCurve* BuildEdge(const ON_Brep* brep, int face, const ON_3dPoint& a, con
     std::vector<std::vector<EdgeSample>> runs;
     SampleRuns(map, 4, tol, runs);
     if (runs.size() != 1) return nullptr;
+    // A line wholly off the brep collapses onto one point: no edge.
+    double spread = 0.0;
+    for (const EdgeSample& s : runs[0]) spread = std::max(spread, s.p.DistanceTo(runs[0][0].p));
+    if (spread <= tol) return nullptr;
     if (run)
       for (const EdgeSample& s : runs[0]) run->push_back(s.uv);
     return PolylineFromRun(runs[0]);

@@ -147,7 +147,7 @@ bool SameShape(const PointGrid& g, const DoubleGrid& w)
 }
 
 // Weights from a per-node value (raw >= 0), divided by the largest so they run 0..1; all 0 when
-// the largest is not above `negligible`. Unset nodes and nodes without a value weigh 0.
+// the largest is not above `negligible` (or 0). Unset nodes and nodes without a value weigh 0.
 bool WeightsByMax(const PointGrid& g, const ON_NurbsSurface* srf, DoubleGrid* w, double negligible,
                   const std::function<bool(const UV&, double*)>& value)
 {
@@ -163,7 +163,7 @@ bool WeightsByMax(const PointGrid& g, const ON_NurbsSurface* srf, DoubleGrid* w,
       top = std::max(top, (*w)[i][j]);
     }
   for (int i = 0; i < w->Count(); i++)
-    for (int j = 0; j < (*w)[i].Count(); j++) (*w)[i][j] = top > negligible ? (*w)[i][j] / top : 0.0;
+    for (int j = 0; j < (*w)[i].Count(); j++) (*w)[i][j] = top > std::max(negligible, 0.0) ? (*w)[i][j] / top : 0.0;
   return true;
 }
 
