@@ -67,26 +67,9 @@ namespace PanelingTools
         }
 
         /// <summary>
-        /// Frees the native list if the object is never disposed.
-        /// </summary>
-        ~ClassArrayDoubleArray()
-        {
-            Dispose(false);
-        }
-
-        /// <summary>
         /// Frees the native list. Further calls do nothing.
         /// </summary>
         public void Dispose()
-        {
-            Dispose(true);
-            GC.SuppressFinalize(this);
-        }
-
-        /// <summary>
-        /// Frees the native list once.
-        /// </summary>
-        protected virtual void Dispose(bool disposing)
         {
             if (m_ptr != IntPtr.Zero)
             {

@@ -45,27 +45,9 @@ namespace PanelingTools
         }
 
         /// <summary>
-        /// Frees the native list if the object is never disposed.
-        /// </summary>
-        ~ClassArrayGeometryArray()
-        {
-            Dispose(false);
-        }
-
-        /// <summary>
         /// Frees the native list and the module arrays. Further calls do nothing.
         /// </summary>
         public void Dispose()
-        {
-            Dispose(true);
-            GC.SuppressFinalize(this);
-        }
-
-        /// <summary>
-        /// Frees the native list once; the module arrays are disposed only from Dispose(), since
-        /// they are managed objects with finalizers of their own.
-        /// </summary>
-        protected virtual void Dispose(bool disposing)
         {
             if (m_ptr != IntPtr.Zero)
             {
@@ -73,12 +55,9 @@ namespace PanelingTools
                 m_ptr = IntPtr.Zero;
             }
 
-            if (disposing)
-            {
-                foreach (SimpleArrayGeometryPointer inner in m_modules)
-                    inner.Dispose();
-                m_modules.Clear();
-            }
+            foreach (var inner in m_modules)
+                inner.Dispose();
+            m_modules.Clear();
         }
     }
 }
