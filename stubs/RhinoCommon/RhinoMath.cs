@@ -10,7 +10,6 @@ namespace Rhino
         public const double ZeroTolerance = 2.3283064365386963e-10;
 
         public static double ToRadians(double degrees) { return degrees * (Math.PI / 180.0); }
-        public static double ToDegrees(double radians) { return radians * (180.0 / Math.PI); }
 
         /// <summary>True when x is finite and not the unset marker.</summary>
         public static bool IsValidDouble(double x)

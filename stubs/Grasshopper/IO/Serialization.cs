@@ -27,8 +27,6 @@ namespace GH_IO.Serialization
 
         public string Name { get; private set; }
 
-        public IList<GH_Chunk> Chunks { get { return m_children.AsReadOnly(); } }
-
         public GH_IWriter CreateChunk(string name)
         {
             var chunk = new GH_Chunk(name);

@@ -15,7 +15,5 @@ namespace Grasshopper.Kernel
         public virtual string Description { get { return string.Empty; } }
         public virtual Bitmap Icon { get { return null; } }
         public virtual Guid Id { get { return Guid.Empty; } }
-        public virtual string AuthorName { get { return string.Empty; } }
-        public virtual string AuthorContact { get { return string.Empty; } }
     }
 }

@@ -20,7 +20,6 @@ namespace Grasshopper.Kernel
         public int IndexOfInputParam(string name) { return IndexOf(Input, name); }
 
         /// <summary>The index of the output with this name (or nickname), or -1.</summary>
-        public int IndexOfOutputParam(string name) { return IndexOf(Output, name); }
 
         private static int IndexOf(List<IGH_Param> list, string name)
         {
@@ -160,9 +159,6 @@ namespace Grasshopper.Kernel
 
             public int AddLineParameter(string name, string nickname, string description, GH_ParamAccess access)
             { return Add<GH_Line>(name, nickname, description, access, false, null); }
-
-            public int AddMeshParameter(string name, string nickname, string description, GH_ParamAccess access)
-            { return Add<GH_Mesh>(name, nickname, description, access, false, null); }
 
             public int AddGeometryParameter(string name, string nickname, string description, GH_ParamAccess access)
             { return Add<IGH_GeometricGoo>(name, nickname, description, access, false, null); }

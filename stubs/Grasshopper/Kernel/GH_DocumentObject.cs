@@ -45,7 +45,6 @@ namespace Grasshopper.Kernel
     public abstract class GH_DocumentObject : GH_InstanceDescription
     {
         protected IGH_Attributes m_attributes;
-        private readonly List<string> m_undoRecords = new List<string>();
 
         protected GH_DocumentObject(GH_InstanceDescription tag) : base(tag)
         {
@@ -90,23 +89,15 @@ namespace Grasshopper.Kernel
 
         public virtual bool Read(GH_IReader reader) { return true; }
 
-        /// <summary>Records an undo step; the stand-in keeps only the names.</summary>
+        /// <summary>Records an undo step; the stand-in keeps no undo history.</summary>
         public Guid RecordUndoEvent(string name)
         {
-            m_undoRecords.Add(name);
             return Guid.NewGuid();
         }
-
-        /// <summary>The names of the undo steps recorded so far.</summary>
-        public IList<string> UndoRecords { get { return m_undoRecords.AsReadOnly(); } }
-
-        /// <summary>True after ExpireSolution until the next compute.</summary>
-        public bool IsExpired { get; protected set; }
 
         /// <summary>Marks the solution as out of date; with recompute, computes this object again at once.</summary>
         public void ExpireSolution(bool recompute)
         {
-            IsExpired = true;
             var active = this as GH_ActiveObject;
             if (recompute && active != null) active.ComputeData();
         }
@@ -171,7 +162,6 @@ namespace Grasshopper.Kernel
             try
             {
                 ClearRuntimeMessages();
-                IsExpired = false;
                 ComputeDataCore();
             }
             finally

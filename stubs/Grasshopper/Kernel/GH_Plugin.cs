@@ -16,7 +16,6 @@ namespace Grasshopper.Kernel
     {
         private readonly List<GH_DocumentObject> m_objects = new List<GH_DocumentObject>();
         private readonly Dictionary<Guid, Bitmap> m_icons = new Dictionary<Guid, Bitmap>();
-        private readonly List<Type> m_types = new List<Type>();
         private readonly List<string> m_errors = new List<string>();
 
         private GH_Plugin(Assembly assembly)
@@ -64,7 +63,6 @@ namespace Grasshopper.Kernel
             foreach (var type in types)
             {
                 if (!IsObjectType(type)) continue;
-                plugin.m_types.Add(type);
                 GH_DocumentObject obj;
                 try
                 {
@@ -115,7 +113,6 @@ namespace Grasshopper.Kernel
         public GH_AssemblyInfo Info { get; private set; }
 
         /// <summary>The document object types found.</summary>
-        public IList<Type> ObjectTypes { get { return m_types.AsReadOnly(); } }
 
         /// <summary>One instance of each object type, made at load.</summary>
         public IList<GH_DocumentObject> Objects { get { return m_objects.AsReadOnly(); } }

@@ -97,7 +97,6 @@ namespace Rhino.DocObjects
         public string Name { get; private set; }
         /// <summary>Index of the object's group, -1 when it is in none.</summary>
         public int GroupIndex { get; private set; }
-        public int GroupCount { get { return GroupIndex >= 0 ? 1 : 0; } }
     }
 }
 
@@ -124,9 +123,6 @@ namespace Rhino.DocObjects.Tables
 
         public bool Select(uint runtimeSerialNumber) { return Select(runtimeSerialNumber, true); }
         public bool Select(uint runtimeSerialNumber, bool select) { return NativeMethods.rhc_Doc_Select(runtimeSerialNumber, select); }
-
-        /// <summary>Unselects every object; returns how many were selected.</summary>
-        public int UnselectAll() { return NativeMethods.rhc_Doc_UnselectAll(); }
 
         public bool Delete(uint runtimeSerialNumber) { return NativeMethods.rhc_Doc_Delete(runtimeSerialNumber); }
 

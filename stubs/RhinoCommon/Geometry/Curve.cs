@@ -46,15 +46,6 @@ namespace Rhino.Geometry
         public Point3d PointAtStart { get { return PointAt(Domain.T0); } }
         public Point3d PointAtEnd { get { return PointAt(Domain.T1); } }
 
-        /// <summary>Unit tangent at t.</summary>
-        public Vector3d TangentAt(double t)
-        {
-            Vector3d v = Vector3d.Unset;
-            NativeMethods.rhc_Curve_TangentAt(ConstPointer(), t, ref v);
-            GC.KeepAlive(this);
-            return v;
-        }
-
         public bool IsClosed
         {
             get

@@ -50,8 +50,6 @@ namespace Rhino.Geometry
             }
         }
 
-        public bool Disposed { get { return m_ptr == IntPtr.Zero; } }
-
         public void Dispose()
         {
             Dispose(true);

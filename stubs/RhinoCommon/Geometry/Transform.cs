@@ -21,13 +21,6 @@ namespace Rhino.Geometry
 
         public static Transform Identity { get { return new Transform(1.0); } }
 
-        public static Transform Translation(Vector3d motion)
-        {
-            Transform t = Identity;
-            t.M03 = motion.X; t.M13 = motion.Y; t.M23 = motion.Z;
-            return t;
-        }
-
         /// <summary>Rotation by angleRadians about the axis through rotationCenter (right-hand rule).</summary>
         public static Transform Rotation(double angleRadians, Vector3d rotationAxis, Point3d rotationCenter)
         {

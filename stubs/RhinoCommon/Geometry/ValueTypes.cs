@@ -76,7 +76,6 @@ namespace Rhino.Geometry
             }
         }
         public Point3d Center { get { return (m_min + m_max) * 0.5; } }
-        public Vector3d Diagonal { get { return m_max - m_min; } }
 
         /// <summary>Grows this box to hold other (mutates it). An invalid other changes nothing.</summary>
         public void Union(BoundingBox other)

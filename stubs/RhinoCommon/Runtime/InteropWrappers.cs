@@ -233,8 +233,6 @@ namespace Rhino.Runtime.InteropWrappers
         public IntPtr ConstPointer { get { return Pointer; } }
         public IntPtr NonConstPointer { get { return Pointer; } }
 
-        public void SetString(string s) { NativeMethods.rhc_String_Set(Pointer, s ?? string.Empty); }
-
         public override string ToString() { return NativeMethods.ReadString(Pointer); }
     }
 

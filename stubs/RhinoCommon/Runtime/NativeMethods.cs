@@ -29,7 +29,6 @@ namespace Rhino.Runtime
         [DllImport(Lib, CallingConvention = Cdecl)] internal static extern IntPtr rhc_Curve_NewControlPoint(int count, Point3d[] points, int degree);
         [DllImport(Lib, CallingConvention = Cdecl)] internal static extern void rhc_Curve_Domain(IntPtr c, ref Interval d);
         [DllImport(Lib, CallingConvention = Cdecl)] internal static extern void rhc_Curve_PointAt(IntPtr c, double t, ref Point3d p);
-        [DllImport(Lib, CallingConvention = Cdecl)] internal static extern void rhc_Curve_TangentAt(IntPtr c, double t, ref Vector3d v);
         [DllImport(Lib, CallingConvention = Cdecl)] [return: MarshalAs(UnmanagedType.U1)] internal static extern bool rhc_Curve_IsClosed(IntPtr c);
         [DllImport(Lib, CallingConvention = Cdecl)] internal static extern double rhc_Curve_Length(IntPtr c);
         [DllImport(Lib, CallingConvention = Cdecl)] [return: MarshalAs(UnmanagedType.U1)] internal static extern bool rhc_Curve_ClosestPoint(IntPtr c, ref Point3d p, out double t);
@@ -104,7 +103,6 @@ namespace Rhino.Runtime
         // strings
         [DllImport(Lib, CallingConvention = Cdecl, CharSet = CharSet.Unicode)] internal static extern IntPtr rhc_String_New([MarshalAs(UnmanagedType.LPWStr)] string s);
         [DllImport(Lib, CallingConvention = Cdecl)] internal static extern void rhc_String_Delete(IntPtr s);
-        [DllImport(Lib, CallingConvention = Cdecl, CharSet = CharSet.Unicode)] internal static extern void rhc_String_Set(IntPtr s, [MarshalAs(UnmanagedType.LPWStr)] string text);
         [DllImport(Lib, CallingConvention = Cdecl, CharSet = CharSet.Unicode)] internal static extern int rhc_String_CopyOut(IntPtr s, [Out] char[] output, int capacity);
 
         // document
@@ -117,7 +115,6 @@ namespace Rhino.Runtime
         [DllImport(Lib, CallingConvention = Cdecl)] internal static extern IntPtr rhc_Doc_ObjectName(uint serial);
         [DllImport(Lib, CallingConvention = Cdecl)] internal static extern IntPtr rhc_Doc_ObjectGeometryCopy(uint serial);
         [DllImport(Lib, CallingConvention = Cdecl)] [return: MarshalAs(UnmanagedType.U1)] internal static extern bool rhc_Doc_Select(uint serial, [MarshalAs(UnmanagedType.U1)] bool select);
-        [DllImport(Lib, CallingConvention = Cdecl)] internal static extern int rhc_Doc_UnselectAll();
         [DllImport(Lib, CallingConvention = Cdecl)] [return: MarshalAs(UnmanagedType.U1)] internal static extern bool rhc_Doc_Delete(uint serial);
         [DllImport(Lib, CallingConvention = Cdecl)] internal static extern void rhc_Doc_Clear();
 

@@ -93,7 +93,6 @@ RH_C_FUNCTION void rhc_ObjRefArray_Append(ON_ClassArray<RhObjRef>* a, unsigned i
 
 RH_C_FUNCTION ON_wString* rhc_String_New(const char16_t* s) { return new ON_wString(rhc::FromUtf16(s)); }
 RH_C_FUNCTION void rhc_String_Delete(ON_wString* s) { delete s; }
-RH_C_FUNCTION void rhc_String_Set(ON_wString* s, const char16_t* text) { if (s) s->m_s = rhc::FromUtf16(text); }
 
 // Copies the string as UTF-16 (up to capacity units, no terminator); returns its UTF-16 length.
 RH_C_FUNCTION int rhc_String_CopyOut(const ON_wString* s, char16_t* out, int capacity)

@@ -31,18 +31,6 @@ ON_3dPoint ON_NurbsCurve::PointAt(double t) const
   return ON_3dPoint(v.x, v.y, v.z);
 }
 
-ON_3dVector ON_NurbsCurve::TangentAt(double t) const
-{
-  ON_3dVector v[3];
-  if (!Evaluate(t, 2, v)) return ON_3dVector::UnsetVector;
-  ON_3dVector d = v[1];
-  if (d.Unitize()) return d;
-  // A vanishing first derivative: the second one gives the direction.
-  d = v[2];
-  if (d.Unitize()) return d;
-  return ON_3dVector(0, 0, 0);
-}
-
 bool ON_NurbsCurve::IsClosed() const
 {
   if (!IsValid() || CVCount() < 3) return false;

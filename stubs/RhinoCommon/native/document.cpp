@@ -140,16 +140,6 @@ RH_C_FUNCTION bool rhc_Doc_Select(unsigned int serial, bool select)
   return true;
 }
 
-RH_C_FUNCTION int rhc_Doc_UnselectAll()
-{
-  Table& t = TheTable();
-  std::lock_guard<std::recursive_mutex> g(t.lock);
-  int n = 0;
-  for (auto& kv : t.objects)
-    if (kv.second->selected) { kv.second->selected = false; n++; }
-  return n;
-}
-
 RH_C_FUNCTION bool rhc_Doc_Delete(unsigned int serial)
 {
   Table& t = TheTable();

@@ -68,11 +68,6 @@ RH_C_FUNCTION void rhc_Curve_PointAt(const ON_NurbsCurve* c, double t, ON_3dPoin
   if (p) *p = c ? c->PointAt(t) : ON_3dPoint::UnsetPoint;
 }
 
-RH_C_FUNCTION void rhc_Curve_TangentAt(const ON_NurbsCurve* c, double t, ON_3dVector* v)
-{
-  if (v) *v = c ? c->TangentAt(t) : ON_3dVector::UnsetVector;
-}
-
 RH_C_FUNCTION bool rhc_Curve_IsClosed(const ON_NurbsCurve* c) { return c && c->IsClosed(); }
 
 RH_C_FUNCTION double rhc_Curve_Length(const ON_NurbsCurve* c) { return c ? c->Length() : 0.0; }

@@ -90,7 +90,6 @@ struct ON_Line
   ON_Line() {}
   ON_Line(const ON_3dPoint& a, const ON_3dPoint& b) : from(a), to(b) {}
   double Length() const { return from.DistanceTo(to); }
-  ON_3dVector Direction() const { return to - from; }
   ON_3dPoint PointAt(double t) const { return from + (to - from) * t; }
 };
 
@@ -103,7 +102,6 @@ struct ON_Interval
   double Max() const { return m_t[0] < m_t[1] ? m_t[1] : m_t[0]; }
   double Length() const { return m_t[1] - m_t[0]; }
   double ParameterAt(double s) const { return (1.0 - s) * m_t[0] + s * m_t[1]; }
-  double NormalizedParameterAt(double t) const { return (t - m_t[0]) / (m_t[1] - m_t[0]); }
 };
 
 struct ON_BoundingBox
@@ -131,7 +129,6 @@ struct ON_BoundingBox
     Set(b.m_min, true);
     Set(b.m_max, true);
   }
-  ON_3dPoint Center() const { return (m_min + m_max) * 0.5; }
   ON_3dVector Diagonal() const { return m_max - m_min; }
 };
 
@@ -174,11 +171,8 @@ public:
   void Append(const T& x) { m_a.push_back(x); }
   void Append(int count, const T* p) { if (count > 0 && p) m_a.insert(m_a.end(), p, p + count); }
   T& AppendNew() { m_a.push_back(T()); return m_a.back(); }
-  void Insert(int i, const T& x) { m_a.insert(m_a.begin() + i, x); }
-  void Remove(int i) { m_a.erase(m_a.begin() + i); }
   void Empty() { m_a.clear(); }
   void Destroy() { m_a.clear(); m_a.shrink_to_fit(); }
-  void SetCount(int n) { m_a.resize(n > 0 ? n : 0); }
   void Reverse() { std::vector<T>(m_a.rbegin(), m_a.rend()).swap(m_a); }
   T* Array() { return m_a.empty() ? nullptr : m_a.data(); }
   const T* Array() const { return m_a.empty() ? nullptr : m_a.data(); }
@@ -206,7 +200,6 @@ public:
   ON_wString(const std::wstring& s) : m_s(s) {}
   const wchar_t* Array() const { return m_s.c_str(); }
   int Length() const { return (int)m_s.size(); }
-  bool IsEmpty() const { return m_s.empty(); }
 };
 
 // ---- geometry objects -------------------------------------------------------------------------
@@ -268,7 +261,6 @@ public:
   // Evaluates the point and derivative_count derivatives at t into v (point first).
   bool Evaluate(double t, int derivative_count, ON_3dVector* v) const;
   ON_3dPoint PointAt(double t) const;
-  ON_3dVector TangentAt(double t) const;
   ON_3dPoint PointAtStart() const { return PointAt(Domain().m_t[0]); }
   ON_3dPoint PointAtEnd() const { return PointAt(Domain().m_t[1]); }
   bool IsClosed() const;
@@ -334,7 +326,6 @@ struct ON_MeshFace
 {
   int vi[4];   // a triangle repeats its third index: vi[2] == vi[3]
   bool IsTriangle() const { return vi[2] == vi[3]; }
-  bool IsQuad() const { return vi[2] != vi[3]; }
 };
 
 class ON_Mesh : public ON_Geometry

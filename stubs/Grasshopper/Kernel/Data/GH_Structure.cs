@@ -88,7 +88,6 @@ namespace Grasshopper.Kernel.Data
         /// <summary>The live branch lists, in path order.</summary>
         public IList<List<T>> Branches { get { return new ReadOnlyCollection<List<T>>(m_branches); } }
 
-        public bool IsEmpty { get { return DataCount == 0; } }
 
         public GH_Path get_Path(int index) { return m_paths[index]; }
 
@@ -98,7 +97,6 @@ namespace Grasshopper.Kernel.Data
             return m_paths.BinarySearch(path);
         }
 
-        public bool PathExists(GH_Path path) { return Find(path) >= 0; }
 
         /// <summary>The live branch at a path, or null when the path is not in the tree.</summary>
         public List<T> get_Branch(GH_Path path)
