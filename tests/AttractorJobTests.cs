@@ -76,10 +76,20 @@ namespace PanelingTools.Tests
             var c = Run("Coordinates", T(Grid(3, 3)));
             Assert.Equal(Grid(3, 3), Branches<Point3d>(c, 0));
             Assert.All(Branches<Vector3d>(c, 1), r => Assert.Equal(new[] { Vector3d.XAxis, Vector3d.XAxis, Vector3d.XAxis }, r));
-            Assert.Equal(new Vector3d(0, 1, 0), Branches<Vector3d>(c, 2)[0][0]);
             Assert.All(Branches<Vector3d>(c, 3).SelectMany(r => r), z => Assert.True((z - Vector3d.ZAxis).Length < 1e-9));
             Assert.Contains("Input surfaces ignored. Number of input surfaces is not equal to number of input grids. Surfaces will be created from grid.",
                 Messages(c, GH_RuntimeMessageLevel.Warning));
+
+            // Y at each origin's path and index goes to the same index in the next row; the last
+            // row repeats the one before with AddEnds on, and is left out with AddEnds off.
+            var fan = new[] { 1.0, 1.5, 2.0 }.Select((dx, r) => new[] { 0, dx, 2 * dx }.Select(x => new Point3d(x, r, 5)).ToArray()).ToArray();
+            var y = new[] { new Vector3d(0, 1, 0), new Vector3d(0.5, 1, 0), new Vector3d(1, 1, 0) };
+            c = Run("Coordinates", T(fan));
+            Assert.Equal(new[] { "{0;0}", "{0;1}", "{0;2}" }, Paths(c, 2));
+            Assert.All(Branches<Vector3d>(c, 2), r => Assert.Equal(y, r));
+            c = Run("Coordinates", T(fan), null, false);
+            Assert.Equal(new[] { "{0;0}", "{0;1}" }, Paths(c, 2));
+            Assert.All(Branches<Vector3d>(c, 2), r => Assert.Equal(y.Take(2), r));
 
             // Two grids and one surface: the surface is replaced by one per grid, and each grid's
             // last row gets its column vectors too.

@@ -56,11 +56,12 @@ namespace PanelingTools.Tests
 
             var full = Run("Polar Grid", null, null, new[] { 30.0 }, 3, 4, true);
             Assert.Equal(12, Paths(full, 0).Length);
-            // Angles that do not divide 360: rows at 0, 10, 210 and 220 degrees.
-            full = Run("Polar Grid", null, null, new[] { 10.0, 200.0 }, 3, 4, true);
+            // Angles that do not divide 360: rows at 0, 100, 150, 250 and 300 degrees; the count
+            // stops at the first angle that no longer fits (400).
+            full = Run("Polar Grid", null, null, new[] { 100.0, 50.0 }, 3, 4, true);
             var last = Branches<Point3d>(full, 0).Last()[1];
-            Assert.Equal(4, Paths(full, 0).Length);
-            Near(new Point3d(Math.Cos(220 * Math.PI / 180), Math.Sin(220 * Math.PI / 180), 0), last);
+            Assert.Equal(5, Paths(full, 0).Length);
+            Near(new Point3d(Math.Cos(300 * Math.PI / 180), Math.Sin(300 * Math.PI / 180), 0), last);
         }
 
         [Fact]

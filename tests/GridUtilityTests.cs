@@ -144,11 +144,16 @@ namespace PanelingTools.Tests
         [Fact]
         public void Coordinates3DGivesCellFrames()
         {
-            var c = Run("Coordinates 3D", T(G33), T(Grid(3, 3, 1, 2)));
+            // Columns and rows at 0, 1 and 3: one X, Y and Z per cell, under the cell's path and index.
+            var at = new[] { 0.0, 1, 3 };
+            Tree grid(double z) => T(at.Select(y => at.Select(x => new Point3d(x, y, z)).ToArray()).ToArray());
+            var c = Run("Coordinates 3D", grid(0), grid(2));
             Assert.Equal(4, Branches<Point3d>(c, 0).Sum(b => b.Length));
             Assert.All(Branches<Vector3d>(c, 3).SelectMany(b => b), z => Assert.Equal(new Vector3d(0, 0, 2), z));
-            Assert.All(Branches<Vector3d>(c, 1).SelectMany(b => b), x => Assert.Equal(new Vector3d(1, 0, 0), x));
-            Assert.Equal(new[] { new Vector3d(0, 1, 0), new Vector3d(0, 1, 0) }, Branches<Vector3d>(c, 2).Single());
+            Assert.All(Branches<Vector3d>(c, 1), x => Assert.Equal(new[] { new Vector3d(1, 0, 0), new Vector3d(2, 0, 0) }, x));
+            Assert.Equal(new[] { "{0;0}", "{0;1}" }, Paths(c, 2));
+            Assert.Equal(new[] { new Vector3d(0, 1, 0), new Vector3d(0, 1, 0) }, Branches<Vector3d>(c, 2)[0]);
+            Assert.Equal(new[] { new Vector3d(0, 2, 0), new Vector3d(0, 2, 0) }, Branches<Vector3d>(c, 2)[1]);
         }
     }
 }

@@ -193,7 +193,7 @@ namespace PTComponentLibrary
 
                 // Column vectors go from row j-1 to row j at the same index and are stored under
                 // the earlier row's path.
-                for (int j = 1; j < nRow; j++)
+                for (int j = 1; j < grid.Count; j++)
                 {
                     GH_Path path1 = new GH_Path(i);
                     path1 = path1.AppendElement(j-1);
@@ -203,8 +203,8 @@ namespace PTComponentLibrary
                     var grid1 = grid[j - 1];
                     var grid2 = grid[j];
 
-                    // Starts at index 1, so the first point of each row gets no column vector.
-                    for (int k = 1; k < grid1.Length; k++)
+                    // One vector per origin point: with AddEnds off the last point is skipped.
+                    for (int k = 0; k < grid1.Length - (calcEnds ? 0 : 1); k++)
                     {
                         var point1 = grid1[k];
                         GH_Vector ghVector = null;

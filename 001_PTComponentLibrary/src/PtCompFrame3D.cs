@@ -136,17 +136,16 @@ namespace PTComponentLibrary
                     }
                 }
 
-                // Starts at row 1, so row 0 gets no column vector, and vectors are stored under
-                // the later row's path.
-                for (int j = 1; j < nRow; j++)
+                // One vector per cell, from row j-1 to row j, stored under the earlier row's path.
+                for (int j = 1; j <= nRow; j++)
                 {
                     GH_Path path = new GH_Path(i);
-                    path = path.AppendElement(j);
+                    path = path.AppendElement(j - 1);
                     columnIndex = 0;
                     var grid1row1 = grid1[j - 1];
                     var grid1row2 = grid1[j];
 
-                    for (int k = 1; k < grid1row1.Length; k++)
+                    for (int k = 0; k < grid1row1.Length - 1; k++)
                     {
                         var point1 = grid1row1[k];
                         GH_Vector vector = null;

@@ -776,6 +776,8 @@ namespace PTComponentLibrary
                             remainAngle += v_angle[i];
                             j++;
                         }
+                        else
+                            break;
                     }
                     v_num += j;
                 }
