@@ -274,6 +274,18 @@ namespace PanelingTools.Tests
             Assert.True(proj.PointAtStart.Z > 4);
 
             Assert.Empty(Utility.CalculateProjectedEdges(s.ToBrep(), new[] { new Line(new Point3d(1, 6, 10), new Point3d(5, 7, 10)) }, -Vector3d.ZAxis));
+
+            // Lines leaving the surface x = 6u, y = 4v, z = 4v(1-v) end on its edge, also when it is
+            // narrower than a sixteenth of the line.
+            var arch = NurbsSurface.CreateFromPoints(from i in Enumerable.Range(0, 3) from j in Enumerable.Range(0, 3)
+                                                     select new Point3d(3 * i, 2 * j, j == 1 ? 2 : 0), 3, 3, 2, 2).ToBrep();
+            var off = Utility.CalculateProjectedEdges(arch, new[] { new Line(new Point3d(3, 2, 10), new Point3d(8, 2.5, 10)) }, -Vector3d.ZAxis);
+            Near(new Point3d(6, 2.3, 0.9775), off.Single().PointAtEnd, 1e-3);
+            foreach (double x in new[] { 23.0, 1000 })
+            {
+                var across = Utility.CalculateProjectedEdges(arch, new[] { new Line(new Point3d(-9, 2, 10), new Point3d(x, 2, 10)) }, -Vector3d.ZAxis);
+                StartsAndEnds(across.Single(), new Point3d(0, 2, 1), new Point3d(6, 2, 1));
+            }
         }
     }
 }

@@ -54,18 +54,15 @@ bool Take(bool found, const RhBrepPoint& c, EdgeSample& s)
   return true;
 }
 
-// Appends the samples after a up to b, halving [a, b] while its chord is off the mapped midpoint.
+// Appends the samples after a up to b, halving [a, b] while its chord is off the mapped midpoint
+// or map fails at one end or the midpoint (so a run ends where map stops succeeding).
 void Refine(const EdgeMap& map, const EdgeSample& a, const EdgeSample& b, double tol, int depth,
             std::vector<EdgeSample>& out)
 {
-  if (depth < 14)
+  if (depth < 14 && (a.ok || b.ok))
   {
     const EdgeSample m = Sample(map, 0.5 * (a.t + b.t));
-    if (!m.ok)
-    {
-      out.push_back(m);
-    }
-    else if (((a.p + b.p) * 0.5).DistanceTo(m.p) > 0.5 * tol)
+    if (a.ok != b.ok || !m.ok || ((a.p + b.p) * 0.5).DistanceTo(m.p) > 0.5 * tol)
     {
       Refine(map, a, m, tol, depth + 1, out);
       Refine(map, m, b, tol, depth + 1, out);
@@ -225,9 +222,8 @@ void SampleRuns(const EdgeMap& map, int pieces, double tol, std::vector<std::vec
   std::vector<EdgeSample> all(1, Sample(map, 0.0));
   for (int i = 1; i <= pieces; i++)
   {
-    const EdgeSample prev = all.back(), s = Sample(map, (double)i / pieces);
-    if (prev.ok && s.ok) Refine(map, prev, s, tol, 0, all);
-    else all.push_back(s);
+    const EdgeSample prev = all.back();
+    Refine(map, prev, Sample(map, (double)i / pieces), tol, 0, all);
   }
   runs.clear();
   std::vector<EdgeSample> cur;
@@ -327,9 +323,23 @@ RH_C_FUNCTION bool PTC_CalcEdges(const ON_Brep* brep, int line_count, const ON_L
       continue;
     }
     if (!line.from.IsValid() || !line.to.IsValid() || line.Length() <= ON_ZERO_TOLERANCE) continue;
+    // A hit lies in the brep's box and projects along dir onto the line at its own t, so only the
+    // box's span of t is sampled: a brep narrower than a step of the whole line is still met.
+    const ON_3dVector d = line.to - line.from, w = d - dir * ((d * dir) / (dir * dir));
+    const ON_BoundingBox box = brep->BoundingBox();
+    double t0 = w.IsTiny() ? 0.0 : 1.0, t1 = 1.0 - t0;
+    for (int k = 0; k < 8 && !w.IsTiny(); k++)
+    {
+      const ON_3dPoint c(k & 1 ? box.m_max.x : box.m_min.x, k & 2 ? box.m_max.y : box.m_min.y, k & 4 ? box.m_max.z : box.m_min.z);
+      t0 = std::min(t0, ((c - line.from) * w) / (w * w));
+      t1 = std::max(t1, ((c - line.from) * w) / (w * w));
+    }
+    t0 = std::max(t0, 0.0);
+    t1 = std::min(t1, 1.0);
+    if (t0 >= t1) continue;
     EdgeMap map = [&](double t, EdgeSample& s) {
       RhBrepPoint c;
-      return Take(RhBrepLineHit(brep, line.PointAt(t), dir, tol, &c), c, s);
+      return Take(RhBrepLineHit(brep, line.PointAt(t0 + (t1 - t0) * t), dir, tol, &c), c, s);
     };
     std::vector<std::vector<EdgeSample>> runs;
     SampleRuns(map, 16, tol, runs);

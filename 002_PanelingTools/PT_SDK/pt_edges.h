@@ -41,7 +41,8 @@ typedef std::function<bool(double, EdgeSample&)> EdgeMap;
 
 // Samples map(t) over t in [0,1], starting from `pieces` equal pieces and halving each piece until
 // its chord is within tol of the mapped midpoint. Samples where map fails split the result into
-// separate runs (each of at least 2 samples). Points in line with their neighbours are dropped.
+// separate runs (each of at least 2 samples), each ending where map stops succeeding (found by
+// halving). Points in line with their neighbours are dropped.
 void SampleRuns(const EdgeMap& map, int pieces, double tol, std::vector<std::vector<EdgeSample>>& runs);
 
 // A degree-1 curve through the samples' points.
