@@ -173,10 +173,13 @@ namespace PanelingTools.Tests
             // Saddle cell z = (x-1)(y-1): corners (0,0,1), (1,0,0), (1,1,0), (0,1,0).
             var saddle = new[] { new[] { new Point3d(0, 0, 1), new Point3d(1, 0, 0) }, new[] { new Point3d(0, 1, 0), new Point3d(1, 1, 0) } };
             var baseBrep = NurbsSurface.CreateFromCorners(saddle[0][0], saddle[0][1], saddle[1][1], saddle[1][0]).ToBrep();
-            double Dev(int m) => Branches<double>(Run("Generate Flat Faces", T(saddle), m, baseBrep), 1)[0].Single();
-            Assert.Equal(0.262855, Dev(0), 1e-5);          // least-squares plane
-            Assert.Equal(1.0, Dev(1), 1e-9);               // plane z = 0 through corners 2, 3, 4
-            Assert.Equal(Math.Sqrt(0.5), Dev(2), 1e-9);    // plane through corners 3, 4, 1
+            double Dev(int m, Brep b) => Branches<double>(Run("Generate Flat Faces", T(saddle), m, b), 1)[0].Single();
+            Assert.Equal(0.262855, Dev(0, null), 1e-5);       // least-squares plane, corners from it
+            Assert.Equal(0.213165, Dev(0, baseBrep), 1e-5);   // the same face, from the base
+            // Plane z = 0 through corners 2, 3, 4: (0,0,0) is farthest from the base z = (x-1)(y-1),
+            // nearest at x = y = t with t = (1-t)^3.
+            Assert.Equal(0.646984, Dev(1, baseBrep), 1e-5);
+            Assert.Equal(0.439850, Dev(2, baseBrep), 1e-5);   // plane through corners 3, 4, 1
             var face = Branches<Brep>(Run("Generate Flat Faces", T(saddle), 1, baseBrep), 0)[0].Single().Faces[0];
             Near(new Point3d(0, 0, 0), face.PointAt(face.Domain(0).T0, face.Domain(1).T0));
             Assert.All(Samples(face), p => Assert.Equal(0, p.Z, 1e-9));

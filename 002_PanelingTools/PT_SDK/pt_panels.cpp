@@ -245,15 +245,14 @@ RH_C_FUNCTION bool PTC_PanelGrid_Faces(const PointGrid* grid, int panel_shape, c
 // A flat face per cell: method 0 fits the least-squares plane through the 4 corners; method
 // m = 1..4 takes the plane through the three corners other than corner m (corners numbered 1..4
 // as c0..c3 above). The face is the bilinear face through the corners projected onto the plane;
-// its deviation (same index in dev_arr) is the largest distance of a corner from the plane. The
-// plane comes from the corners alone, so the base brep is not needed (it may be null).
+// its deviation (same index in dev_arr) is its largest distance from the round base brep (at its
+// corners and centre), or without a base (null) the largest distance of a corner from the plane.
 // Cells whose plane is undefined (corners in line) are skipped in both lists. False for a bad
 // method or no strip.
 RH_C_FUNCTION bool PTC_PanelGrid_FlatFaces(const ON_Brep* brep, const PointGrid* grid,
                                            ON_SimpleArray<ON_Brep*>* flat_faces, int method,
                                            ON_SimpleArray<double>* dev_arr)
 {
-  (void)brep;
   if (!HasStrip(grid) || !flat_faces || !dev_arr || method < 0 || method > 4) return false;
   for (int r = 0; r + 1 < grid->Count(); r++)
     for (int k = 0; k < CellCountInStrip(*grid, r); k++)
@@ -282,6 +281,15 @@ RH_C_FUNCTION bool PTC_PanelGrid_FlatFaces(const ON_Brep* brep, const PointGrid*
         const double h = (c[i] - o) * n;
         dev = std::max(dev, std::fabs(h));
         q[i] = c[i] - n * h;
+      }
+      if (brep && brep->IsValid())
+      {
+        dev = 0;
+        for (const ON_3dPoint& p : {q[0], q[1], q[2], q[3], CellCentre(q)})
+        {
+          RhBrepPoint b;
+          if (RhBrepClosestPoint(brep, p, &b)) dev = std::max(dev, b.point.DistanceTo(p));
+        }
       }
       flat_faces->Append(BrepOf(CornerFace(q)));
       dev_arr->Append(dev);
