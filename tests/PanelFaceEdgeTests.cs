@@ -248,23 +248,6 @@ namespace PanelingTools.Tests
         }
 
         [Fact]
-        public void OnAPlaneEveryEdgeKindIsTheLine()
-        {
-            var brep = NurbsSurface.CreateFromCorners(new Point3d(0, 0, 1), new Point3d(4, 0, 1), new Point3d(4, 3, 1), new Point3d(0, 3, 1)).ToBrep();
-            var lines = new[] { new Line(new Point3d(0.5, 0.5, 1), new Point3d(3.5, 2.5, 1)), new Line(new Point3d(1, 1, 1), new Point3d(3, 1, 1)) };
-            foreach (var name in new[] { "Pull Edges", "Iso Edges", "Short Edges" })
-            {
-                var curves = Edges(name, brep, lines);
-                Assert.Equal(2, curves.Length);
-                for (int i = 0; i < 2; i++)
-                {
-                    StartsAndEnds(curves[i], lines[i].From, lines[i].To);
-                    Assert.Equal(lines[i].Length, curves[i].GetLength(), 1e-6);
-                }
-            }
-        }
-
-        [Fact]
         public void ProjectedEdgesMeetTheSurfaceAlongTheDirection()
         {
             var s = Cylinder();

@@ -169,6 +169,16 @@ inline bool RotationXform(double angle, const ON_3dVector& dir, const ON_3dPoint
   return true;
 }
 
+// A new brep holding the faces (it owns them); null, the faces deleted, when one of them is null.
+inline ON_Brep* BrepOf(const std::vector<ON_NurbsSurface*>& faces)
+{
+  ON_Brep* b = new ON_Brep();
+  b->m_F = faces;
+  if (std::find(faces.begin(), faces.end(), nullptr) == faces.end()) return b;
+  delete b;
+  return nullptr;
+}
+
 const double kPi = 3.14159265358979323846;
 
 inline double DegreesToRadians(double d) { return d * kPi / 180.0; }

@@ -68,18 +68,10 @@ ON_Geometry* MorphGeometry(const ON_Geometry* g, const PointMap& map, double tol
       return MorphSurface(*static_cast<const ON_NurbsSurface*>(g), map, tol);
     case ON_GEOMETRY_BREP:
     {
-      ON_Brep* b = new ON_Brep();
+      std::vector<ON_NurbsSurface*> faces;
       for (const ON_NurbsSurface* f : static_cast<const ON_Brep*>(g)->m_F)
-      {
-        ON_NurbsSurface* m = f ? MorphSurface(*f, map, tol) : nullptr;
-        if (!m)
-        {
-          delete b;
-          return nullptr;
-        }
-        b->m_F.push_back(m);
-      }
-      return b;
+        faces.push_back(f ? MorphSurface(*f, map, tol) : nullptr);
+      return BrepOf(faces);
     }
     case ON_GEOMETRY_MESH:
     {

@@ -4,6 +4,7 @@
 // skipped, row-major order. Panel shapes: 0 straight, 1 pull, 2 iso, 3 shortest path (the edge
 // kinds of pt_edges.h).
 #include "pt_edges.h"
+#include "rhino_fitting.h"
 
 #include <cmath>
 
@@ -11,31 +12,11 @@ using namespace pt;
 
 namespace
 {
-ON_Brep* BrepOf(ON_NurbsSurface* s)
-{
-  if (!s) return nullptr;
-  ON_Brep* b = new ON_Brep();
-  b->m_F.push_back(s);
-  return b;
-}
-
-// Degree-1 surface through a (nu+1) x (nv+1) net, P[i * (nv+1) + j], i along u; domain [0,1]^2.
-ON_NurbsSurface* DegreeOneSurface(const std::vector<ON_3dPoint>& P, int nu, int nv)
-{
-  ON_NurbsSurface* s = new ON_NurbsSurface();
-  s->m_order[0] = s->m_order[1] = 2;
-  s->m_cv_count[0] = nu + 1;
-  s->m_cv_count[1] = nv + 1;
-  s->m_cv = P;
-  for (int i = 0; i <= nu; i++) s->m_knot[0].push_back((double)i / nu);
-  for (int j = 0; j <= nv; j++) s->m_knot[1].push_back((double)j / nv);
-  return s;
-}
-
 // The bilinear face with c0 at (0,0), c1 at (1,0), c2 at (1,1), c3 at (0,1).
 ON_NurbsSurface* CornerFace(const ON_3dPoint c[4])
 {
-  return DegreeOneSurface({c[0], c[3], c[1], c[2]}, 1, 1);
+  const ON_3dPoint net[4] = {c[0], c[3], c[1], c[2]};
+  return RhSurfaceFromControlPoints(net, 2, 2, 1, 1);
 }
 
 // A (u,v) polyline parametrized by its normalized length on the surface (chord lengths).
@@ -132,7 +113,7 @@ ON_NurbsSurface* CellPatch(const ON_Brep& brep, const ON_3dPoint c[4], int shape
     if (more_s) ns *= 2;
     if (more_t) nt *= 2;
   }
-  return DegreeOneSurface(P, ns, nt);
+  return RhSurfaceFromControlPoints(P.data(), ns + 1, nt + 1, 1, 1);
 }
 
 // Least-squares plane through the points: their centroid and the direction of least spread
@@ -237,7 +218,7 @@ RH_C_FUNCTION bool PTC_PanelGrid_Faces(const PointGrid* grid, int panel_shape, c
       ON_3dPoint c[4];
       if (!GetCell(*grid, r, k, c)) continue;
       ON_NurbsSurface* s = panel_shape == kStraight ? CornerFace(c) : CellPatch(*srf, c, panel_shape, tol);
-      if (s) faces->Append(BrepOf(s));
+      if (s) faces->Append(BrepOf({s}));
     }
   return true;
 }
@@ -291,7 +272,7 @@ RH_C_FUNCTION bool PTC_PanelGrid_FlatFaces(const ON_Brep* brep, const PointGrid*
           if (RhBrepClosestPoint(brep, p, &b)) dev = std::max(dev, b.point.DistanceTo(p));
         }
       }
-      flat_faces->Append(BrepOf(CornerFace(q)));
+      flat_faces->Append(BrepOf({CornerFace(q)}));
       dev_arr->Append(dev);
     }
   return true;
