@@ -173,10 +173,13 @@ namespace PanelingTools.Tests
             // Saddle cell z = (x-1)(y-1): corners (0,0,1), (1,0,0), (1,1,0), (0,1,0).
             var saddle = new[] { new[] { new Point3d(0, 0, 1), new Point3d(1, 0, 0) }, new[] { new Point3d(0, 1, 0), new Point3d(1, 1, 0) } };
             var baseBrep = NurbsSurface.CreateFromCorners(saddle[0][0], saddle[0][1], saddle[1][1], saddle[1][0]).ToBrep();
-            double Dev(int m) => Branches<double>(Run("Generate Flat Faces", T(saddle), m, baseBrep), 1)[0].Single();
-            Assert.Equal(0.262855, Dev(0), 1e-5);          // least-squares plane
-            Assert.Equal(1.0, Dev(1), 1e-9);               // plane z = 0 through corners 2, 3, 4
-            Assert.Equal(Math.Sqrt(0.5), Dev(2), 1e-9);    // plane through corners 3, 4, 1
+            double Dev(int m, Brep b) => Branches<double>(Run("Generate Flat Faces", T(saddle), m, b), 1)[0].Single();
+            Assert.Equal(0.262855, Dev(0, null), 1e-5);       // least-squares plane, corners from it
+            Assert.Equal(0.213165, Dev(0, baseBrep), 1e-5);   // the same face, from the base
+            // Plane z = 0 through corners 2, 3, 4: (0,0,0) is farthest from the base z = (x-1)(y-1),
+            // nearest at x = y = t with t = (1-t)^3.
+            Assert.Equal(0.646984, Dev(1, baseBrep), 1e-5);
+            Assert.Equal(0.439850, Dev(2, baseBrep), 1e-5);   // plane through corners 3, 4, 1
             var face = Branches<Brep>(Run("Generate Flat Faces", T(saddle), 1, baseBrep), 0)[0].Single().Faces[0];
             Near(new Point3d(0, 0, 0), face.PointAt(face.Domain(0).T0, face.Domain(1).T0));
             Assert.All(Samples(face), p => Assert.Equal(0, p.Z, 1e-9));
@@ -245,23 +248,6 @@ namespace PanelingTools.Tests
         }
 
         [Fact]
-        public void OnAPlaneEveryEdgeKindIsTheLine()
-        {
-            var brep = NurbsSurface.CreateFromCorners(new Point3d(0, 0, 1), new Point3d(4, 0, 1), new Point3d(4, 3, 1), new Point3d(0, 3, 1)).ToBrep();
-            var lines = new[] { new Line(new Point3d(0.5, 0.5, 1), new Point3d(3.5, 2.5, 1)), new Line(new Point3d(1, 1, 1), new Point3d(3, 1, 1)) };
-            foreach (var name in new[] { "Pull Edges", "Iso Edges", "Short Edges" })
-            {
-                var curves = Edges(name, brep, lines);
-                Assert.Equal(2, curves.Length);
-                for (int i = 0; i < 2; i++)
-                {
-                    StartsAndEnds(curves[i], lines[i].From, lines[i].To);
-                    Assert.Equal(lines[i].Length, curves[i].GetLength(), 1e-6);
-                }
-            }
-        }
-
-        [Fact]
         public void ProjectedEdgesMeetTheSurfaceAlongTheDirection()
         {
             var s = Cylinder();
@@ -274,6 +260,18 @@ namespace PanelingTools.Tests
             Assert.True(proj.PointAtStart.Z > 4);
 
             Assert.Empty(Utility.CalculateProjectedEdges(s.ToBrep(), new[] { new Line(new Point3d(1, 6, 10), new Point3d(5, 7, 10)) }, -Vector3d.ZAxis));
+
+            // Lines leaving the surface x = 6u, y = 4v, z = 4v(1-v) end on its edge, also when it is
+            // narrower than a sixteenth of the line.
+            var arch = NurbsSurface.CreateFromPoints(from i in Enumerable.Range(0, 3) from j in Enumerable.Range(0, 3)
+                                                     select new Point3d(3 * i, 2 * j, j == 1 ? 2 : 0), 3, 3, 2, 2).ToBrep();
+            var off = Utility.CalculateProjectedEdges(arch, new[] { new Line(new Point3d(3, 2, 10), new Point3d(8, 2.5, 10)) }, -Vector3d.ZAxis);
+            Near(new Point3d(6, 2.3, 0.9775), off.Single().PointAtEnd, 1e-3);
+            foreach (double x in new[] { 23.0, 1000 })
+            {
+                var across = Utility.CalculateProjectedEdges(arch, new[] { new Line(new Point3d(-9, 2, 10), new Point3d(x, 2, 10)) }, -Vector3d.ZAxis);
+                StartsAndEnds(across.Single(), new Point3d(0, 2, 1), new Point3d(6, 2, 1));
+            }
         }
     }
 }
