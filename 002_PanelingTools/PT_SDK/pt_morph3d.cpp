@@ -200,14 +200,10 @@ ON_Geometry* TweenGeometry(const ON_Geometry* a, const ON_Geometry* b, double w)
       {
         const ON_Brep *ba = static_cast<const ON_Brep*>(a), *bb = static_cast<const ON_Brep*>(b);
         if (ba->m_F.size() != bb->m_F.size()) break;
-        ON_Brep* t = new ON_Brep();
-        for (size_t i = 0; i < ba->m_F.size() && t; i++)
-        {
-          ON_NurbsSurface* f = ba->m_F[i] && bb->m_F[i] ? TweenSurface(*ba->m_F[i], *bb->m_F[i], w) : nullptr;
-          if (f) t->m_F.push_back(f);
-          else delete t, t = nullptr;
-        }
-        r = t;
+        std::vector<ON_NurbsSurface*> faces;
+        for (size_t i = 0; i < ba->m_F.size(); i++)
+          faces.push_back(ba->m_F[i] && bb->m_F[i] ? TweenSurface(*ba->m_F[i], *bb->m_F[i], w) : nullptr);
+        r = BrepOf(faces);
         break;
       }
       case ON_GEOMETRY_MESH:
