@@ -1,7 +1,4 @@
 // Part of the stand-in for the node editor: the description a plug-in gives of itself (Grasshopper.Kernel).
-using System;
-using System.Drawing;
-
 namespace Grasshopper.Kernel
 {
     /// <summary>
@@ -12,8 +9,5 @@ namespace Grasshopper.Kernel
     {
         public virtual string Name { get { return GetType().Assembly.GetName().Name; } }
         public virtual string Version { get { return GetType().Assembly.GetName().Version.ToString(); } }
-        public virtual string Description { get { return string.Empty; } }
-        public virtual Bitmap Icon { get { return null; } }
-        public virtual Guid Id { get { return Guid.Empty; } }
     }
 }
