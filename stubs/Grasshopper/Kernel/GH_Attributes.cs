@@ -9,7 +9,6 @@ namespace Grasshopper.Kernel
     /// <summary>How an object looks and behaves on the canvas.</summary>
     public interface IGH_Attributes
     {
-        GH_DocumentObject DocObject { get; }
         bool Selected { get; set; }
         PointF Pivot { get; set; }
         RectangleF Bounds { get; set; }
@@ -18,7 +17,6 @@ namespace Grasshopper.Kernel
         PointF InputGrip { get; }
         PointF OutputGrip { get; }
         void PerformLayout();
-        void RenderToCanvas(GH_Canvas canvas, Graphics graphics, GH_CanvasChannel channel);
         void SetupTooltip(PointF point, GH_TooltipDisplayEventArgs e);
         GH_ObjectResponse RespondToMouseMove(GH_Canvas sender, GH_CanvasMouseEvent e);
         GH_ObjectResponse RespondToMouseDown(GH_Canvas sender, GH_CanvasMouseEvent e);
@@ -34,8 +32,6 @@ namespace Grasshopper.Kernel
         }
 
         public T Owner { get; private set; }
-
-        public GH_DocumentObject DocObject { get { return Owner; } }
 
         public bool Selected { get; set; }
 
@@ -59,26 +55,8 @@ namespace Grasshopper.Kernel
 
         public void PerformLayout() { Layout(); }
 
-        /// <summary>Draws one channel (a capsule with the nickname in the Objects channel unless overridden).</summary>
-        protected virtual void Render(GH_Canvas canvas, Graphics graphics, GH_CanvasChannel channel)
-        {
-            if (channel != GH_CanvasChannel.Objects) return;
-            var active = Owner as GH_ActiveObject;
-            using (var capsule = GH_Capsule.CreateCapsule(Bounds, GH_Palette.Normal))
-            {
-                if (HasInputGrip) capsule.AddInputGrip(InputGrip);
-                if (HasOutputGrip) capsule.AddOutputGrip(OutputGrip);
-                capsule.Render(graphics, Selected, active != null && active.Locked, false);
-            }
-            using (var brush = new SolidBrush(GH_CapsuleRenderEngine.GetImpliedStyle(GH_Palette.Normal, this).Text))
-            using (var format = new StringFormat { Alignment = StringAlignment.Center, LineAlignment = StringAlignment.Center })
-                graphics.DrawString(Owner.NickName ?? string.Empty, GH_FontServer.Standard, brush, Bounds, format);
-        }
-
-        public void RenderToCanvas(GH_Canvas canvas, Graphics graphics, GH_CanvasChannel channel)
-        {
-            Render(canvas, graphics, channel);
-        }
+        /// <summary>Draws one channel (nothing unless overridden).</summary>
+        protected virtual void Render(GH_Canvas canvas, Graphics graphics, GH_CanvasChannel channel) { }
 
         /// <summary>Shows the owner's name and description unless overridden.</summary>
         public virtual void SetupTooltip(PointF point, GH_TooltipDisplayEventArgs e)

@@ -83,9 +83,9 @@ namespace Grasshopper.Kernel
         }
 
         private static IGH_Param Add<TGoo>(GH_Component owner, List<IGH_Param> list, GH_ParamKind kind,
-            string name, string nickname, string description, GH_ParamAccess access) where TGoo : IGH_Goo
+            string name, string nickname, string description) where TGoo : IGH_Goo
         {
-            var param = new GH_DataParam<TGoo>(name, nickname, description, access);
+            var param = new GH_DataParam<TGoo>(name, nickname, description);
             ((IGH_ParamData)param).SetKind(kind, owner);
             param.CreateAttributes();
             list.Add(param);
@@ -99,69 +99,63 @@ namespace Grasshopper.Kernel
 
             internal GH_InputParamManager(GH_Component owner) { m_owner = owner; }
 
-            public int ParamCount { get { return m_owner.Params.Input.Count; } }
-
             public IGH_Param this[int index] { get { return m_owner.Params.Input[index]; } }
 
-            private int Add<TGoo>(string name, string nickname, string description, GH_ParamAccess access, bool hasDefault, object defaultValue)
+            private int Add<TGoo>(string name, string nickname, string description, bool hasDefault, object defaultValue)
                 where TGoo : IGH_Goo
             {
-                var param = GH_Component.Add<TGoo>(m_owner, m_owner.Params.Input, GH_ParamKind.input, name, nickname, description, access);
+                var param = GH_Component.Add<TGoo>(m_owner, m_owner.Params.Input, GH_ParamKind.input, name, nickname, description);
                 if (hasDefault) ((IGH_ParamData)param).AddDefault(defaultValue);
                 return m_owner.Params.Input.Count - 1;
             }
 
             public int AddPointParameter(string name, string nickname, string description, GH_ParamAccess access)
-            { return Add<GH_Point>(name, nickname, description, access, false, null); }
+            { return Add<GH_Point>(name, nickname, description, false, null); }
             public int AddPointParameter(string name, string nickname, string description, GH_ParamAccess access, Point3d default_value)
-            { return Add<GH_Point>(name, nickname, description, access, true, default_value); }
+            { return Add<GH_Point>(name, nickname, description, true, default_value); }
 
-            public int AddVectorParameter(string name, string nickname, string description, GH_ParamAccess access)
-            { return Add<GH_Vector>(name, nickname, description, access, false, null); }
             public int AddVectorParameter(string name, string nickname, string description, GH_ParamAccess access, Vector3d default_value)
-            { return Add<GH_Vector>(name, nickname, description, access, true, default_value); }
+            { return Add<GH_Vector>(name, nickname, description, true, default_value); }
 
-            public int AddPlaneParameter(string name, string nickname, string description, GH_ParamAccess access)
-            { return Add<GH_Plane>(name, nickname, description, access, false, null); }
             public int AddPlaneParameter(string name, string nickname, string description, GH_ParamAccess access, Plane default_value)
-            { return Add<GH_Plane>(name, nickname, description, access, true, default_value); }
+            { return Add<GH_Plane>(name, nickname, description, true, default_value); }
 
             public int AddIntegerParameter(string name, string nickname, string description, GH_ParamAccess access)
-            { return Add<GH_Integer>(name, nickname, description, access, false, null); }
+            { return Add<GH_Integer>(name, nickname, description, false, null); }
             public int AddIntegerParameter(string name, string nickname, string description, GH_ParamAccess access, int default_value)
-            { return Add<GH_Integer>(name, nickname, description, access, true, default_value); }
+            { return Add<GH_Integer>(name, nickname, description, true, default_value); }
 
             public int AddNumberParameter(string name, string nickname, string description, GH_ParamAccess access)
-            { return Add<GH_Number>(name, nickname, description, access, false, null); }
+            { return Add<GH_Number>(name, nickname, description, false, null); }
             public int AddNumberParameter(string name, string nickname, string description, GH_ParamAccess access, double default_value)
-            { return Add<GH_Number>(name, nickname, description, access, true, default_value); }
+            { return Add<GH_Number>(name, nickname, description, true, default_value); }
             public int AddNumberParameter(string name, string nickname, string description, GH_ParamAccess access, IEnumerable<double> default_value)
-            { return Add<GH_Number>(name, nickname, description, access, true, default_value); }
+            { return Add<GH_Number>(name, nickname, description, true, default_value); }
 
             public int AddBooleanParameter(string name, string nickname, string description, GH_ParamAccess access)
-            { return Add<GH_Boolean>(name, nickname, description, access, false, null); }
+            { return Add<GH_Boolean>(name, nickname, description, false, null); }
             public int AddBooleanParameter(string name, string nickname, string description, GH_ParamAccess access, bool default_value)
-            { return Add<GH_Boolean>(name, nickname, description, access, true, default_value); }
+            { return Add<GH_Boolean>(name, nickname, description, true, default_value); }
 
             public int AddTextParameter(string name, string nickname, string description, GH_ParamAccess access)
-            { return Add<GH_String>(name, nickname, description, access, false, null); }
+            { return Add<GH_String>(name, nickname, description, false, null); }
             public int AddTextParameter(string name, string nickname, string description, GH_ParamAccess access, string default_value)
-            { return Add<GH_String>(name, nickname, description, access, true, default_value); }
+            { return Add<GH_String>(name, nickname, description, true, default_value); }
 
             public int AddSurfaceParameter(string name, string nickname, string description, GH_ParamAccess access)
-            { return Add<GH_Surface>(name, nickname, description, access, false, null); }
+            { return Add<GH_Surface>(name, nickname, description, false, null); }
 
             public int AddCurveParameter(string name, string nickname, string description, GH_ParamAccess access)
-            { return Add<GH_Curve>(name, nickname, description, access, false, null); }
+            { return Add<GH_Curve>(name, nickname, description, false, null); }
 
             public int AddBrepParameter(string name, string nickname, string description, GH_ParamAccess access)
-            { return Add<GH_Brep>(name, nickname, description, access, false, null); }
+            { return Add<GH_Brep>(name, nickname, description, false, null); }
 
             public int AddLineParameter(string name, string nickname, string description, GH_ParamAccess access)
-            { return Add<GH_Line>(name, nickname, description, access, false, null); }
+            { return Add<GH_Line>(name, nickname, description, false, null); }
 
             public int AddGeometryParameter(string name, string nickname, string description, GH_ParamAccess access)
-            { return Add<IGH_GeometricGoo>(name, nickname, description, access, false, null); }
+            { return Add<IGH_GeometricGoo>(name, nickname, description, false, null); }
         }
 
         /// <summary>Registers the outputs of a component.</summary>
@@ -171,41 +165,37 @@ namespace Grasshopper.Kernel
 
             internal GH_OutputParamManager(GH_Component owner) { m_owner = owner; }
 
-            public int ParamCount { get { return m_owner.Params.Output.Count; } }
-
-            public IGH_Param this[int index] { get { return m_owner.Params.Output[index]; } }
-
-            private int Add<TGoo>(string name, string nickname, string description, GH_ParamAccess access) where TGoo : IGH_Goo
+            private int Add<TGoo>(string name, string nickname, string description) where TGoo : IGH_Goo
             {
-                GH_Component.Add<TGoo>(m_owner, m_owner.Params.Output, GH_ParamKind.output, name, nickname, description, access);
+                GH_Component.Add<TGoo>(m_owner, m_owner.Params.Output, GH_ParamKind.output, name, nickname, description);
                 return m_owner.Params.Output.Count - 1;
             }
 
             public int Register_PointParam(string name, string nickname, string description)
-            { return Add<GH_Point>(name, nickname, description, GH_ParamAccess.item); }
+            { return Add<GH_Point>(name, nickname, description); }
             public int Register_VectorParam(string name, string nickname, string description)
-            { return Add<GH_Vector>(name, nickname, description, GH_ParamAccess.item); }
+            { return Add<GH_Vector>(name, nickname, description); }
             public int Register_DoubleParam(string name, string nickname, string description)
-            { return Add<GH_Number>(name, nickname, description, GH_ParamAccess.item); }
+            { return Add<GH_Number>(name, nickname, description); }
             public int Register_IntegerParam(string name, string nickname, string description)
-            { return Add<GH_Integer>(name, nickname, description, GH_ParamAccess.item); }
+            { return Add<GH_Integer>(name, nickname, description); }
             public int Register_StringParam(string name, string nickname, string description)
-            { return Add<GH_String>(name, nickname, description, GH_ParamAccess.item); }
+            { return Add<GH_String>(name, nickname, description); }
             public int Register_LineParam(string name, string nickname, string description)
-            { return Add<GH_Line>(name, nickname, description, GH_ParamAccess.item); }
+            { return Add<GH_Line>(name, nickname, description); }
             public int Register_CurveParam(string name, string nickname, string description)
-            { return Add<GH_Curve>(name, nickname, description, GH_ParamAccess.item); }
+            { return Add<GH_Curve>(name, nickname, description); }
             public int Register_SurfaceParam(string name, string nickname, string description)
-            { return Add<GH_Surface>(name, nickname, description, GH_ParamAccess.item); }
+            { return Add<GH_Surface>(name, nickname, description); }
             public int Register_BRepParam(string name, string nickname, string description)
-            { return Add<GH_Brep>(name, nickname, description, GH_ParamAccess.item); }
+            { return Add<GH_Brep>(name, nickname, description); }
             public int Register_MeshParam(string name, string nickname, string description)
-            { return Add<GH_Mesh>(name, nickname, description, GH_ParamAccess.item); }
+            { return Add<GH_Mesh>(name, nickname, description); }
             public int Register_GeometryParam(string name, string nickname, string description)
-            { return Add<IGH_GeometricGoo>(name, nickname, description, GH_ParamAccess.item); }
+            { return Add<IGH_GeometricGoo>(name, nickname, description); }
 
             public int AddCurveParameter(string name, string nickname, string description, GH_ParamAccess access)
-            { return Add<GH_Curve>(name, nickname, description, access); }
+            { return Add<GH_Curve>(name, nickname, description); }
         }
     }
 }

@@ -20,8 +20,6 @@ namespace Grasshopper.Kernel
     /// <summary>Names and menu placement of an object.</summary>
     public class GH_InstanceDescription
     {
-        protected GH_InstanceDescription() { }
-
         public GH_InstanceDescription(string name, string nickname, string description, string category, string subcategory)
         {
             Name = name;
@@ -46,27 +44,18 @@ namespace Grasshopper.Kernel
     {
         protected IGH_Attributes m_attributes;
 
-        protected GH_DocumentObject(GH_InstanceDescription tag) : base(tag)
-        {
-            InstanceGuid = Guid.NewGuid();
-        }
+        protected GH_DocumentObject(GH_InstanceDescription tag) : base(tag) { }
 
         protected GH_DocumentObject(string name, string nickname, string description, string category, string subCategory)
-            : base(name, nickname, description, category, subCategory)
-        {
-            InstanceGuid = Guid.NewGuid();
-        }
+            : base(name, nickname, description, category, subCategory) { }
 
         /// <summary>The id of the object's type; never changes between releases.</summary>
         public abstract Guid ComponentGuid { get; }
 
-        /// <summary>The id of this instance.</summary>
-        public Guid InstanceGuid { get; private set; }
-
         /// <summary>The 24x24 icon; null when the object has none.</summary>
         protected virtual Bitmap Icon { get { return null; } }
 
-        /// <summary>The icon, for the host to read when it registers the object.</summary>
+        /// <summary>The icon, for the host to read.</summary>
         public Bitmap Icon_24x24 { get { return Icon; } }
 
         /// <summary>The canvas attributes; made on first use when the host has not made them.</summary>
@@ -110,7 +99,6 @@ namespace Grasshopper.Kernel
     {
         private readonly List<KeyValuePair<GH_RuntimeMessageLevel, string>> m_messages =
             new List<KeyValuePair<GH_RuntimeMessageLevel, string>>();
-        private bool m_computing;
 
         protected GH_ActiveObject(GH_InstanceDescription tag) : base(tag) { }
 
@@ -149,25 +137,12 @@ namespace Grasshopper.Kernel
 
         /// <summary>
         /// Computes this object once: clears its messages, then runs the object's own work (which
-        /// first computes the objects its inputs are wired to). A cycle of wires is reported as an error.
+        /// first computes the objects its inputs are wired to).
         /// </summary>
         public void ComputeData()
         {
-            if (m_computing)
-            {
-                AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "Wires form a cycle through " + NickName);
-                return;
-            }
-            m_computing = true;
-            try
-            {
-                ClearRuntimeMessages();
-                ComputeDataCore();
-            }
-            finally
-            {
-                m_computing = false;
-            }
+            ClearRuntimeMessages();
+            ComputeDataCore();
         }
 
         /// <summary>The object's own work for ComputeData.</summary>

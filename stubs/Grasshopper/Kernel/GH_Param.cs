@@ -17,7 +17,6 @@ namespace Grasshopper.Kernel
         string Name { get; }
         string NickName { get; }
         string Description { get; }
-        GH_ParamAccess Access { get; set; }
         bool Optional { get; set; }
         /// <summary>The data type items are held as (GH_Point, GH_Number, IGH_GeometricGoo ...).</summary>
         Type Type { get; }
@@ -28,20 +27,12 @@ namespace Grasshopper.Kernel
         /// for an output, what the last compute wrote.</summary>
         IGH_Structure VolatileData { get; }
         int VolatileDataCount { get; }
-        /// <summary>The registered default, used by an input that has neither sources nor given data.</summary>
-        IGH_Structure PersistentData { get; }
-        IList<IGH_Param> Sources { get; }
         /// <summary>Wires another parameter (usually a component's output) into this one.</summary>
         void AddSource(IGH_Param source);
-        void RemoveAllSources();
         /// <summary>Puts one value at an index of a branch; plain values are wrapped into the data type.</summary>
         void AddVolatileData(GH_Path path, int index, object data);
         /// <summary>Appends values to a branch; plain values are wrapped into the data type.</summary>
         void AddVolatileDataList(GH_Path path, IEnumerable data);
-        /// <summary>Appends every branch of a tree, items converted to the data type.</summary>
-        void AddVolatileDataTree(IGH_Structure tree);
-        /// <summary>Forgets the data given and collected.</summary>
-        void ClearData();
         void ComputeData();
     }
 
@@ -66,14 +57,8 @@ namespace Grasshopper.Kernel
         private readonly GH_Structure<T> m_persistent = new GH_Structure<T>();
         private readonly List<IGH_Param> m_sources = new List<IGH_Param>();
 
-        protected GH_Param(GH_InstanceDescription tag) : this(tag, GH_ParamAccess.item) { }
+        protected GH_Param(GH_InstanceDescription tag) : base(tag) { }
 
-        protected GH_Param(GH_InstanceDescription tag, GH_ParamAccess access) : base(tag)
-        {
-            Access = access;
-        }
-
-        public GH_ParamAccess Access { get; set; }
         public bool Optional { get; set; }
         public Type Type { get { return typeof(T); } }
         public GH_ParamKind Kind { get; private set; }
@@ -83,20 +68,10 @@ namespace Grasshopper.Kernel
         IGH_Structure IGH_Param.VolatileData { get { return m_data; } }
         public int VolatileDataCount { get { return m_data.DataCount; } }
 
-        public GH_Structure<T> PersistentData { get { return m_persistent; } }
-        IGH_Structure IGH_Param.PersistentData { get { return m_persistent; } }
-
-        public IList<IGH_Param> Sources { get { return m_sources.AsReadOnly(); } }
-
         public void AddSource(IGH_Param source)
         {
-            if (source == null) throw new ArgumentNullException("source");
-            if (Kind == GH_ParamKind.output) throw new InvalidOperationException("An output cannot have sources.");
-            if (source == this) throw new InvalidOperationException("A parameter cannot be its own source.");
             if (!m_sources.Contains(source)) m_sources.Add(source);
         }
-
-        public void RemoveAllSources() { m_sources.Clear(); }
 
         /// <summary>Wraps a value into T (null stays null); throws when it cannot be converted.</summary>
         private T Wrap(object data)
@@ -129,22 +104,6 @@ namespace Grasshopper.Kernel
             if (data != null)
                 foreach (object o in data) branch.Add(Wrap(o));
             m_data = new GH_Structure<T>(m_given, true);
-        }
-
-        public void AddVolatileDataTree(IGH_Structure tree)
-        {
-            if (tree == null) return;
-            for (int i = 0; i < tree.PathCount; i++)
-            {
-                var path = tree.get_Path(i);
-                AddVolatileDataList(path, tree.get_Branch(path));
-            }
-        }
-
-        public void ClearData()
-        {
-            m_given.Clear();
-            m_data = new GH_Structure<T>();
         }
 
         /// <summary>

@@ -1,7 +1,6 @@
 // Part of the stand-in for the node editor: the host's part of loading a plug-in (Grasshopper.Kernel).
 using System;
 using System.Collections.Generic;
-using System.Drawing;
 using System.Reflection;
 
 namespace Grasshopper.Kernel
@@ -9,19 +8,15 @@ namespace Grasshopper.Kernel
     /// <summary>
     /// A loaded plug-in: its description (read first), then one instance of every public,
     /// non-abstract document object type it holds that has a public parameterless constructor
-    /// (components register their params when made; every object gets its attributes), and the icon
-    /// each one registers. Problems while loading are collected in LoadErrors, not thrown.
+    /// (components register their params when made; every object gets its attributes). Problems
+    /// while loading are collected in LoadErrors, not thrown.
     /// </summary>
     public sealed class GH_Plugin
     {
         private readonly List<GH_DocumentObject> m_objects = new List<GH_DocumentObject>();
-        private readonly Dictionary<Guid, Bitmap> m_icons = new Dictionary<Guid, Bitmap>();
         private readonly List<string> m_errors = new List<string>();
 
-        private GH_Plugin(Assembly assembly)
-        {
-            Assembly = assembly;
-        }
+        private GH_Plugin() { }
 
         /// <summary>Loads the plug-in assembly at a path.</summary>
         public static GH_Plugin Load(string path)
@@ -33,7 +28,7 @@ namespace Grasshopper.Kernel
         public static GH_Plugin FromAssembly(Assembly assembly)
         {
             if (assembly == null) throw new ArgumentNullException("assembly");
-            var plugin = new GH_Plugin(assembly);
+            var plugin = new GH_Plugin();
             Type[] types;
             try
             {
@@ -74,15 +69,6 @@ namespace Grasshopper.Kernel
                     continue;
                 }
                 plugin.m_objects.Add(obj);
-                try
-                {
-                    plugin.m_icons[obj.ComponentGuid] = obj.Icon_24x24;
-                }
-                catch (Exception ex)
-                {
-                    plugin.m_icons[obj.ComponentGuid] = null;
-                    plugin.m_errors.Add(type.FullName + " icon: " + Inner(ex).Message);
-                }
             }
             return plugin;
         }
@@ -107,8 +93,6 @@ namespace Grasshopper.Kernel
             return obj;
         }
 
-        public Assembly Assembly { get; private set; }
-
         /// <summary>The plug-in's description, or null when it has none.</summary>
         public GH_AssemblyInfo Info { get; private set; }
 
@@ -123,18 +107,7 @@ namespace Grasshopper.Kernel
             get { return m_objects.FindAll(o => o is GH_Component).ConvertAll(o => (GH_Component)o).AsReadOnly(); }
         }
 
-        /// <summary>The icon each object registered, by ComponentGuid (null when reading it failed).</summary>
-        public IDictionary<Guid, Bitmap> Icons { get { return m_icons; } }
-
         public IList<string> LoadErrors { get { return m_errors.AsReadOnly(); } }
-
-        /// <summary>A new instance of the object type with this ComponentGuid, or null.</summary>
-        public GH_DocumentObject CreateObject(Guid componentGuid)
-        {
-            foreach (var obj in m_objects)
-                if (obj.ComponentGuid == componentGuid) return Create(obj.GetType());
-            return null;
-        }
 
         /// <summary>A new instance of the object type with this name, nickname or type name, or null.</summary>
         public GH_DocumentObject CreateObject(string name)

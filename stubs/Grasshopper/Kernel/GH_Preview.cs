@@ -22,19 +22,4 @@ namespace Grasshopper.Kernel
         Color WireColour { get; }
         Color WireColour_Selected { get; }
     }
-
-    /// <summary>The host's preview arguments: a display and the wire colours.</summary>
-    public class GH_PreviewArgs : IGH_PreviewArgs
-    {
-        public GH_PreviewArgs(DisplayPipeline display, Color wireColour, Color wireColourSelected)
-        {
-            Display = display;
-            WireColour = wireColour;
-            WireColour_Selected = wireColourSelected;
-        }
-
-        public DisplayPipeline Display { get; private set; }
-        public Color WireColour { get; private set; }
-        public Color WireColour_Selected { get; private set; }
-    }
 }

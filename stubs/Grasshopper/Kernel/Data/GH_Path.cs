@@ -13,9 +13,6 @@ namespace Grasshopper.Kernel.Data
     {
         private readonly int[] m_indices;
 
-        /// <summary>The path {0}.</summary>
-        public GH_Path() : this(0) { }
-
         public GH_Path(int index) { m_indices = new[] { index }; }
 
         public GH_Path(params int[] indices)

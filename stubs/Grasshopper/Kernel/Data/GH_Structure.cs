@@ -21,14 +21,10 @@ namespace Grasshopper.Kernel.Data
         int PathCount { get; }
         int DataCount { get; }
         IList<GH_Path> Paths { get; }
-        /// <summary>A snapshot of the branches, in path order.</summary>
-        IList<IList<IGH_Goo>> Branches { get; }
         GH_Path get_Path(int index);
         /// <summary>The live branch at a path, or null.</summary>
         IList get_Branch(GH_Path path);
-        IGH_Goo get_DataItem(GH_Path path, int index);
         IEnumerable<IGH_Goo> AllData(bool skipNulls);
-        void Clear();
     }
 
     /// <summary>
@@ -128,11 +124,7 @@ namespace Grasshopper.Kernel.Data
             return list;
         }
 
-        public void Append(T data) { Append(data, new GH_Path(0)); }
-
         public void Append(T data, GH_Path path) { EnsurePath(path).Add(data); }
-
-        public void AppendRange(IEnumerable<T> data) { AppendRange(data, new GH_Path(0)); }
 
         public void AppendRange(IEnumerable<T> data, GH_Path path)
         {
@@ -226,24 +218,7 @@ namespace Grasshopper.Kernel.Data
         }
 
         // The tree seen without its item type.
-        IList<IList<IGH_Goo>> IGH_Structure.Branches
-        {
-            get
-            {
-                var result = new List<IList<IGH_Goo>>(m_branches.Count);
-                foreach (var branch in m_branches)
-                {
-                    var list = new List<IGH_Goo>(branch.Count);
-                    foreach (T item in branch) list.Add(item);
-                    result.Add(list.AsReadOnly());
-                }
-                return result.AsReadOnly();
-            }
-        }
-
         IList IGH_Structure.get_Branch(GH_Path path) { return get_Branch(path); }
-
-        IGH_Goo IGH_Structure.get_DataItem(GH_Path path, int index) { return get_DataItem(path, index); }
 
         IEnumerable<IGH_Goo> IGH_Structure.AllData(bool skipNulls)
         {

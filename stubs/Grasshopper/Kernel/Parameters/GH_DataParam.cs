@@ -10,8 +10,8 @@ namespace Grasshopper.Kernel.Parameters
     /// <summary>A component's input or output holding items of type T.</summary>
     public class GH_DataParam<T> : GH_Param<T> where T : IGH_Goo
     {
-        public GH_DataParam(string name, string nickname, string description, GH_ParamAccess access)
-            : base(new GH_InstanceDescription(name, nickname, description, "Params", "Primitive"), access) { }
+        public GH_DataParam(string name, string nickname, string description)
+            : base(new GH_InstanceDescription(name, nickname, description, "Params", "Primitive")) { }
 
         /// <summary>One id per data type, derived from the type's name.</summary>
         public override Guid ComponentGuid

@@ -47,7 +47,7 @@ namespace Grasshopper.Kernel.Types
         public abstract IGH_Goo Duplicate();
         public abstract bool IsValid { get; }
         public abstract string TypeName { get; }
-        public abstract string TypeDescription { get; }
+        public virtual string TypeDescription { get { return TypeName; } }
 
         public virtual bool Write(GH_IWriter writer) { return true; }
         public virtual bool Read(GH_IReader reader) { return true; }

@@ -12,7 +12,6 @@ namespace Grasshopper.Kernel.Types
         public override IGH_Goo Duplicate() { return new GH_Point(Value); }
         public override bool IsValid { get { return Value.IsValid; } }
         public override string TypeName { get { return "Point"; } }
-        public override string TypeDescription { get { return "A 3D point"; } }
         public BoundingBox Boundingbox { get { return new BoundingBox(Value, Value); } }
         public bool CastTo<Q>(out Q target) { target = default(Q); return CastTo(ref target); }
     }
@@ -24,8 +23,6 @@ namespace Grasshopper.Kernel.Types
         public override IGH_Goo Duplicate() { return new GH_Vector(Value); }
         public override bool IsValid { get { return Value.IsValid; } }
         public override string TypeName { get { return "Vector"; } }
-        public override string TypeDescription { get { return "A 3D vector"; } }
-        public bool CastTo<Q>(out Q target) { target = default(Q); return CastTo(ref target); }
     }
 
     public class GH_Plane : GH_Goo<Plane>
@@ -35,8 +32,6 @@ namespace Grasshopper.Kernel.Types
         public override IGH_Goo Duplicate() { return new GH_Plane(Value); }
         public override bool IsValid { get { return Value.IsValid; } }
         public override string TypeName { get { return "Plane"; } }
-        public override string TypeDescription { get { return "A plane"; } }
-        public bool CastTo<Q>(out Q target) { target = default(Q); return CastTo(ref target); }
     }
 
     public class GH_Number : GH_Goo<double>
@@ -46,7 +41,6 @@ namespace Grasshopper.Kernel.Types
         public override IGH_Goo Duplicate() { return new GH_Number(Value); }
         public override bool IsValid { get { return !double.IsNaN(Value) && !double.IsInfinity(Value); } }
         public override string TypeName { get { return "Number"; } }
-        public override string TypeDescription { get { return "A floating point number"; } }
         public bool CastTo<Q>(out Q target) { target = default(Q); return CastTo(ref target); }
         public override string ToString() { return Value.ToString(CultureInfo.InvariantCulture); }
     }
@@ -58,8 +52,6 @@ namespace Grasshopper.Kernel.Types
         public override IGH_Goo Duplicate() { return new GH_Integer(Value); }
         public override bool IsValid { get { return true; } }
         public override string TypeName { get { return "Integer"; } }
-        public override string TypeDescription { get { return "A whole number"; } }
-        public bool CastTo<Q>(out Q target) { target = default(Q); return CastTo(ref target); }
         public override string ToString() { return Value.ToString(CultureInfo.InvariantCulture); }
     }
 
@@ -70,8 +62,6 @@ namespace Grasshopper.Kernel.Types
         public override IGH_Goo Duplicate() { return new GH_Boolean(Value); }
         public override bool IsValid { get { return true; } }
         public override string TypeName { get { return "Boolean"; } }
-        public override string TypeDescription { get { return "A true or false value"; } }
-        public bool CastTo<Q>(out Q target) { target = default(Q); return CastTo(ref target); }
     }
 
     public class GH_String : GH_Goo<string>
@@ -81,8 +71,6 @@ namespace Grasshopper.Kernel.Types
         public override IGH_Goo Duplicate() { return new GH_String(Value); }
         public override bool IsValid { get { return Value != null; } }
         public override string TypeName { get { return "Text"; } }
-        public override string TypeDescription { get { return "A string of characters"; } }
-        public bool CastTo<Q>(out Q target) { target = default(Q); return CastTo(ref target); }
     }
 
     public class GH_Line : GH_Goo<Line>, IGH_GeometricGoo
@@ -92,7 +80,6 @@ namespace Grasshopper.Kernel.Types
         public override IGH_Goo Duplicate() { return new GH_Line(Value); }
         public override bool IsValid { get { return Value.IsValid; } }
         public override string TypeName { get { return "Line"; } }
-        public override string TypeDescription { get { return "A straight line segment"; } }
         public BoundingBox Boundingbox { get { return new BoundingBox(new[] { Value.From, Value.To }); } }
         public bool CastTo<Q>(out Q target) { target = default(Q); return CastTo(ref target); }
     }
@@ -113,7 +100,6 @@ namespace Grasshopper.Kernel.Types
         public GH_Curve(Curve value) : base(value) { }
         public override IGH_Goo Duplicate() { return new GH_Curve(Value); }
         public override string TypeName { get { return "Curve"; } }
-        public override string TypeDescription { get { return "A curve"; } }
         public bool CastTo<Q>(out Q target) { target = default(Q); return CastTo(ref target); }
     }
 
@@ -123,8 +109,6 @@ namespace Grasshopper.Kernel.Types
         public GH_Surface(Surface value) : base(value) { }
         public override IGH_Goo Duplicate() { return new GH_Surface(Value); }
         public override string TypeName { get { return "Surface"; } }
-        public override string TypeDescription { get { return "A surface"; } }
-        public bool CastTo<Q>(out Q target) { target = default(Q); return CastTo(ref target); }
     }
 
     public class GH_Brep : GH_GeometricGoo<Brep>
@@ -133,8 +117,6 @@ namespace Grasshopper.Kernel.Types
         public GH_Brep(Brep value) : base(value) { }
         public override IGH_Goo Duplicate() { return new GH_Brep(Value); }
         public override string TypeName { get { return "Brep"; } }
-        public override string TypeDescription { get { return "A boundary representation (faces)"; } }
-        public bool CastTo<Q>(out Q target) { target = default(Q); return CastTo(ref target); }
     }
 
     public class GH_Mesh : GH_GeometricGoo<Mesh>
@@ -143,7 +125,5 @@ namespace Grasshopper.Kernel.Types
         public GH_Mesh(Mesh value) : base(value) { }
         public override IGH_Goo Duplicate() { return new GH_Mesh(Value); }
         public override string TypeName { get { return "Mesh"; } }
-        public override string TypeDescription { get { return "A polygon mesh"; } }
-        public bool CastTo<Q>(out Q target) { target = default(Q); return CastTo(ref target); }
     }
 }
