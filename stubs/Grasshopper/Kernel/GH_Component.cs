@@ -19,8 +19,6 @@ namespace Grasshopper.Kernel
         /// <summary>The index of the input with this name (or nickname), or -1.</summary>
         public int IndexOfInputParam(string name) { return IndexOf(Input, name); }
 
-        /// <summary>The index of the output with this name (or nickname), or -1.</summary>
-
         private static int IndexOf(List<IGH_Param> list, string name)
         {
             int i = list.FindIndex(p => p.Name == name);

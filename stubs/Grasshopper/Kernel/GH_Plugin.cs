@@ -96,8 +96,6 @@ namespace Grasshopper.Kernel
         /// <summary>The plug-in's description, or null when it has none.</summary>
         public GH_AssemblyInfo Info { get; private set; }
 
-        /// <summary>The document object types found.</summary>
-
         /// <summary>One instance of each object type, made at load.</summary>
         public IList<GH_DocumentObject> Objects { get { return m_objects.AsReadOnly(); } }
 

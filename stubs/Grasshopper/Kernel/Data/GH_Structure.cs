@@ -84,7 +84,6 @@ namespace Grasshopper.Kernel.Data
         /// <summary>The live branch lists, in path order.</summary>
         public IList<List<T>> Branches { get { return new ReadOnlyCollection<List<T>>(m_branches); } }
 
-
         public GH_Path get_Path(int index) { return m_paths[index]; }
 
         private int Find(GH_Path path)
@@ -92,7 +91,6 @@ namespace Grasshopper.Kernel.Data
             if (path == null) throw new ArgumentNullException("path");
             return m_paths.BinarySearch(path);
         }
-
 
         /// <summary>The live branch at a path, or null when the path is not in the tree.</summary>
         public List<T> get_Branch(GH_Path path)
