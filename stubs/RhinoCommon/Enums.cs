@@ -5,7 +5,7 @@ using System;
 namespace Rhino.Commands
 {
     /// <summary>The outcome of a command or of a request for user input.</summary>
-    public enum Result { Success = 0, Cancel = 1, Nothing = 2, Failure = 3 }
+    public enum Result { Success = 0, Cancel = 1, Nothing = 2 }
 }
 
 namespace Rhino.DocObjects
@@ -27,5 +27,5 @@ namespace Rhino.DocObjects
 namespace Rhino.Display
 {
     /// <summary>How a point is drawn in a viewport.</summary>
-    public enum PointStyle { Simple = 0, ControlPoint = 1, ActivePoint = 2, X = 3 }
+    public enum PointStyle { Simple = 0, X = 3 }
 }

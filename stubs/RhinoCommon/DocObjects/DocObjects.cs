@@ -11,7 +11,6 @@ namespace Rhino.DocObjects
     /// <summary>A reference to a document object, by its serial number.</summary>
     public class ObjRef
     {
-        public ObjRef(uint runtimeSerialNumber) { RuntimeSerialNumber = runtimeSerialNumber; }
         public ObjRef(RhinoObject rhinoObject)
         {
             if (rhinoObject == null) throw new ArgumentNullException("rhinoObject");
@@ -107,19 +106,11 @@ namespace Rhino.DocObjects.Tables
     {
         internal ObjectTable() { }
 
-        public int Count { get { return NativeMethods.rhc_Doc_ObjectCount(); } }
-
-        /// <summary>Adds a point object; returns its serial number.</summary>
-        public uint AddPoint(Point3d point) { return AddPoint(point, null); }
-
         /// <summary>Adds a named point object; returns its serial number.</summary>
         public uint AddPoint(Point3d point, string name)
         {
             return NativeMethods.rhc_Doc_AddPoint(ref point, name ?? string.Empty, -1);
         }
-
-        /// <summary>The object with this serial number, or null.</summary>
-        public RhinoObject Find(uint runtimeSerialNumber) { return RhinoObject.Find(runtimeSerialNumber); }
 
         public bool Select(uint runtimeSerialNumber) { return Select(runtimeSerialNumber, true); }
         public bool Select(uint runtimeSerialNumber, bool select) { return NativeMethods.rhc_Doc_Select(runtimeSerialNumber, select); }

@@ -84,22 +84,6 @@ namespace Rhino.Geometry
             return box;
         }
 
-        /// <summary>Transforms the geometry in place.</summary>
-        public bool Transform(Transform xform)
-        {
-            bool rc = NativeMethods.rhc_Geometry_Transform(NonConstPointer(), ref xform);
-            GC.KeepAlive(this);
-            return rc;
-        }
-
-        /// <summary>A deep copy, of the same kind as this object.</summary>
-        public GeometryBase Duplicate()
-        {
-            IntPtr p = NativeMethods.rhc_Geometry_Duplicate(ConstPointer());
-            GC.KeepAlive(this);
-            return Wrap(p);
-        }
-
         /// <summary>
         /// Wraps a native geometry object by its native type and takes ownership of it; a pointer
         /// already owned by another wrapper is duplicated instead. Null for IntPtr.Zero.
@@ -135,11 +119,6 @@ namespace Rhino.Geometry
                 NativeMethods.rhc_Point_Get(ConstPointer(), ref p);
                 GC.KeepAlive(this);
                 return p;
-            }
-            set
-            {
-                NativeMethods.rhc_Point_Set(NonConstPointer(), ref value);
-                GC.KeepAlive(this);
             }
         }
     }

@@ -20,7 +20,6 @@ namespace Rhino.Geometry
     /// <summary>A mesh face: vertex indices A, B, C, D; a triangle has C == D.</summary>
     public struct MeshFace
     {
-        public MeshFace(int a, int b, int c) : this(a, b, c, c) { }
         public MeshFace(int a, int b, int c, int d) { A = a; B = b; C = c; D = d; }
 
         public int A { get; set; }
@@ -71,12 +70,6 @@ namespace Rhino.Geometry.Collections
                 if (!ok) throw new ArgumentOutOfRangeException("index");
                 return p;
             }
-            set
-            {
-                bool ok = NativeMethods.rhc_Mesh_SetVertex(m_mesh.NonConstPointer(), index, ref value);
-                GC.KeepAlive(m_mesh);
-                if (!ok) throw new ArgumentOutOfRangeException("index");
-            }
         }
 
         public Point3d[] ToPoint3dArray()
@@ -102,9 +95,6 @@ namespace Rhino.Geometry.Collections
             }
         }
 
-        /// <summary>Adds a triangle; returns its index, or -1 when an index is out of range.</summary>
-        public int AddFace(int a, int b, int c) { return AddFace(a, b, c, c); }
-
         /// <summary>Adds a quad (a triangle when c == d); returns its index, or -1 when an index is out of range.</summary>
         public int AddFace(int a, int b, int c, int d)
         {
@@ -112,8 +102,6 @@ namespace Rhino.Geometry.Collections
             GC.KeepAlive(m_mesh);
             return i;
         }
-
-        public int AddFace(MeshFace face) { return AddFace(face.A, face.B, face.C, face.D); }
 
         public MeshFace this[int index]
         {

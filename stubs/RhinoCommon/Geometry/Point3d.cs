@@ -12,12 +12,11 @@ namespace Rhino.Geometry
         private double m_x, m_y, m_z;
 
         public Point3d(double x, double y, double z) { m_x = x; m_y = y; m_z = z; }
-        public Point3d(Point3d p) { m_x = p.m_x; m_y = p.m_y; m_z = p.m_z; }
         public Point3d(Vector3d v) { m_x = v.X; m_y = v.Y; m_z = v.Z; }
 
-        public double X { get { return m_x; } set { m_x = value; } }
-        public double Y { get { return m_y; } set { m_y = value; } }
-        public double Z { get { return m_z; } set { m_z = value; } }
+        public double X { get { return m_x; } }
+        public double Y { get { return m_y; } }
+        public double Z { get { return m_z; } }
 
         public static Point3d Origin { get { return new Point3d(0, 0, 0); } }
         public static Point3d Unset { get { return new Point3d(RhinoMath.UnsetValue, RhinoMath.UnsetValue, RhinoMath.UnsetValue); } }
@@ -37,12 +36,7 @@ namespace Rhino.Geometry
         public void Transform(Transform xform) { this = xform * this; }
 
         public static Point3d operator +(Point3d p, Vector3d v) { return new Point3d(p.m_x + v.X, p.m_y + v.Y, p.m_z + v.Z); }
-        public static Point3d operator +(Point3d a, Point3d b) { return new Point3d(a.m_x + b.m_x, a.m_y + b.m_y, a.m_z + b.m_z); }
-        public static Point3d operator -(Point3d p, Vector3d v) { return new Point3d(p.m_x - v.X, p.m_y - v.Y, p.m_z - v.Z); }
         public static Vector3d operator -(Point3d a, Point3d b) { return new Vector3d(a.m_x - b.m_x, a.m_y - b.m_y, a.m_z - b.m_z); }
-        public static Point3d operator *(Point3d p, double t) { return new Point3d(p.m_x * t, p.m_y * t, p.m_z * t); }
-        public static Point3d operator *(double t, Point3d p) { return new Point3d(p.m_x * t, p.m_y * t, p.m_z * t); }
-        public static Point3d operator /(Point3d p, double t) { return new Point3d(p.m_x / t, p.m_y / t, p.m_z / t); }
         public static bool operator ==(Point3d a, Point3d b) { return a.m_x == b.m_x && a.m_y == b.m_y && a.m_z == b.m_z; }
         public static bool operator !=(Point3d a, Point3d b) { return !(a == b); }
 
@@ -63,9 +57,9 @@ namespace Rhino.Geometry
         public Vector3d(double x, double y, double z) { m_x = x; m_y = y; m_z = z; }
         public Vector3d(Point3d p) { m_x = p.X; m_y = p.Y; m_z = p.Z; }
 
-        public double X { get { return m_x; } set { m_x = value; } }
-        public double Y { get { return m_y; } set { m_y = value; } }
-        public double Z { get { return m_z; } set { m_z = value; } }
+        public double X { get { return m_x; } }
+        public double Y { get { return m_y; } }
+        public double Z { get { return m_z; } }
 
         public static Vector3d Zero { get { return new Vector3d(0, 0, 0); } }
         public static Vector3d XAxis { get { return new Vector3d(1, 0, 0); } }
@@ -98,8 +92,6 @@ namespace Rhino.Geometry
             return true;
         }
 
-        public void Transform(Transform xform) { this = xform * this; }
-
         public static Vector3d CrossProduct(Vector3d a, Vector3d b)
         {
             return new Vector3d(a.m_y * b.m_z - a.m_z * b.m_y, a.m_z * b.m_x - a.m_x * b.m_z, a.m_x * b.m_y - a.m_y * b.m_x);
@@ -110,7 +102,6 @@ namespace Rhino.Geometry
         public static Vector3d operator -(Vector3d v) { return new Vector3d(-v.m_x, -v.m_y, -v.m_z); }
         public static Vector3d operator *(Vector3d v, double t) { return new Vector3d(v.m_x * t, v.m_y * t, v.m_z * t); }
         public static Vector3d operator *(double t, Vector3d v) { return new Vector3d(v.m_x * t, v.m_y * t, v.m_z * t); }
-        public static Vector3d operator /(Vector3d v, double t) { return new Vector3d(v.m_x / t, v.m_y / t, v.m_z / t); }
         /// <summary>Dot product.</summary>
         public static double operator *(Vector3d a, Vector3d b) { return a.m_x * b.m_x + a.m_y * b.m_y + a.m_z * b.m_z; }
         public static bool operator ==(Vector3d a, Vector3d b) { return a.m_x == b.m_x && a.m_y == b.m_y && a.m_z == b.m_z; }

@@ -17,7 +17,6 @@ namespace Rhino.Geometry
         public Point3d From { get { return m_from; } set { m_from = value; } }
         public Point3d To { get { return m_to; } set { m_to = value; } }
         public double Length { get { return m_from.DistanceTo(m_to); } }
-        public Vector3d Direction { get { return m_to - m_from; } }
         public bool IsValid { get { return m_from.IsValid && m_to.IsValid; } }
         public Point3d PointAt(double t) { return m_from + (m_to - m_from) * t; }
 
@@ -36,7 +35,6 @@ namespace Rhino.Geometry
         public double Min { get { return m_t0 < m_t1 ? m_t0 : m_t1; } }
         public double Max { get { return m_t0 < m_t1 ? m_t1 : m_t0; } }
         public double Length { get { return m_t1 - m_t0; } }
-        public bool IsValid { get { return RhinoMath.IsValidDouble(m_t0) && RhinoMath.IsValidDouble(m_t1); } }
         public double ParameterAt(double normalizedParameter) { return (1.0 - normalizedParameter) * m_t0 + normalizedParameter * m_t1; }
 
         public override string ToString() { return string.Format(CultureInfo.InvariantCulture, "{0},{1}", m_t0, m_t1); }
@@ -48,11 +46,6 @@ namespace Rhino.Geometry
         private Point3d m_min, m_max;
 
         public BoundingBox(Point3d min, Point3d max) { m_min = min; m_max = max; }
-        public BoundingBox(double minX, double minY, double minZ, double maxX, double maxY, double maxZ)
-        {
-            m_min = new Point3d(minX, minY, minZ);
-            m_max = new Point3d(maxX, maxY, maxZ);
-        }
         public BoundingBox(IEnumerable<Point3d> points)
         {
             this = Empty;
@@ -75,7 +68,6 @@ namespace Rhino.Geometry
                        m_min.X <= m_max.X && m_min.Y <= m_max.Y && m_min.Z <= m_max.Z;
             }
         }
-        public Point3d Center { get { return (m_min + m_max) * 0.5; } }
 
         /// <summary>Grows this box to hold other (mutates it). An invalid other changes nothing.</summary>
         public void Union(BoundingBox other)
@@ -95,20 +87,10 @@ namespace Rhino.Geometry
             m_max = new Point3d(Math.Max(m_max.X, point.X), Math.Max(m_max.Y, point.Y), Math.Max(m_max.Z, point.Z));
         }
 
-        public static BoundingBox Union(BoundingBox a, BoundingBox b) { a.Union(b); return a; }
-
         /// <summary>A corner of the box: each flag true picks the minimum along that axis.</summary>
         public Point3d Corner(bool minX, bool minY, bool minZ)
         {
             return new Point3d(minX ? m_min.X : m_max.X, minY ? m_min.Y : m_max.Y, minZ ? m_min.Z : m_max.Z);
-        }
-
-        public bool Contains(Point3d point)
-        {
-            return IsValid && point.IsValid &&
-                   point.X >= m_min.X && point.X <= m_max.X &&
-                   point.Y >= m_min.Y && point.Y <= m_max.Y &&
-                   point.Z >= m_min.Z && point.Z <= m_max.Z;
         }
 
         public override string ToString() { return m_min + " - " + m_max; }
@@ -136,19 +118,6 @@ namespace Rhino.Geometry
             Vector3d y = Vector3d.CrossProduct(z, x);
             y.Unitize();
             m_xaxis = x; m_yaxis = y; m_zaxis = z;
-        }
-
-        /// <summary>A plane through origin spanned by xDirection and (the part of) yDirection (perpendicular to it).</summary>
-        public Plane(Point3d origin, Vector3d xDirection, Vector3d yDirection)
-        {
-            m_origin = origin;
-            Vector3d x = xDirection;
-            if (!x.Unitize()) { this = Unset; return; }
-            Vector3d y = yDirection - (yDirection * x) * x;
-            if (!y.Unitize()) { this = Unset; return; }
-            m_xaxis = x; m_yaxis = y;
-            m_zaxis = Vector3d.CrossProduct(x, y);
-            m_zaxis.Unitize();
         }
 
         public Point3d Origin { get { return m_origin; } set { m_origin = value; } }
@@ -188,8 +157,6 @@ namespace Rhino.Geometry
             }
         }
 
-        public Point3d PointAt(double u, double v) { return m_origin + u * m_xaxis + v * m_yaxis; }
-
         public override string ToString()
         {
             return "Origin=" + m_origin + " XAxis=" + m_xaxis + " YAxis=" + m_yaxis + " ZAxis=" + m_zaxis;
@@ -199,19 +166,7 @@ namespace Rhino.Geometry
     /// <summary>An ordered list of points; consecutive points form its segments.</summary>
     public class Polyline : List<Point3d>
     {
-        public Polyline() { }
-        public Polyline(int initialCapacity) : base(initialCapacity) { }
         public Polyline(IEnumerable<Point3d> points) : base(points) { }
-
-        public bool IsValid
-        {
-            get
-            {
-                if (Count < 2) return false;
-                foreach (Point3d p in this) if (!p.IsValid) return false;
-                return true;
-            }
-        }
         /// <summary>At least 3 segments' worth of points and the last point equals the first.</summary>
         public bool IsClosed { get { return Count >= 4 && this[0].DistanceTo(this[Count - 1]) <= RhinoMath.ZeroTolerance; } }
         public int SegmentCount { get { return Math.Max(0, Count - 1); } }
@@ -219,15 +174,6 @@ namespace Rhino.Geometry
         {
             if (index < 0 || index >= SegmentCount) throw new ArgumentOutOfRangeException("index");
             return new Line(this[index], this[index + 1]);
-        }
-        public double Length
-        {
-            get
-            {
-                double l = 0;
-                for (int i = 0; i + 1 < Count; i++) l += this[i].DistanceTo(this[i + 1]);
-                return l;
-            }
         }
     }
 }

@@ -47,7 +47,6 @@ namespace Rhino.Runtime.InteropWrappers
     {
         public SimpleArrayPoint3d() : base(NativeMethods.rhc_PointArray_New()) { }
         internal override void DeleteNative(IntPtr ptr) { NativeMethods.rhc_PointArray_Delete(ptr); }
-        public IntPtr ConstPointer() { return Pointer; }
         public IntPtr NonConstPointer() { return Pointer; }
         public int Count { get { return NativeMethods.rhc_PointArray_Count(Pointer); } }
         public Point3d[] ToArray()
@@ -63,7 +62,6 @@ namespace Rhino.Runtime.InteropWrappers
     {
         public SimpleArrayLine() : base(NativeMethods.rhc_LineArray_New()) { }
         internal override void DeleteNative(IntPtr ptr) { NativeMethods.rhc_LineArray_Delete(ptr); }
-        public IntPtr ConstPointer() { return Pointer; }
         public IntPtr NonConstPointer() { return Pointer; }
         public int Count { get { return NativeMethods.rhc_LineArray_Count(Pointer); } }
         public Line[] ToArray()
@@ -79,7 +77,6 @@ namespace Rhino.Runtime.InteropWrappers
     {
         public SimpleArrayDouble() : base(NativeMethods.rhc_DoubleArray_New()) { }
         internal override void DeleteNative(IntPtr ptr) { NativeMethods.rhc_DoubleArray_Delete(ptr); }
-        public IntPtr ConstPointer() { return Pointer; }
         public IntPtr NonConstPointer() { return Pointer; }
         public int Count { get { return NativeMethods.rhc_DoubleArray_Count(Pointer); } }
         public double[] ToArray()
@@ -114,7 +111,6 @@ namespace Rhino.Runtime.InteropWrappers
 
         public IntPtr ConstPointer() { return Pointer; }
         public IntPtr NonConstPointer() { return Pointer; }
-        public int Count { get { return CountNative(Pointer); } }
 
         /// <summary>Wraps every element (null stays null) and leaves the native array empty; objects
         /// native code made become owned by their wrappers, others are copied.</summary>
@@ -226,14 +222,10 @@ namespace Rhino.Runtime.InteropWrappers
     /// <summary>Native ON_wString holding a managed string.</summary>
     public class StringWrapper : NativeArrayHandle
     {
-        public StringWrapper() : base(NativeMethods.rhc_String_New(string.Empty)) { }
         public StringWrapper(string s) : base(NativeMethods.rhc_String_New(s ?? string.Empty)) { }
         internal override void DeleteNative(IntPtr ptr) { NativeMethods.rhc_String_Delete(ptr); }
 
-        public IntPtr ConstPointer { get { return Pointer; } }
         public IntPtr NonConstPointer { get { return Pointer; } }
-
-        public override string ToString() { return NativeMethods.ReadString(Pointer); }
     }
 
     /// <summary>Native ON_ClassArray&lt;RhObjRef&gt; of document object references.</summary>
@@ -252,6 +244,5 @@ namespace Rhino.Runtime.InteropWrappers
         internal override void DeleteNative(IntPtr ptr) { NativeMethods.rhc_ObjRefArray_Delete(ptr); }
         public int Count { get { return NativeMethods.rhc_ObjRefArray_Count(Pointer); } }
         public IntPtr ConstPointer() { return Pointer; }
-        public IntPtr NonConstPointer() { return Pointer; }
     }
 }

@@ -16,13 +16,11 @@ namespace Rhino.Runtime
         [DllImport(Lib, CallingConvention = Cdecl)] internal static extern int rhc_Geometry_Type(IntPtr g);
         [DllImport(Lib, CallingConvention = Cdecl)] [return: MarshalAs(UnmanagedType.U1)] internal static extern bool rhc_Geometry_IsValid(IntPtr g);
         [DllImport(Lib, CallingConvention = Cdecl)] internal static extern void rhc_Geometry_BoundingBox(IntPtr g, ref BoundingBox box);
-        [DllImport(Lib, CallingConvention = Cdecl)] [return: MarshalAs(UnmanagedType.U1)] internal static extern bool rhc_Geometry_Transform(IntPtr g, ref Transform xform);
         [DllImport(Lib, CallingConvention = Cdecl)] internal static extern IntPtr rhc_Geometry_Duplicate(IntPtr g);
 
         // point
         [DllImport(Lib, CallingConvention = Cdecl)] internal static extern IntPtr rhc_Point_New(ref Point3d p);
         [DllImport(Lib, CallingConvention = Cdecl)] internal static extern void rhc_Point_Get(IntPtr g, ref Point3d p);
-        [DllImport(Lib, CallingConvention = Cdecl)] internal static extern void rhc_Point_Set(IntPtr g, ref Point3d p);
 
         // curve
         [DllImport(Lib, CallingConvention = Cdecl)] internal static extern IntPtr rhc_Curve_NewPolyline(int count, Point3d[] points);
@@ -53,7 +51,6 @@ namespace Rhino.Runtime
         [DllImport(Lib, CallingConvention = Cdecl)] internal static extern int rhc_Mesh_AddVertex(IntPtr m, ref Point3d p);
         [DllImport(Lib, CallingConvention = Cdecl)] internal static extern int rhc_Mesh_AddFace(IntPtr m, int a, int b, int c, int d);
         [DllImport(Lib, CallingConvention = Cdecl)] [return: MarshalAs(UnmanagedType.U1)] internal static extern bool rhc_Mesh_GetVertex(IntPtr m, int index, ref Point3d p);
-        [DllImport(Lib, CallingConvention = Cdecl)] [return: MarshalAs(UnmanagedType.U1)] internal static extern bool rhc_Mesh_SetVertex(IntPtr m, int index, ref Point3d p);
         [DllImport(Lib, CallingConvention = Cdecl)] [return: MarshalAs(UnmanagedType.U1)] internal static extern bool rhc_Mesh_GetFace(IntPtr m, int index, [Out] int[] vi);
 
         // value arrays
@@ -108,8 +105,6 @@ namespace Rhino.Runtime
         // document
         [DllImport(Lib, CallingConvention = Cdecl)] internal static extern double rhc_Doc_Tolerance();
         [DllImport(Lib, CallingConvention = Cdecl, CharSet = CharSet.Unicode)] internal static extern uint rhc_Doc_AddPoint(ref Point3d point, [MarshalAs(UnmanagedType.LPWStr)] string name, int group);
-        [DllImport(Lib, CallingConvention = Cdecl)] internal static extern int rhc_Doc_NewGroup();
-        [DllImport(Lib, CallingConvention = Cdecl)] internal static extern int rhc_Doc_ObjectCount();
         [DllImport(Lib, CallingConvention = Cdecl)] internal static extern int rhc_Doc_Serials([Out] uint[] serials, int capacity);
         [DllImport(Lib, CallingConvention = Cdecl)] [return: MarshalAs(UnmanagedType.U1)] internal static extern bool rhc_Doc_ObjectInfo(uint serial, out int type, out int group, [MarshalAs(UnmanagedType.U1)] out bool selected);
         [DllImport(Lib, CallingConvention = Cdecl)] internal static extern IntPtr rhc_Doc_ObjectName(uint serial);
