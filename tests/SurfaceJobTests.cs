@@ -115,7 +115,7 @@ namespace PanelingTools.Tests
         [Fact]
         public void OffsetGridMovesAlongTheBrepNormal()
         {
-            var brep = Brep.CreateFromSurface(Flat(2, 2));
+            var brep = Flat(2, 2).ToBrep();
             var rows = Branches<Point3d>(Run("Offset Grid", T(Grid(3, 3)), brep, 2.0), 0);
             Assert.Equal(Grid(3, 3, 1, 2), rows);
 
@@ -136,7 +136,7 @@ namespace PanelingTools.Tests
             // A disc of radius about 1.5 at (2,2): rim control points on a circle of radius 1.6.
             var pts = Enumerable.Repeat(new Point3d(2, 2, 0), 13).Concat(Enumerable.Range(0, 13).Select(j =>
                 new Point3d(2 + 1.6 * Math.Cos(j * Math.PI / 6), 2 + 1.6 * Math.Sin(j * Math.PI / 6), 0)));
-            var disc = Brep.CreateFromSurface(NurbsSurface.CreateFromPoints(pts, 2, 13, 1, 3));
+            var disc = NurbsSurface.CreateFromPoints(pts, 2, 13, 1, 3).ToBrep();
             var inner = Grid(3, 3).SelectMany(r => r).Select(p => p + new Vector3d(1, 1, 0)).ToArray();
 
             var rows = Branches<Point3d>(Run("Trim Grid", T(Grid(5, 5)), disc, 0), 0);
@@ -147,7 +147,7 @@ namespace PanelingTools.Tests
             Assert.Empty(outer.Intersect(inner));
 
             // Above an open face counts as over it; a mode out of range is reported and trims inside.
-            var square = Brep.CreateFromSurface(NurbsSurface.CreateFromCorners(new Point3d(0.5, 0.5, 0), new Point3d(3.5, 0.5, 0), new Point3d(3.5, 3.5, 0), new Point3d(0.5, 3.5, 0)));
+            var square = NurbsSurface.CreateFromCorners(new Point3d(0.5, 0.5, 0), new Point3d(3.5, 0.5, 0), new Point3d(3.5, 3.5, 0), new Point3d(0.5, 3.5, 0)).ToBrep();
             var c = Run("Trim Grid", T(Grid(5, 5)), square, 3);
             Assert.Contains("Trim method need to bet set to 0, 1 or 2.", Messages(c, GH_RuntimeMessageLevel.Error));
             Assert.Equal(inner, Valid(Branches<Point3d>(c, 0).ToArray()));

@@ -92,12 +92,6 @@ namespace Rhino.Geometry
     {
         internal Brep(IntPtr ptr, bool owner) : base(ptr, owner) { }
 
-        /// <summary>A one-face brep on a copy of the surface; null for null.</summary>
-        public static Brep CreateFromSurface(Surface surface)
-        {
-            return surface == null ? null : surface.ToBrep();
-        }
-
         public BrepFaceList Faces { get { return new BrepFaceList(this); } }
     }
 }
