@@ -172,6 +172,13 @@ namespace PanelingTools.Tests
             var push = Branches<Point3d>(Run("Point Attraction", T(G55), att, -1.0), 0);
             Assert.True(push[2][1].X < 0.95);
             Assert.Equal(G55, Branches<Point3d>(Run("Point Attraction", T(G55), att, 0.0), 0));
+
+            // No surface through a grid with a hole: weights by distance alone, 0 at the hole.
+            var holed = new[] { new[] { new Point3d(0, 0, 0), new Point3d(2, 0, 0), Point3d.Unset }, new[] { new Point3d(4, 0, 0), new Point3d(5, 0, 0), new Point3d(9, 0, 0) } };
+            var flat = Run("Point Attraction", T(holed), new[] { new Point3d(-1, 0, 0), new Point3d(11, 0, 0) }, 1.0);
+            Assert.Equal(new[] { 1, 0.6, 0, 0.2, 0, 0.8 }, Weights(flat).SelectMany(w => w).Select(w => Math.Round(w, 12)));
+            foreach (var bad in new[] { Run("Point Attraction", T(holed), new[] { Point3d.Unset }, 1.0), Run("Point Attraction", T(new[] { new[] { Point3d.Unset } }), att, 1.0) })
+                Assert.Contains("Unable to calculate weights.", Messages(bad, GH_RuntimeMessageLevel.Warning));
         }
 
         [Fact]

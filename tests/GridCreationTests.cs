@@ -85,6 +85,8 @@ namespace PanelingTools.Tests
 
             var one = Run("Planar Extrude", pts.Take(1).ToArray(), null, 3, 1.0);
             Assert.Empty(Paths(one, 0));
+            var flat = Run("Planar Extrude", pts, Vector3d.Zero, 3, 1.0);
+            Assert.Contains("Failed to convert Rhino list array to GH tree.", Messages(flat, GH_RuntimeMessageLevel.Warning));
         }
 
         [Fact]
@@ -99,6 +101,10 @@ namespace PanelingTools.Tests
 
             var full = Run("Polar Extrude", pts, null, null, 99, 90.0, true);
             Assert.Equal(4, Paths(full, 0).Length);
+
+            // No full circle at angle 0, no rotation about a zero axis.
+            foreach (var bad in new[] { Run("Polar Extrude", pts, null, null, 4, 0.0, true), Run("Polar Extrude", pts, null, Vector3d.Zero, 4, 90.0) })
+                Assert.Contains("Failed to convert Rhino list array to GH tree.", Messages(bad, GH_RuntimeMessageLevel.Warning));
         }
 
         [Fact]

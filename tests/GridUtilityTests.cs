@@ -20,12 +20,13 @@ namespace PanelingTools.Tests
             {
                 { new GH_Path(0), new object[] { new Point3d(0, 0, 0), null, new Point3d(2, 0, 0) } },
                 { new GH_Path(1), new object[] { null, null, null } },
-                { new GH_Path(2), new object[] { new Point3d(0, 2, 0), null, new Point3d(2, 2, 0) } },
+                { new GH_Path(2), new object[] { null, null, new Point3d(2, 2, 0), new Point3d(3, 2, 0) } },
             };
             var c = Run("Clean Grid", tree);
             var rows = Branches<Point3d>(c, 0);
             Assert.Equal(new[] { "{0;0;0}", "{0;0;1}" }, Paths(c, 0));
-            Assert.Equal(new[] { new Point3d(0, 2, 0), new Point3d(2, 2, 0) }, rows[1]);
+            // A partly null row or column keeps its hole; a column only one row has is kept.
+            Assert.Equal(new[] { Point3d.Unset, new Point3d(2, 2, 0), new Point3d(3, 2, 0) }, rows[1]);
 
             var empty = Run("Clean Grid", T(new[] { new[] { Point3d.Unset, Point3d.Unset } }));
             Assert.Contains("Failed to change grid direction", Messages(empty, GH_RuntimeMessageLevel.Warning));
@@ -37,6 +38,7 @@ namespace PanelingTools.Tests
             var ragged = new[] { G33[0], Grid(2, 4)[1], G33[2].Take(2).ToArray() };
             var c = Run("Square Grid", T(ragged));
             Assert.All(Branches<object>(c, 0), r => Assert.Equal(4, r.Length));
+            Assert.Equal(new[] { G33[2][0], G33[2][1], Point3d.Unset, Point3d.Unset }, Branches<Point3d>(c, 0)[2]);
             Assert.Equal(new[] { 3 }, Branches<int>(c, 1).Single());
             Assert.Equal(new[] { 4 }, Branches<int>(c, 2).Single());
         }
@@ -67,6 +69,10 @@ namespace PanelingTools.Tests
             Assert.Equal(4, corners.Count);
             Assert.Contains(corners, d => d.Contains(new Point3d(1, 0, 0)) && d.Contains(new Point3d(1, 1, 0))
                 && d.Contains(new Point3d(0.5, 0.5, 0)) && d.Contains(new Point3d(1.5, 0.5, 0)));
+
+            // A cell with a hole has no centre: without any, the conversion fails.
+            var holed = Run("Convert to Diamond", T(new[] { Grid(2, 2)[0], new[] { new Point3d(0, 1, 0), Point3d.Unset } }));
+            Assert.Contains("Failed to convert to diamond grid", Messages(holed, GH_RuntimeMessageLevel.Error));
         }
 
         [Fact]
@@ -79,8 +85,8 @@ namespace PanelingTools.Tests
             rows = Branches<Point3d>(Run("Wrap Grids", T(G33), 1, 1, 1), 0);
             Assert.Equal(new[] { G33[1], G33[2], G33[0], G33[1] }, rows);
 
-            var bad = Run("Wrap Grids", T(G33), 2, 1, 0);
-            Assert.Contains("Failed to convert to diamond grid", Messages(bad, GH_RuntimeMessageLevel.Error));
+            foreach (var bad in new[] { Run("Wrap Grids", T(G33), 2, 1, 0), Run("Wrap Grids", T(G33), 0, -1, 0) })
+                Assert.Contains("Failed to convert to diamond grid", Messages(bad, GH_RuntimeMessageLevel.Error));
         }
 
         [Fact]
