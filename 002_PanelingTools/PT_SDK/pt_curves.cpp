@@ -62,9 +62,10 @@ struct Samples
   }
 };
 
-// Root of |C(x) - P| = d between lo (closer than d) and hi (not closer), by regula falsi with the
-// Illinois modification.
-double ChordRoot(const ON_Curve& c, const ON_3dPoint& P, double d, double lo, double hi)
+}  // namespace
+
+// By regula falsi with the Illinois modification.
+double pt::ChordRoot(const ON_Curve& c, const ON_3dPoint& P, double d, double lo, double hi)
 {
   double flo = c.PointAt(lo).DistanceTo(P) - d, fhi = c.PointAt(hi).DistanceTo(P) - d;
   int side = 0;
@@ -94,6 +95,8 @@ double ChordRoot(const ON_Curve& c, const ON_3dPoint& P, double d, double lo, do
   return hi;
 }
 
+namespace
+{
 // The next division at chord distance d from the point at t0, walking toward the curve end
 // (dir = +1) or start (dir = -1): the first parameter where the distance from C(t0) reaches d.
 // When the rest of the curve stays closer, its end still counts if it is within tol of d.
@@ -124,10 +127,11 @@ bool NextChord(const ON_Curve& c, const Samples& s, double t0, double d, double 
   return false;
 }
 
-// Chord divisions from parameter u toward one end (u itself not included), in walking order.
-bool ChordWalk(const ON_Curve& c, const Samples& s, double u, double d, double tol, int dir,
-               std::vector<double>& out)
+}  // namespace
+
+bool pt::ChordWalk(const ON_Curve& c, double u, double d, double tol, int dir, std::vector<double>& out)
 {
+  const Samples s(c, d);
   double t = u, next = u;
   while (NextChord(c, s, t, d, tol, dir, &next))
   {
@@ -137,7 +141,6 @@ bool ChordWalk(const ON_Curve& c, const Samples& s, double u, double d, double t
   }
   return true;
 }
-}  // namespace
 
 // Points every `distance` of arc length from the curve start, the start included. Without rounding
 // the last point is the last whole step (a shorter rest is left, no end point is added); a step that
@@ -210,9 +213,8 @@ RH_C_FUNCTION bool PTC_DivideCurveByChordDistance_ref(const ON_Curve* curve, dou
   const double tol = tolerance > 0.0 ? tolerance : RhDocTolerance();
   const ON_Interval dom = curve->Domain();
   const double t0 = Clamp(u, dom.m_t[0], dom.m_t[1]);
-  const Samples s(*curve, distance);
   std::vector<double> back, ahead;
-  if (!ChordWalk(*curve, s, t0, distance, tol, -1, back) || !ChordWalk(*curve, s, t0, distance, tol, 1, ahead))
+  if (!ChordWalk(*curve, t0, distance, tol, -1, back) || !ChordWalk(*curve, t0, distance, tol, 1, ahead))
     return false;
   for (int i = (int)back.size() - 1; i >= 0; i--) points->Append(curve->PointAt(back[i]));
   points->Append(curve->PointAt(t0));
@@ -234,9 +236,8 @@ RH_C_FUNCTION bool PTC_DivideCurveByChordLength(const ON_Curve* curve, double di
   if (!(dis > 0.0) || !std::isfinite(dis)) return true;
   const double tol = RhDocTolerance();
   const ON_Interval dom = curve->Domain();
-  const Samples s(*curve, dis);
   std::vector<double> ahead;
-  if (!ChordWalk(*curve, s, dom.m_t[0], dis, tol, 1, ahead)) return true;  // too many: nothing found
+  if (!ChordWalk(*curve, dom.m_t[0], dis, tol, 1, ahead)) return true;  // too many: nothing found
   points->Append(curve->PointAtStart());
   for (double t : ahead) points->Append(curve->PointAt(t));
   const ON_3dPoint end = curve->PointAtEnd();

@@ -173,4 +173,13 @@ const double kPi = 3.14159265358979323846;
 
 inline double DegreesToRadians(double d) { return d * kPi / 180.0; }
 
+// Chord walks on a curve (pt_curves.cpp), shared by the curve and surface divisions.
+// Root of |C(x) - P| = d between lo (closer than d) and hi (not closer).
+double ChordRoot(const ON_Curve& c, const ON_3dPoint& P, double d, double lo, double hi);
+// Chord divisions from parameter u toward the curve end (dir = +1) or start (dir = -1), u itself
+// not included, in walking order: each the first parameter where the distance from the one before
+// reaches d; when the rest of the curve stays closer, its end counts if it is within tol of d.
+// False past a million divisions.
+bool ChordWalk(const ON_Curve& c, double u, double d, double tol, int dir, std::vector<double>& out);
+
 }  // namespace pt

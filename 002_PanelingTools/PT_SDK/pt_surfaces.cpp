@@ -3,6 +3,7 @@
 // Surface grids follow the managed domain division: row i holds the points at the i-th v value,
 // item j the j-th u value, so rows run along u. Parameters run from the domain minimum up.
 #include "pt_grid.h"
+#include "rhino_surface_ops.h"
 
 #include <cmath>
 #include <vector>
@@ -13,134 +14,60 @@ namespace
 {
 const int kMaxPerDir = 100000;  // more points than this along one direction is a failure
 
-// An iso-curve of a surface: dir 0 runs along u at v = c, dir 1 along v at u = c.
-struct Iso
+// Parameters of c at successive arc lengths `step` from the length s0 (from the curve start) toward
+// the end (dir = +1) or the start (dir = -1), s0 itself not included; the end counts when the last
+// step reaches it within tol (the remainder shorter than a step is left undivided).
+bool LengthSteps(const ON_Curve& c, double s0, double step, double tol, int dir, std::vector<double>& out)
 {
-  const ON_NurbsSurface* s;
-  int dir;
-  double c;
-  ON_3dPoint At(double t) const { return dir == 0 ? s->PointAt(t, c) : s->PointAt(c, t); }
-  double Speed(double t) const
+  const double L = c.Length(), room = dir > 0 ? L - s0 : s0;
+  if (!(room > 0)) return true;
+  if (room / step > kMaxPerDir) return false;
+  for (int k = 1; k * step <= room + tol; k++)
   {
-    ON_3dVector d[3];
-    const bool ok = dir == 0 ? s->Evaluate(t, c, d) : s->Evaluate(c, t, d);
-    return ok ? d[1 + dir].Length() : 0.0;
-  }
-  // Arc length between a and b (either order), 5-point Gauss-Legendre.
-  double Piece(double a, double b) const
-  {
-    static const double x[5] = {0.0, -0.5384693101056831, 0.5384693101056831, -0.9061798459386640, 0.9061798459386640};
-    static const double w[5] = {0.5688888888888889, 0.4786286704993665, 0.4786286704993665, 0.2369268850561891, 0.2369268850561891};
-    const double m = 0.5 * (a + b), h = 0.5 * std::fabs(b - a);
-    double sum = 0.0;
-    for (int i = 0; i < 5; i++) sum += w[i] * Speed(m + h * x[i]);
-    return sum * h;
-  }
-};
-
-// Parameters from a to b (either order): the ends and the knots between, each span cut in 16.
-std::vector<double> Samples(const Iso& iso, double a, double b)
-{
-  const double lo = std::min(a, b), hi = std::max(a, b);
-  std::vector<double> br(1, lo);
-  for (double k : iso.s->m_knot[iso.dir])
-    if (k > br.back() && k < hi) br.push_back(k);
-  br.push_back(hi);
-  std::vector<double> r;
-  for (size_t i = 0; i + 1 < br.size(); i++)
-    for (int k = 0; k < 16; k++) r.push_back(br[i] + (br[i + 1] - br[i]) * k / 16.0);
-  r.push_back(hi);
-  if (a > b) std::reverse(r.begin(), r.end());
-  return r;
-}
-
-// Arc length along an iso-curve from a toward b, sampled; ParamAt inverts it.
-struct LengthTable
-{
-  const Iso& iso;
-  std::vector<double> t, cum;
-  LengthTable(const Iso& c, double a, double b) : iso(c), t(Samples(c, a, b)), cum(1, 0.0)
-  {
-    for (size_t i = 0; i + 1 < t.size(); i++) cum.push_back(cum.back() + iso.Piece(t[i], t[i + 1]));
-  }
-  double Total() const { return cum.back(); }
-  double ParamAt(double s) const
-  {
-    if (s <= 0.0) return t.front();
-    if (s >= Total()) return t.back();
-    size_t i = 0;
-    while (i + 2 < t.size() && cum[i + 1] < s) i++;
-    double lo = t[i], hi = t[i + 1];
-    for (int it = 0; it < 60; it++)
-    {
-      const double m = 0.5 * (lo + hi);
-      if (cum[i] + iso.Piece(t[i], m) < s) lo = m; else hi = m;
-    }
-    return 0.5 * (lo + hi);
-  }
-};
-
-// Parameters after t0 toward t1 at successive arc lengths `step` from t0; the end counts when
-// the last step reaches it within tol (the remainder shorter than a step is left undivided).
-bool LengthSteps(const Iso& iso, double t0, double t1, double step, double tol, std::vector<double>& out)
-{
-  out.clear();
-  if (t0 == t1) return true;
-  LengthTable tab(iso, t0, t1);
-  const double L = tab.Total();
-  if (L / step > kMaxPerDir) return false;
-  for (int k = 1; k * step <= L + tol; k++) out.push_back(tab.ParamAt(k * step));
-  return true;
-}
-
-// Parameters after t0 toward t1, each the first point along the curve at straight distance `step`
-// from the one before. The end counts when it is within tol of a step. extend: when the steps stop
-// short of the end, one more step is taken past it on the extrapolated surface.
-bool ChordSteps(const Iso& iso, double t0, double t1, double step, double tol, bool extend, std::vector<double>& out)
-{
-  out.clear();
-  if (t0 == t1) return true;
-  const std::vector<double> ts = Samples(iso, t0, t1);
-  double cur = t0, prev = t0;
-  ON_3dPoint pc = iso.At(cur);
-  for (size_t i = 1; i < ts.size();)
-  {
-    if (iso.At(ts[i]).DistanceTo(pc) < step) { prev = ts[i++]; continue; }
-    double lo = prev, hi = ts[i];
-    for (int it = 0; it < 60; it++)
-    {
-      const double m = 0.5 * (lo + hi);
-      if (iso.At(m).DistanceTo(pc) < step) lo = m; else hi = m;
-    }
-    out.push_back(hi);
-    if ((int)out.size() > kMaxPerDir) return false;
-    cur = prev = hi;
-    pc = iso.At(cur);
-  }
-  const double rest = iso.At(t1).DistanceTo(pc);
-  if (rest > tol && step - rest <= tol) out.push_back(t1);
-  else if (extend && rest > tol)
-  {
-    std::vector<double> more;
-    const double reach = std::fabs(iso.s->Domain(iso.dir).Length());
-    if (!ChordSteps(iso, cur, t1 + (t1 > t0 ? reach : -reach), step, tol, false, more)) return false;
-    if (!more.empty()) out.push_back(more[0]);
+    double t = 0;
+    c.LengthParameter(std::min(std::max(s0 + dir * k * step, 0.0), L), &t);
+    out.push_back(t);
   }
   return true;
 }
 
-// Ascending parameters over the iso-curve's domain: the anchor (clamped into the domain) and the
+// Parameters of c from t0 toward the end (dir = +1) or the start (dir = -1), t0 not included, each
+// the first point along the curve at straight distance `step` from the one before (ChordWalk).
+// extend: when the steps stop short of the end, one more step is taken past it on the curve
+// extrapolated over a domain length.
+bool ChordSteps(const ON_Curve& c, double t0, double step, double tol, int dir, bool extend, std::vector<double>& out)
+{
+  if (!ChordWalk(c, t0, step, tol, dir, out) || (int)out.size() > kMaxPerDir) return false;
+  const ON_Interval d = c.Domain();
+  const double end = d.m_t[dir > 0 ? 1 : 0], last = out.empty() ? t0 : out.back();
+  const ON_3dPoint P = c.PointAt(last);
+  if (!extend || last == end || c.PointAt(end).DistanceTo(P) <= tol) return true;
+  double prev = end;
+  for (int k = 1; k <= 16; k++)
+  {
+    const double x = end + dir * d.Length() * k / 16, dist = c.PointAt(x).DistanceTo(P);
+    if (dist >= step || (k == 16 && dist >= step - tol))
+    {
+      out.push_back(dist >= step ? ChordRoot(c, P, step, prev, x) : x);
+      break;
+    }
+    prev = x;
+  }
+  return true;
+}
+
+// Ascending parameters over the curve's domain: the anchor (clamped into the domain) and the
 // steps from it toward both ends, by arc length or by chord.
-bool AnchoredParams(const Iso& iso, double anchor, double step, bool chord, bool extend, std::vector<double>& out)
+bool AnchoredParams(const ON_Curve& c, double anchor, double step, bool chord, bool extend, std::vector<double>& out)
 {
-  const ON_Interval d = iso.s->Domain(iso.dir);
+  const ON_Interval d = c.Domain();
   const double tol = RhDocTolerance();
   anchor = std::min(std::max(anchor, d.Min()), d.Max());
+  const double s0 = chord ? 0.0 : c.Length(d.m_t[0], anchor);
   std::vector<double> below, above;
-  const bool ok = chord ? ChordSteps(iso, anchor, d.Min(), step, tol, extend, below) &&
-                              ChordSteps(iso, anchor, d.Max(), step, tol, extend, above)
-                        : LengthSteps(iso, anchor, d.Min(), step, tol, below) &&
-                              LengthSteps(iso, anchor, d.Max(), step, tol, above);
+  const bool ok = chord ? ChordSteps(c, anchor, step, tol, -1, extend, below) &&
+                              ChordSteps(c, anchor, step, tol, 1, extend, above)
+                        : LengthSteps(c, s0, step, tol, -1, below) && LengthSteps(c, s0, step, tol, 1, above);
   if (!ok) return false;
   out.assign(below.rbegin(), below.rend());
   out.push_back(anchor);
@@ -166,8 +93,12 @@ bool DomainGrid(const ON_NurbsSurface* s, double udis, double vdis, double u, do
   u = std::min(std::max(u, du.Min()), du.Max());
   v = std::min(std::max(v, dv.Min()), dv.Max());
   std::vector<double> us, vs;
-  if (!AnchoredParams(Iso{s, 0, v}, u, udis, chord, false, us)) return false;
-  if (!AnchoredParams(Iso{s, 1, u}, v, vdis, chord, false, vs)) return false;
+  ON_NurbsCurve* iso[2] = {RhSrf::IsoCurve(*s, 0, v), RhSrf::IsoCurve(*s, 1, u)};
+  const bool ok = iso[0] && iso[1] && AnchoredParams(*iso[0], u, udis, chord, false, us) &&
+                  AnchoredParams(*iso[1], v, vdis, chord, false, vs);
+  delete iso[0];
+  delete iso[1];
+  if (!ok) return false;
   EvaluateGrid(*s, us, vs, grid);
   return true;
 }
@@ -184,20 +115,23 @@ bool DirectionParams(const ON_NurbsSurface& s, int dir, bool by_dis, int num, do
     for (int k = 0; k <= num; k++) out.push_back(d.ParameterAt((double)k / num));
     return true;
   }
-  if (!(dis > 0)) return false;
-  const Iso iso{&s, dir, s.Domain(1 - dir).m_t[0]};
-  if (!round)
+  ON_NurbsCurve* iso = dis > 0 ? RhSrf::IsoCurve(s, dir, s.Domain(1 - dir).m_t[0]) : nullptr;
+  if (!iso) return false;
+  const double L = iso->Length(), q = L / dis;
+  const bool ok = round ? q < kMaxPerDir : LengthSteps(*iso, 0.0, dis, RhDocTolerance(), 1, out);
+  if (!round) out.insert(out.begin(), d.m_t[0]);
+  else if (ok)
   {
-    if (!LengthSteps(iso, d.m_t[0], d.m_t[1], dis, RhDocTolerance(), out)) return false;
-    out.insert(out.begin(), d.m_t[0]);
-    return true;
+    const int n = std::max(1, (int)(round_down ? std::floor(q + 1e-9) : std::ceil(q - 1e-9)));
+    for (int k = 0; k <= n; k++)
+    {
+      double t = 0;
+      iso->LengthParameter(L * k / n, &t);
+      out.push_back(t);
+    }
   }
-  LengthTable tab(iso, d.m_t[0], d.m_t[1]);
-  const double q = tab.Total() / dis;
-  if (!(q < kMaxPerDir)) return false;
-  const int n = std::max(1, (int)(round_down ? std::floor(q + 1e-9) : std::ceil(q - 1e-9)));
-  for (int k = 0; k <= n; k++) out.push_back(tab.ParamAt(tab.Total() * k / n));
-  return true;
+  delete iso;
+  return ok;
 }
 }  // namespace
 
@@ -218,14 +152,16 @@ RH_C_FUNCTION bool PTC_DivideSurfaceByVariableDistances(const ON_NurbsSurface* s
   for (int dir = 0; dir < 2; dir++)
   {
     const ON_Interval d = s->Domain(dir);
-    const Iso iso{s, dir, s->Domain(1 - dir).ParameterAt(0.5)};
-    LengthTable* tab = normalize ? new LengthTable(iso, d.m_t[0], d.m_t[1]) : nullptr;
+    ON_NurbsCurve* iso = normalize ? RhSrf::IsoCurve(*s, dir, s->Domain(1 - dir).ParameterAt(0.5)) : nullptr;
+    const double L = iso ? iso->Length() : 0.0;
     for (int k = 0; k < count[dir]; k++)
     {
       const double f = std::min(1.0, std::max(0.0, in[dir][k]));
-      uv[dir].push_back(tab ? tab->ParamAt(f * tab->Total()) : d.ParameterAt(f));
+      double t = d.ParameterAt(f);
+      if (iso) iso->LengthParameter(f * L, &t);
+      uv[dir].push_back(t);
     }
-    delete tab;
+    delete iso;
   }
   EvaluateGrid(*s, uv[0], uv[1], divide_points);
   return true;
@@ -281,13 +217,19 @@ RH_C_FUNCTION bool PTC_DivideSurfaceByChordLength(const ON_NurbsSurface* s, doub
   const ON_Interval du = s->Domain(0);
   u = std::min(std::max(u, du.Min()), du.Max());
   std::vector<double> vs;
-  if (!AnchoredParams(Iso{s, 1, u}, v, vdis, true, extend, vs)) return false;
+  ON_NurbsCurve* iso = RhSrf::IsoCurve(*s, 1, u);
+  bool ok = iso && AnchoredParams(*iso, v, vdis, true, extend, vs);
+  delete iso;
+  if (!ok) return false;
   std::vector<std::vector<double>> rows(vs.size());
   std::vector<int> lead(vs.size());
   int most = 0;
   for (size_t i = 0; i < vs.size(); i++)
   {
-    if (!AnchoredParams(Iso{s, 0, vs[i]}, u, udis, true, extend, rows[i])) return false;
+    iso = RhSrf::IsoCurve(*s, 0, vs[i]);
+    ok = iso && AnchoredParams(*iso, u, udis, true, extend, rows[i]);
+    delete iso;
+    if (!ok) return false;
     for (double x : rows[i]) lead[i] += x < u;
     most = std::max(most, lead[i]);
   }

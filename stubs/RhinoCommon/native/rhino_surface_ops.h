@@ -15,7 +15,8 @@ bool RhSurfaceInsertKnot(ON_NurbsSurface& surface, int dir, double t);
 namespace RhSrf
 {
 // The iso-curve at parameter c: dir 0 = the curve along u at v = c, dir 1 = along v at u = c.
-// Exact (same degree, knots and weights as the surface in that direction). Null when invalid.
+// Exact (same degree, knots and weights as the surface in that direction); a c outside the domain
+// gives the iso-curve of the extrapolated surface, as evaluation there does. Null when invalid.
 ON_NurbsCurve* IsoCurve(const ON_NurbsSurface& s, int dir, double c);
 
 // The part of the curve from t0 to t1 (reversed when t0 > t1), clamped at both ends; the

@@ -207,8 +207,6 @@ ON_NurbsCurve* IsoCurve(const ON_NurbsSurface& s, int dir, double c)
 {
   if ((dir != 0 && dir != 1) || !s.IsValid()) return nullptr;
   const int other = 1 - dir;
-  const ON_Interval dom = s.Domain(other);
-  c = std::min(std::max(c, dom.m_t[0]), dom.m_t[1]);
   const int order = s.m_order[other];
   const int k = rhc::FindSpan(s.m_cv_count[other], order, s.m_knot[other].data(), c);
   std::vector<double> N(order);
