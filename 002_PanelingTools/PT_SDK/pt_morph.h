@@ -116,11 +116,7 @@ struct CellOnSurface
 // The domain's ends and the distinct knots between them (the borders of the knot spans).
 inline std::vector<double> SpanBreaks(const std::vector<double>& knots, const ON_Interval& d)
 {
-  std::vector<double> b(1, d.m_t[0]);
-  for (double k : knots)
-    if (k > b.back() && k < d.m_t[1]) b.push_back(k);
-  b.push_back(d.m_t[1]);
-  return b;
+  return rhc::SpanBreaks(knots, d.m_t[0], d.m_t[1]);
 }
 
 // Maps knots affinely so that the domain d becomes [0,1].

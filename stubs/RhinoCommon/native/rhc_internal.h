@@ -2,7 +2,7 @@
 // (NURBS basis functions, validity, transforms and sampling, a small 2-parameter minimizer, UTF-16 <->
 // wide string). Not for PT_SDK.
 #pragma once
-#include "rhino_native.h"
+#include "rhino_surface_ops.h"
 #include <functional>
 #include <string>
 #include <utility>
@@ -16,10 +16,6 @@ int FindSpan(int cv_count, int order, const double* knot, double t);
 // Values and derivatives 0..der of the order-many basis functions that are non-zero on span k:
 // out[d * order + j] is the d-th derivative of the basis function of control point k - degree + j.
 void BasisDerivatives(int k, double t, int order, int der, const double* knot, double* out);
-
-// a, the distinct knots inside (a, b) in increasing order, and b: the pieces of [a, b] on which a
-// curve or surface direction with these knots is a single polynomial (or rational).
-std::vector<double> SpanBreaks(const std::vector<double>& knots, double a, double b);
 
 // Clamped uniform knots (no phantom knots) for cv_count control points of the given order,
 // parameters 0 .. cv_count - order + 1.

@@ -1,5 +1,6 @@
 // Part of the stand-in for the CAD host's native geometry SDK: NURBS curve and surface operations
-// beyond rhino_native.h (knot insertion, iso-curves, sub-curves and sub-surfaces, curve joining).
+// beyond rhino_native.h (knot insertion, knot spans, iso-curves, sub-curves and sub-surfaces, curve
+// joining).
 #pragma once
 #include "rhino_native.h"
 
@@ -11,6 +12,13 @@ bool RhCurveInsertKnot(ON_NurbsCurve& curve, double t);
 
 // The same for a surface in direction dir (0 = u, 1 = v).
 bool RhSurfaceInsertKnot(ON_NurbsSurface& surface, int dir, double t);
+
+namespace rhc
+{
+// a, the distinct knots inside (a, b) in increasing order, and b: the pieces of [a, b] on which a
+// curve or surface direction with these knots is a single polynomial (or rational).
+std::vector<double> SpanBreaks(const std::vector<double>& knots, double a, double b);
+}  // namespace rhc
 
 namespace RhSrf
 {
