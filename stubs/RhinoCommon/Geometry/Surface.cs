@@ -67,11 +67,10 @@ namespace Rhino.Geometry
     {
         internal NurbsSurface(IntPtr ptr, bool owner) : base(ptr, owner) { }
 
-        /// <summary>The bilinear patch with corners a (0,0), b (1,0), c (1,1), d (0,1); domain [0,1] x [0,1].</summary>
+        /// <summary>The bilinear patch with corner1 at (0,0), corner2 (1,0), corner3 (1,1), corner4 (0,1); domain [0,1] x [0,1].</summary>
         public static NurbsSurface CreateFromCorners(Point3d corner1, Point3d corner2, Point3d corner3, Point3d corner4)
         {
-            IntPtr p = NativeMethods.rhc_Surface_NewFromCorners(ref corner1, ref corner2, ref corner3, ref corner4);
-            return p == IntPtr.Zero ? null : new NurbsSurface(p, true);
+            return CreateFromPoints(new[] { corner1, corner4, corner2, corner3 }, 2, 2, 1, 1);
         }
 
         /// <summary>

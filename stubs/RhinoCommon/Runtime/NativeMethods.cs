@@ -34,7 +34,6 @@ namespace Rhino.Runtime
         [DllImport(Lib, CallingConvention = Cdecl)] [return: MarshalAs(UnmanagedType.U1)] internal static extern bool rhc_Curve_ClosestPoint(IntPtr c, ref Point3d p, out double t);
 
         // surface
-        [DllImport(Lib, CallingConvention = Cdecl)] internal static extern IntPtr rhc_Surface_NewFromCorners(ref Point3d a, ref Point3d b, ref Point3d c, ref Point3d d);
         [DllImport(Lib, CallingConvention = Cdecl)] internal static extern IntPtr rhc_Surface_NewFromPoints(Point3d[] points, int uCount, int vCount, int uDegree, int vDegree);
         [DllImport(Lib, CallingConvention = Cdecl)] internal static extern void rhc_Surface_Domain(IntPtr s, int direction, ref Interval d);
         [DllImport(Lib, CallingConvention = Cdecl)] internal static extern void rhc_Surface_PointAt(IntPtr s, double u, double v, ref Point3d p);

@@ -79,24 +79,6 @@ RH_C_FUNCTION bool rhc_Curve_ClosestPoint(const ON_NurbsCurve* c, const ON_3dPoi
 
 // ---- surface ------------------------------------------------------------------------------------
 
-// Bilinear patch: a at (0,0), b at (1,0), c at (1,1), d at (0,1).
-RH_C_FUNCTION ON_NurbsSurface* rhc_Surface_NewFromCorners(const ON_3dPoint* a, const ON_3dPoint* b,
-                                                          const ON_3dPoint* c, const ON_3dPoint* d)
-{
-  if (!a || !b || !c || !d) return nullptr;
-  ON_NurbsSurface* s = new ON_NurbsSurface();
-  s->m_order[0] = s->m_order[1] = 2;
-  s->m_cv_count[0] = s->m_cv_count[1] = 2;
-  s->m_cv.resize(4);
-  s->CV(0, 0) = *a;
-  s->CV(1, 0) = *b;
-  s->CV(1, 1) = *c;
-  s->CV(0, 1) = *d;
-  s->m_knot[0] = {0.0, 1.0};
-  s->m_knot[1] = {0.0, 1.0};
-  return s;
-}
-
 // Non-rational surface with the points as control points: point (i,j) at index i * v_count + j,
 // i along u; clamped uniform knots; degrees lowered to count - 1 when there are too few points.
 RH_C_FUNCTION ON_NurbsSurface* rhc_Surface_NewFromPoints(const ON_3dPoint* pts, int u_count, int v_count,
