@@ -1,8 +1,23 @@
-// PT_SDK: grid builders from a row of points (planar and polar extrusion). Output GRID rows are
-// the copies of the input row, so the input points run along each row (item j = input point j).
+// PT_SDK: grid builders from a row of points (planar and polar extrusion), and the array grids
+// (planar, polar), which extrude a row of points along a line. Output GRID rows are the copies of
+// the input row, so the input points run along each row (item j = input point j).
 #include "pt_grid.h"
 
 using namespace pt;
+
+namespace
+{
+// count points from p stepping dis along the unitized dir; false for an invalid point, count < 1
+// or a zero direction.
+bool LineRow(const ON_3dPoint* p, const ON_3dVector* dir, int count, double dis, PointRow& row)
+{
+  if (!p || !dir || !p->IsValid() || count < 1) return false;
+  ON_3dVector d = *dir;
+  if (!d.IsValid() || !d.Unitize()) return false;
+  for (int j = 0; j < count; j++) row.Append(*p + d * (j * dis));
+  return true;
+}
+}  // namespace
 
 // Planar extrude: num rows; row k is the input row moved by k*dis along the unitized dir, so the
 // input row is row 0 and the default 10 rows at distance 1 span 9 units. Unset input points stay
@@ -58,4 +73,28 @@ RH_C_FUNCTION bool PTC_GridByExtrudePolar(int count, const ON_3dPoint* points, c
     for (int j = 0; j < count; j++) row.Append(points[j].IsValid() ? xf * points[j] : UnsetPoint());
   }
   return true;
+}
+
+// Planar array: v_num rows of u_num points, point (i,j) = base + j*u_spacing*unit(u_dir) +
+// i*v_spacing*unit(v_dir), as the managed planar grid: the row along u_dir extruded as above.
+// Fails for a count < 1 or a zero direction.
+RH_C_FUNCTION bool PTC_GridByArray(const ON_3dPoint* base_pt, int u_num, double u_spacing, const ON_3dVector* u_dir,
+                                   int v_num, double v_spacing, const ON_3dVector* v_dir, PointGrid* grid)
+{
+  PointRow row;
+  return LineRow(base_pt, u_dir, u_num, u_spacing, row) &&
+         PTC_GridByExtrudePlanar(u_num, row.Array(), v_dir, v_num, v_spacing, grid);
+}
+
+// Polar array, as the managed polar grid: row 0 is r_num points from g_base_pt stepping r_dis along
+// unit p_dir, extruded as above: row k is row 0 rotated by k*p_angle degrees about the axis through
+// base_pt along axis, k = 0..p_num-1 (full_circle: p_num recomputed). Fails for r_num < 1, a zero
+// p_dir, or where the polar extrude fails.
+RH_C_FUNCTION bool PTC_GridByPolarArray(const ON_3dPoint* base_pt, const ON_3dPoint* g_base_pt, const ON_3dVector* axis,
+                                        const ON_3dVector* p_dir, double r_dis, double p_angle, int r_num, int p_num,
+                                        bool full_circle, PointGrid* grid)
+{
+  PointRow row;
+  return LineRow(g_base_pt, p_dir, r_num, r_dis, row) &&
+         PTC_GridByExtrudePolar(r_num, row.Array(), base_pt, axis, p_num, p_angle, full_circle, grid);
 }

@@ -1,5 +1,5 @@
 // PT_SDK: surface divisions (by parameter lists, by length or chord from a reference, by number or
-// distance, by chord length) and the array grids (planar, polar).
+// distance, by chord length).
 // Surface grids follow the managed domain division: row i holds the points at the i-th v value,
 // item j the j-th u value, so rows run along u. Parameters run from the domain minimum up.
 #include "pt_grid.h"
@@ -239,53 +239,6 @@ RH_C_FUNCTION bool PTC_DivideSurfaceByChordLength(const ON_NurbsSurface* s, doub
     PointRow& row = grid->AppendNew();
     for (int k = lead[i]; k < most; k++) row.Append(UnsetPoint());
     for (double x : rows[i]) row.Append(s->PointAt(x, vs[i]));
-  }
-  return true;
-}
-
-// Planar array: v_num rows of u_num points, point (i,j) = base + j*u_spacing*unit(u_dir) +
-// i*v_spacing*unit(v_dir), as the managed planar grid. Fails for a count < 1 or a zero direction.
-RH_C_FUNCTION bool PTC_GridByArray(const ON_3dPoint* base_pt, int u_num, double u_spacing, const ON_3dVector* u_dir,
-                                   int v_num, double v_spacing, const ON_3dVector* v_dir, PointGrid* grid)
-{
-  if (!base_pt || !u_dir || !v_dir || !grid || !base_pt->IsValid() || u_num < 1 || v_num < 1) return false;
-  ON_3dVector a = *u_dir, b = *v_dir;
-  if (!a.IsValid() || !b.IsValid() || !a.Unitize() || !b.Unitize()) return false;
-  grid->Empty();
-  for (int i = 0; i < v_num; i++)
-  {
-    PointRow& row = grid->AppendNew();
-    for (int j = 0; j < u_num; j++) row.Append(*base_pt + a * (j * u_spacing) + b * (i * v_spacing));
-  }
-  return true;
-}
-
-// Polar array, as the managed polar grid: row 0 is r_num points from g_base_pt stepping r_dis along
-// unit p_dir; row k is row 0 rotated by k*p_angle (degrees, as the polar components) about the
-// axis through base_pt along axis, k = 0..p_num-1. full_circle: p_num is recomputed as one row per
-// step while the rotation stays below 360 degrees (no duplicate of row 0).
-// Fails for r_num < 1, p_num < 1 (without full_circle), zero directions, or angle 0 with full_circle.
-RH_C_FUNCTION bool PTC_GridByPolarArray(const ON_3dPoint* base_pt, const ON_3dPoint* g_base_pt, const ON_3dVector* axis,
-                                        const ON_3dVector* p_dir, double r_dis, double p_angle, int r_num, int p_num,
-                                        bool full_circle, PointGrid* grid)
-{
-  if (!base_pt || !g_base_pt || !axis || !p_dir || !grid || r_num < 1 || !std::isfinite(p_angle)) return false;
-  if (!base_pt->IsValid() || !g_base_pt->IsValid()) return false;
-  ON_3dVector d = *p_dir;
-  ON_Xform xf;
-  if (!d.IsValid() || !d.Unitize() || !RotationXform(0.0, *axis, *base_pt, xf)) return false;
-  if (full_circle)
-  {
-    if (!(std::fabs(p_angle) > 1e-9)) return false;
-    for (p_num = 0; p_num * std::fabs(p_angle) < 360.0 - 1e-9;) p_num++;
-  }
-  if (p_num < 1) return false;
-  grid->Empty();
-  for (int k = 0; k < p_num; k++)
-  {
-    RotationXform(DegreesToRadians(k * p_angle), *axis, *base_pt, xf);
-    PointRow& row = grid->AppendNew();
-    for (int j = 0; j < r_num; j++) row.Append(xf * (*g_base_pt + d * (j * r_dis)));
   }
   return true;
 }
