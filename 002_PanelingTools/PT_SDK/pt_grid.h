@@ -32,8 +32,6 @@ typedef ON_SimpleArray<ON_Mesh*> MeshArray;
 // host library is needed).
 inline ON_3dPoint UnsetPoint() { return ON_3dPoint(ON_UNSET_VALUE, ON_UNSET_VALUE, ON_UNSET_VALUE); }
 
-inline int RowCount(const PointGrid& g) { return g.Count(); }
-
 inline int ColCount(const PointGrid& g, int row)
 {
   return (row >= 0 && row < g.Count()) ? g[row].Count() : 0;
@@ -96,12 +94,6 @@ struct UV
   UV operator+(const UV& o) const { return {u + o.u, v + o.v}; }
   UV operator*(double f) const { return {u * f, v * f}; }
 };
-
-// Copies a grid row by row.
-inline void CopyGrid(const PointGrid& src, PointGrid& dst)
-{
-  dst.m_a = src.m_a;
-}
 
 // Makes a weight grid of the same shape as the point grid, every value set to v.
 inline void ShapeWeights(const PointGrid& g, DoubleGrid& w, double v)

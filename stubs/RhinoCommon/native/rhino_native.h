@@ -79,7 +79,6 @@ inline ON_3dVector ON_CrossProduct(const ON_3dVector& a, const ON_3dVector& b)
 {
   return ON_3dVector(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
 }
-inline double ON_DotProduct(const ON_3dVector& a, const ON_3dVector& b) { return a * b; }
 inline ON_3dPoint ON_3dPoint::operator+(const ON_3dVector& v) const { return ON_3dPoint(x + v.x, y + v.y, z + v.z); }
 inline ON_3dPoint ON_3dPoint::operator-(const ON_3dVector& v) const { return ON_3dPoint(x - v.x, y - v.y, z - v.z); }
 inline ON_3dVector ON_3dPoint::operator-(const ON_3dPoint& p) const { return ON_3dVector(x - p.x, y - p.y, z - p.z); }
@@ -166,13 +165,11 @@ class ON_SimpleArray
 public:
   std::vector<T> m_a;
   ON_SimpleArray() {}
-  explicit ON_SimpleArray(int capacity) { m_a.reserve(capacity > 0 ? capacity : 0); }
   int Count() const { return (int)m_a.size(); }
   void Append(const T& x) { m_a.push_back(x); }
   void Append(int count, const T* p) { if (count > 0 && p) m_a.insert(m_a.end(), p, p + count); }
   T& AppendNew() { m_a.push_back(T()); return m_a.back(); }
   void Empty() { m_a.clear(); }
-  void Destroy() { m_a.clear(); m_a.shrink_to_fit(); }
   void Reverse() { std::vector<T>(m_a.rbegin(), m_a.rend()).swap(m_a); }
   T* Array() { return m_a.empty() ? nullptr : m_a.data(); }
   const T* Array() const { return m_a.empty() ? nullptr : m_a.data(); }
@@ -186,7 +183,6 @@ class ON_ClassArray : public ON_SimpleArray<T>
 {
 public:
   ON_ClassArray() {}
-  explicit ON_ClassArray(int capacity) : ON_SimpleArray<T>(capacity) {}
 };
 
 typedef ON_SimpleArray<ON_3dPoint> ON_3dPointArray;
