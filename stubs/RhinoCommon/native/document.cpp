@@ -73,15 +73,6 @@ RH_C_FUNCTION unsigned int rhc_Doc_AddPoint(const ON_3dPoint* point, const char1
   return RhDocAddObject(new ON_Point(*point), ON_wString(rhc::FromUtf16(name)), group);
 }
 
-RH_C_FUNCTION int rhc_Doc_NewGroup() { return RhDocNewGroup(); }
-
-RH_C_FUNCTION int rhc_Doc_ObjectCount()
-{
-  Table& t = TheTable();
-  std::lock_guard<std::recursive_mutex> g(t.lock);
-  return (int)t.objects.size();
-}
-
 // Copies up to `capacity` serial numbers, in order of addition; returns how many objects there are.
 RH_C_FUNCTION int rhc_Doc_Serials(unsigned int* serials, int capacity)
 {

@@ -1,6 +1,6 @@
 // Part of the stand-in for the CAD host's native SDK: exports the managed geometry classes
 // (GeometryBase, Point, Curve, PolylineCurve, Surface, NurbsSurface, Brep, Mesh) call.
-// Points, vectors, boxes and transforms cross by pointer; bools are one byte.
+// Points, vectors and boxes cross by pointer; bools are one byte.
 #include "rhc_internal.h"
 
 // ---- any geometry -------------------------------------------------------------------------------
@@ -17,11 +17,6 @@ RH_C_FUNCTION void rhc_Geometry_BoundingBox(const ON_Geometry* g, ON_BoundingBox
   *box = g ? g->BoundingBox() : ON_BoundingBox();
 }
 
-RH_C_FUNCTION bool rhc_Geometry_Transform(ON_Geometry* g, const ON_Xform* xf)
-{
-  return g && xf && g->Transform(*xf);
-}
-
 RH_C_FUNCTION ON_Geometry* rhc_Geometry_Duplicate(const ON_Geometry* g) { return g ? g->DuplicateGeometry() : nullptr; }
 
 // ---- point --------------------------------------------------------------------------------------
@@ -31,11 +26,6 @@ RH_C_FUNCTION ON_Point* rhc_Point_New(const ON_3dPoint* p) { return new ON_Point
 RH_C_FUNCTION void rhc_Point_Get(const ON_Point* g, ON_3dPoint* p)
 {
   if (p) *p = g ? g->point : ON_3dPoint::UnsetPoint;
-}
-
-RH_C_FUNCTION void rhc_Point_Set(ON_Point* g, const ON_3dPoint* p)
-{
-  if (g && p) g->point = *p;
 }
 
 // ---- curve --------------------------------------------------------------------------------------
@@ -164,13 +154,6 @@ RH_C_FUNCTION bool rhc_Mesh_GetVertex(const ON_Mesh* m, int i, ON_3dPoint* p)
 {
   if (!m || !p || i < 0 || i >= m->VertexCount()) return false;
   *p = m->m_V[i];
-  return true;
-}
-
-RH_C_FUNCTION bool rhc_Mesh_SetVertex(ON_Mesh* m, int i, const ON_3dPoint* p)
-{
-  if (!m || !p || i < 0 || i >= m->VertexCount()) return false;
-  m->m_V[i] = *p;
   return true;
 }
 
