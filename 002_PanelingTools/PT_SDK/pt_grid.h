@@ -32,8 +32,6 @@ typedef ON_SimpleArray<ON_Mesh*> MeshArray;
 // host library is needed).
 inline ON_3dPoint UnsetPoint() { return ON_3dPoint(ON_UNSET_VALUE, ON_UNSET_VALUE, ON_UNSET_VALUE); }
 
-inline int RowCount(const PointGrid& g) { return g.Count(); }
-
 inline int ColCount(const PointGrid& g, int row)
 {
   return (row >= 0 && row < g.Count()) ? g[row].Count() : 0;
@@ -96,12 +94,6 @@ struct UV
   UV operator+(const UV& o) const { return {u + o.u, v + o.v}; }
   UV operator*(double f) const { return {u * f, v * f}; }
 };
-
-// Copies a grid row by row.
-inline void CopyGrid(const PointGrid& src, PointGrid& dst)
-{
-  dst.m_a = src.m_a;
-}
 
 // Makes a weight grid of the same shape as the point grid, every value set to v.
 inline void ShapeWeights(const PointGrid& g, DoubleGrid& w, double v)
@@ -182,5 +174,14 @@ inline ON_Brep* BrepOf(const std::vector<ON_NurbsSurface*>& faces)
 const double kPi = 3.14159265358979323846;
 
 inline double DegreesToRadians(double d) { return d * kPi / 180.0; }
+
+// Chord walks on a curve (pt_curves.cpp), shared by the curve and surface divisions.
+// Root of |C(x) - P| = d between lo (closer than d) and hi (not closer).
+double ChordRoot(const ON_Curve& c, const ON_3dPoint& P, double d, double lo, double hi);
+// Chord divisions from parameter u toward the curve end (dir = +1) or start (dir = -1), u itself
+// not included, in walking order: each the first parameter where the distance from the one before
+// reaches d; when the rest of the curve stays closer, its end counts if it is within tol of d.
+// False past a million divisions.
+bool ChordWalk(const ON_Curve& c, double u, double d, double tol, int dir, std::vector<double>& out);
 
 }  // namespace pt

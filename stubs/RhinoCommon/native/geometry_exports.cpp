@@ -1,6 +1,6 @@
 // Part of the stand-in for the CAD host's native SDK: exports the managed geometry classes
 // (GeometryBase, Point, Curve, PolylineCurve, Surface, NurbsSurface, Brep, Mesh) call.
-// Points, vectors, boxes and transforms cross by pointer; bools are one byte.
+// Points, vectors and boxes cross by pointer; bools are one byte.
 #include "rhc_internal.h"
 
 // ---- any geometry -------------------------------------------------------------------------------
@@ -17,11 +17,6 @@ RH_C_FUNCTION void rhc_Geometry_BoundingBox(const ON_Geometry* g, ON_BoundingBox
   *box = g ? g->BoundingBox() : ON_BoundingBox();
 }
 
-RH_C_FUNCTION bool rhc_Geometry_Transform(ON_Geometry* g, const ON_Xform* xf)
-{
-  return g && xf && g->Transform(*xf);
-}
-
 RH_C_FUNCTION ON_Geometry* rhc_Geometry_Duplicate(const ON_Geometry* g) { return g ? g->DuplicateGeometry() : nullptr; }
 
 // ---- point --------------------------------------------------------------------------------------
@@ -31,11 +26,6 @@ RH_C_FUNCTION ON_Point* rhc_Point_New(const ON_3dPoint* p) { return new ON_Point
 RH_C_FUNCTION void rhc_Point_Get(const ON_Point* g, ON_3dPoint* p)
 {
   if (p) *p = g ? g->point : ON_3dPoint::UnsetPoint;
-}
-
-RH_C_FUNCTION void rhc_Point_Set(ON_Point* g, const ON_3dPoint* p)
-{
-  if (g && p) g->point = *p;
 }
 
 // ---- curve --------------------------------------------------------------------------------------
@@ -78,24 +68,6 @@ RH_C_FUNCTION bool rhc_Curve_ClosestPoint(const ON_NurbsCurve* c, const ON_3dPoi
 }
 
 // ---- surface ------------------------------------------------------------------------------------
-
-// Bilinear patch: a at (0,0), b at (1,0), c at (1,1), d at (0,1).
-RH_C_FUNCTION ON_NurbsSurface* rhc_Surface_NewFromCorners(const ON_3dPoint* a, const ON_3dPoint* b,
-                                                          const ON_3dPoint* c, const ON_3dPoint* d)
-{
-  if (!a || !b || !c || !d) return nullptr;
-  ON_NurbsSurface* s = new ON_NurbsSurface();
-  s->m_order[0] = s->m_order[1] = 2;
-  s->m_cv_count[0] = s->m_cv_count[1] = 2;
-  s->m_cv.resize(4);
-  s->CV(0, 0) = *a;
-  s->CV(1, 0) = *b;
-  s->CV(1, 1) = *c;
-  s->CV(0, 1) = *d;
-  s->m_knot[0] = {0.0, 1.0};
-  s->m_knot[1] = {0.0, 1.0};
-  return s;
-}
 
 // Non-rational surface with the points as control points: point (i,j) at index i * v_count + j,
 // i along u; clamped uniform knots; degrees lowered to count - 1 when there are too few points.
@@ -182,13 +154,6 @@ RH_C_FUNCTION bool rhc_Mesh_GetVertex(const ON_Mesh* m, int i, ON_3dPoint* p)
 {
   if (!m || !p || i < 0 || i >= m->VertexCount()) return false;
   *p = m->m_V[i];
-  return true;
-}
-
-RH_C_FUNCTION bool rhc_Mesh_SetVertex(ON_Mesh* m, int i, const ON_3dPoint* p)
-{
-  if (!m || !p || i < 0 || i >= m->VertexCount()) return false;
-  m->m_V[i] = *p;
   return true;
 }
 
