@@ -113,12 +113,6 @@ struct CellOnSurface
   }
 };
 
-// The domain's ends and the distinct knots between them (the borders of the knot spans).
-inline std::vector<double> SpanBreaks(const std::vector<double>& knots, const ON_Interval& d)
-{
-  return rhc::SpanBreaks(knots, d.m_t[0], d.m_t[1]);
-}
-
 // Maps knots affinely so that the domain d becomes [0,1].
 inline void NormalizeKnots(std::vector<double>& knots, const ON_Interval& d)
 {

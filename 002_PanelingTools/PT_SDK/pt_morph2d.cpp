@@ -22,7 +22,7 @@ ON_NurbsCurve* MorphCurve(const ON_NurbsCurve& c, const PointMap& map, double to
     ON_NurbsCurve* out = new ON_NurbsCurve(work);
     for (ON_3dPoint& p : out->m_cv) p = map(p);
     if (iter == kMaxRefinements || work.CVCount() > kMaxRefinedCVs) return out;
-    const std::vector<double> breaks = SpanBreaks(work.m_knot, work.Domain());
+    const std::vector<double> breaks = rhc::SpanBreaks(work.m_knot, work.Domain().m_t[0], work.Domain().m_t[1]);
     std::vector<double> split;
     for (size_t i = 0; i + 1 < breaks.size(); i++)
     {

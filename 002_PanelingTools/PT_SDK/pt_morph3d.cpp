@@ -29,7 +29,7 @@ ON_NurbsSurface* MorphSurface(const ON_NurbsSurface& s, const PointMap& map, dou
     std::vector<char> split[2];
     for (int dir = 0; dir < 2; dir++)
     {
-      br[dir] = SpanBreaks(work.m_knot[dir], work.Domain(dir));
+      br[dir] = rhc::SpanBreaks(work.m_knot[dir], work.Domain(dir).m_t[0], work.Domain(dir).m_t[1]);
       split[dir].assign(br[dir].size() - 1, 0);
     }
     // Each patch is tested at 3 x 3 inner points; a patch off by more than tol splits both ways.
