@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
+using GH_IO.Serialization;
 using Grasshopper.GUI;
 using Grasshopper.GUI.Canvas;
 using Grasshopper.Kernel;
@@ -124,6 +125,15 @@ namespace PanelingTools.Tests
             Assert.Equal(new[] { new Point3d(4, 0, 0), Point3d.Unset, new Point3d(6, 0, 0) }, tree[2].Value);
             Assert.Equal(new[] { Point3d.Unset, Point3d.Unset, Point3d.Unset }, tree[3].Value);
             Assert.Equal(new[] { new Point3d(5, 2, 0) }, tree[4].Value);
+
+            // A copy, written by the host and read into a new param, keeps the picked grid.
+            var chunk = new GH_LooseChunk("Select Grids");
+            Assert.True(((GH_DocumentObject)param).Write(chunk));
+            var copy = (IGH_Param)Plugin.CreateObject("Select Grids");
+            Assert.True(((GH_DocumentObject)copy).Read(chunk));
+            copy.ComputeData();
+            Assert.Equal(tree.Select(b => b.Key), Tree(copy).Select(b => b.Key));
+            Assert.Equal(tree.SelectMany(b => b.Value), Tree(copy).SelectMany(b => b.Value));
         }
 
         [Fact]

@@ -134,18 +134,23 @@ namespace PanelingTools.Tests
         }
 
         [Fact]
-        public void PtGridCastsToItsTreeAndDuplicatesByReference()
+        public void PtGridCastsAndDuplicatesToCopiesOfItsTree()
         {
             var tree = new GH_Structure<GH_Point>();
             tree.Append(new GH_Point(new Point3d(1, 2, 3)), new GH_Path(0));
             var grid = new PtGrid(tree);
 
+            // A changed cast or duplicate leaves the grid's own tree as it was.
             GH_Structure<GH_Point> back = null;
             Assert.True(grid.CastTo(ref back));
-            Assert.Same(tree, back);
+            Assert.Equal(new Point3d(1, 2, 3), back.get_DataItem(new GH_Path(0), 0).Value);
+            back.get_Branch(new GH_Path(0)).Clear();
+            Assert.Equal(1, tree.DataCount);
+            var copy = ((PtGrid)grid.Duplicate()).Value;
+            copy.Append(new GH_Point(Point3d.Origin), new GH_Path(0));
+            Assert.Equal(1, tree.DataCount);
             GH_Point point = null;
             Assert.False(grid.CastTo(ref point));
-            Assert.Same(tree, ((PtGrid)grid.Duplicate()).Value);
             Assert.False(grid.CastFrom(tree));
             Assert.False(grid.Write(null));
             Assert.True(new PtGrid().IsValid);

@@ -2,6 +2,7 @@ using System.Collections;
 using System.Linq;
 using Grasshopper.Kernel;
 using Grasshopper.Kernel.Data;
+using Grasshopper.Kernel.Types;
 using Rhino.Geometry;
 using Xunit;
 using static PanelingTools.Tests.Host;
@@ -160,6 +161,22 @@ namespace PanelingTools.Tests
             Assert.Equal(new[] { "{0;0}", "{0;1}" }, Paths(c, 2));
             Assert.Equal(new[] { new Vector3d(0, 1, 0), new Vector3d(0, 1, 0) }, Branches<Vector3d>(c, 2)[0]);
             Assert.Equal(new[] { new Vector3d(0, 2, 0), new Vector3d(0, 2, 0) }, Branches<Vector3d>(c, 2)[1]);
+        }
+
+        [Fact]
+        public void GridFinderMakesOneGridOfRowsPerGroup()
+        {
+            GH_Structure<GH_Point> tree(params GH_Path[] paths)
+            {
+                var t = new GH_Structure<GH_Point>();
+                foreach (var p in paths) t.Append(new GH_Point(Point3d.Origin), p);
+                return t;
+            }
+            // Paths of one index are the rows of one grid; deeper paths group by the index before the last.
+            var flat = new PTComponentLibrary.GridFinder().Find(tree(new GH_Path(0), new GH_Path(1), new GH_Path(2)));
+            Assert.Equal(3, flat.Single().m_grid.Count);
+            var two = new PTComponentLibrary.GridFinder().Find(tree(new GH_Path(0, 0), new GH_Path(0, 1), new GH_Path(1, 0)));
+            Assert.Equal(new[] { 2, 1 }, two.Select(g => g.m_grid.Count));
         }
     }
 }

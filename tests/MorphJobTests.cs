@@ -167,6 +167,12 @@ namespace PanelingTools.Tests
             var objs = Branches<object>(c, 0).Single();
             Assert.Equal(new[] { typeof(Mesh), typeof(Brep), typeof(Mesh), typeof(Brep) }, objs.Select(o => o.GetType()));
             BoxIs(new Point3d(1, 1, 0), new Point3d(2, 2, 0), Bb(objs[3]));
+
+            // Two surfaces for one grid are replaced by the grid's own, so the morph stays smooth.
+            var flat = NurbsSurface.CreateFromCorners(new Point3d(0, 0, 0), new Point3d(2, 0, 0), new Point3d(2, 2, 0), new Point3d(0, 2, 0));
+            var pulled = Run("Morph 3D List", T(G33), T(Grid(3, 3, 1, 1)), Weights(3, 0, 0.2, 1), modules, null, 1, 1, true, new[] { flat, flat });
+            Assert.Empty(Messages(pulled, GH_RuntimeMessageLevel.Error));
+            Assert.Equal(4, Branches<object>(pulled, 0).Single().Length);
         }
 
         [Fact]

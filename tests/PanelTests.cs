@@ -46,6 +46,12 @@ namespace PanelingTools.Tests
             var shifted = Run("Panel Connections", T(Grid(3, 3)), 2, 2);
             Assert.Single(Branches<Curve>(shifted, 1).SelectMany(b => b));
 
+            // Spaces and signs stay within a pair: a step back one column fits from column 1 on.
+            var signed = Branches<Curve>(Run("Panel Connections", T(Grid(3, 3)), 1, 1, "(0,0) (1, -1)(1,0)(0,0)"), 1).SelectMany(b => b).ToList();
+            Assert.Equal(4, signed.Count);
+            Assert.Equal(new Point3d(1, 0, 0), signed[0].PointAtStart);
+            Assert.Equal(new Point3d(0, 1, 0), signed[0].PointAt(1));
+
             // A hole skips every placement that reaches it; a line keeps an empty mesh in its place.
             var holed = Grid(3, 3);
             holed[1][1] = Point3d.Unset;
@@ -58,8 +64,7 @@ namespace PanelingTools.Tests
             Line[] w = null;
             List<Point3d[]> cl = null;
             var g = new List<Point3d[]>(Grid(2, 2));
-            Assert.False(Utility.ManagedPaneling(g, ref w, ref cl, 1, 1, new[] { 0, -1 }, new[] { 0, 0 })
-                || Utility.ManagedPaneling(g, ref w, ref cl, 1, 1, new[] { 0, 1 }, new[] { 0 })
+            Assert.False(Utility.ManagedPaneling(g, ref w, ref cl, 1, 1, new[] { 0, 1 }, new[] { 0 })
                 || Utility.ManagedPaneling(g, ref w, ref cl, 0, 1, new[] { 0 }, new[] { 0 }));
 
             var bad = Run("Panel Connections", T(Grid(3, 3)), 0);

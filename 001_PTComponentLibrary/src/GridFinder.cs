@@ -38,11 +38,12 @@ namespace PTComponentLibrary
             var rowIndex = l - 2;
 
             // Length-one paths have no second-to-last index, so one grid keyed by the first index
-            // is returned without rows.
+            // is returned with every branch as a row.
             if (rowIndex < 0)
             {
                 // _scalar_
                 var g = new Grid<T>(data.Paths[0].Indices[0]);
+                for (var pathIndex = 0; pathIndex < data.PathCount; pathIndex++) g.AddRow(data.Branches[pathIndex]);
                 result.Add(g);
                 return result;
             }

@@ -95,9 +95,9 @@ namespace PTComponentLibrary
 				return;
 			}
 			
-			// Brackets, spaces, colons, semicolons and the sign characters all count as
-			// separators. Only comma-joined pieces survive as candidate triples.
-			char[] delimiters = new char[]{'(',')',' ',':',';','[',']','}','{','-','+'};
+			// Brackets, colons and semicolons count as separators; spaces and signs stay within
+			// a piece. Only comma-joined pieces survive as candidate triples.
+			char[] delimiters = new char[]{'(',')',':',';','[',']','}','{'};
 			string[] delimPattern = Pattern.Split(delimiters);
 			List<int> val_i = new List<int>();
 			List<int> val_j = new List<int>();

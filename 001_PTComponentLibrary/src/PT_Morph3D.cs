@@ -192,6 +192,7 @@ namespace PTComponentLibrary
                 //check surfaces against grid
                 if (!gotSurfaces || srfs1.Count != ptLst1.Count)
                 {
+                    srfs1.Clear();
                     for (int i = 0; i < ptLst1.Count; i++)
                     {
                         List<Point3d[]> ptLst = ptLst1[i];
@@ -209,6 +210,7 @@ namespace PTComponentLibrary
                 }
                 if (!gotGoo || srfs2.Count != ptLst2.Count)
                 {
+                    srfs2.Clear();
                     for (int i = 0; i < ptLst2.Count; i++)
                     {
                         List<Point3d[]> ptLst = ptLst2[i];
@@ -227,8 +229,8 @@ namespace PTComponentLibrary
             }
             if (pull)
             {
-                // This catches the case where supplied surfaces plus rebuilt ones no longer match
-                // one per grid. It falls back to non-smooth morphing and does not abort.
+                // Surfaces that still do not match one per grid fall back to non-smooth morphing,
+                // which does not abort.
                 if (srfs1.Count != ptLst1.Count || srfs2.Count != ptLst2.Count)
                 {
                     AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "Failed to create surfaces from grid.  Morphing will not be smooth.");

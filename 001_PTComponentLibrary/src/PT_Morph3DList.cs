@@ -162,11 +162,11 @@ namespace PTComponentLibrary
             #region if no wrapping surface, create wrapping surface
             if (pull)
             {
-                // If the count does not match the grid branches, surfaces are appended after any
-                // supplied ones rather than replacing them. The later count check then fails and
-                // turns pull off.
+                // If the count does not match the grid branches, the supplied surfaces are replaced
+                // by ones built from the grids.
                 if (createSrf1 || wrappingSrfs1.Count != gridPtsList1.Count)
                 {
+                    wrappingSrfs1.Clear();
                     // SurfaceFromGrid is called with true for every branch; one failure aborts the
                     // whole solve.
                     for (int idx1 = 0; idx1 < gridPtsList1.Count; idx1++)
@@ -188,6 +188,7 @@ namespace PTComponentLibrary
 
                 if (createSrf2 || wrappingSrfs2.Count != gridPtsList2.Count)
                 {
+                    wrappingSrfs2.Clear();
                     for (int idx1 = 0; idx1 < gridPtsList2.Count; idx1++)
                     {
                         List<Point3d[]> gridPts2 = gridPtsList2[idx1];

@@ -33,7 +33,7 @@ namespace PTComponentLibrary
         {
             if (pManager == null) throw new ArgumentNullException("pManager");
             pManager.AddPointParameter("Grid", "Gd", "Grid points", GH_ParamAccess.tree);
-            pManager.AddSurfaceParameter("Surface", "S", "Grid surface", GH_ParamAccess.item);
+            pManager.AddSurfaceParameter("Surface", "S", "Grid surface", GH_ParamAccess.list);
             // Optional, so a grid with no surface still reaches the centre grid extraction with a
             // null surface.
             pManager[1].Optional = true;

@@ -136,9 +136,9 @@ namespace PTComponentLibrary
 			i = 0;
 			foreach (var ptPoint in points)
 			{
-				// The row index minus iMin selects the path, and the column index is used directly
-				// as the item position within that branch.
-				GridTree.Insert(ptPoint, ghPaths[indexRow[i] - iMin], indexColumn[i]);
+				// The row index minus iMin selects the path, and the column index minus jMin is the
+				// item position within that branch.
+				GridTree.Insert(ptPoint, ghPaths[indexRow[i] - iMin], indexColumn[i] - jMin);
 				i++;
 			}
 

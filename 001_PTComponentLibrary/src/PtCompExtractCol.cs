@@ -85,9 +85,9 @@ namespace PTComponentLibrary
                         var items = array2d[j];
                         Point3d ptItem = Point3d.Unset;
                         // The index is wrapped in each row by that row's own length. An empty row
-                        // makes % throw.
+                        // gives no point.
                         int itemNumber = inList[i];
-                        itemNumber %= items.Length;
+                        if (items.Length > 0) itemNumber %= items.Length;
                         if (itemNumber < 0)
                         {
                             itemNumber += items.Length;

@@ -117,11 +117,11 @@ namespace PTComponentLibrary
             {
                 // Row is a branch position in the tree, not a path value, so rows are counted in
                 // branch order.
-                if (Xs[i] < GridGH.PathCount)
+                if (Xs[i] >= 0 && Xs[i] < GridGH.PathCount)
                 {
                     var path = GridGH.get_Path(Xs[i]);
                     var list = GridGH.get_Branch(path);
-                    if (Ys[i] >= list.Count)
+                    if (Ys[i] < 0 || Ys[i] >= list.Count)
                     {
                         AddRuntimeMessage(GH_RuntimeMessageLevel.Warning, "j is out of bound.");
                         // One bad index stops the whole solve with no output, even if earlier

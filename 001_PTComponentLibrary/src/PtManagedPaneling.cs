@@ -85,10 +85,10 @@ namespace PTComponentLibrary
                 return;
             }
 
-            // Brackets, spaces and the other delimiters cut the pattern into tokens. For example,
-            // "(0,0)(0,1)" gives "", "0,0", "", "0,1", "". Because '-' and '+' are also
-            // delimiters, a signed number does not stay within one token.
-            char[] delimiters = new char[] { '(', ')', ' ', ':', ';', '[', ']', '}', '{', '-', '+' };
+            // Brackets and the other delimiters cut the pattern into tokens. For example,
+            // "(0,0)(0,1)" gives "", "0,0", "", "0,1", "". Spaces and signs stay within a token,
+            // so "(0, -1)" is the pair 0 and -1.
+            char[] delimiters = new char[] { '(', ')', ':', ';', '[', ']', '}', '{' };
             string[] mConnectionStrings = pattern.Split(delimiters);
 
             List<int> shift_j_list = new List<int>();

@@ -169,10 +169,9 @@ namespace PTComponentLibrary
                     }
                     else if (startBoundingObjects.Count < startObjects.Count)
                     {
-                        // Reads the box at the bounding-object count minus one, which assumes no
-                        // bounding object was null and so no box was skipped.
-                        BoundingBox boundingBox = startBoundingBoxes[startBoundingObjects.Count - 1];
-                        for (int i = startBoundingObjects.Count; i < startObjects.Count; i++)
+                        // The last box fills the rest; null bounding objects gave no box.
+                        BoundingBox boundingBox = startBoundingBoxes[startBoundingBoxes.Count - 1];
+                        for (int i = startBoundingBoxes.Count; i < startObjects.Count; i++)
                             startBoundingBoxes.Add(boundingBox);
                     }
                 }
@@ -213,8 +212,8 @@ namespace PTComponentLibrary
                     }
                     else if(endBoundingObjects.Count < endObjects.Count)
                     {
-                        BoundingBox boundingBox = endBoundingBoxes[endBoundingObjects.Count - 1];
-                        for (int i = endBoundingObjects.Count; i < endObjects.Count; i++)
+                        BoundingBox boundingBox = endBoundingBoxes[endBoundingBoxes.Count - 1];
+                        for (int i = endBoundingBoxes.Count; i < endObjects.Count; i++)
                             endBoundingBoxes.Add(boundingBox);
                     }
                 }                
@@ -273,10 +272,10 @@ namespace PTComponentLibrary
             if (bPull)
             {
                 // If the surface count does not match the grid count, one surface is built per
-                // grid. The new surfaces are appended after any supplied ones, so an earlier
-                // mismatch still leaves the count wrong, which the check below catches.
+                // grid in place of the supplied ones.
                 if (bMissingSrc1 || srfs1.Count != grids1.Count)
                 {
+                    srfs1.Clear();
                     for (int i = 0; i < grids1.Count; i++)
                     {
                         var grid = grids1[i];
@@ -294,6 +293,7 @@ namespace PTComponentLibrary
                 }
                 if (bMissingSrc2 || srfs2.Count != grids2.Count)
                 {
+                    srfs2.Clear();
                     for (int i = 0; i < grids2.Count; i++)
                     {
                         var grid = grids2[i];

@@ -140,7 +140,7 @@ namespace PTComponentLibrary
                     return GH_ObjectResponse.Handled;
                 }
             }
-            return base.RespondToMouseDoubleClick(sender, e);
+            return base.RespondToMouseDown(sender, e);
         }
 
         protected override void Render(GH_Canvas canvas, Graphics graphics, GH_CanvasChannel channel)
@@ -282,18 +282,21 @@ namespace PTComponentLibrary
 
         public override bool Write(GH_IO.Serialization.GH_IWriter writer)
         {
+            if (m_grid != null)
+                m_grid.Write(writer.CreateChunk("Points"));
             return base.Write(writer);
         }
         public override bool Read(GH_IO.Serialization.GH_IReader reader)
         {
-            // Only an empty grid is made when a "Points" chunk exists; the points are not read
-            // back here, and Write adds no such chunk.
+            // The grid is read back from the "Points" chunk that Write adds; without one there is
+            // no grid.
             m_grid = null;
 
             var reader2 = reader.FindChunk("Points");
             if (reader2 != null)
             {
                 m_grid = new GH_Structure<GH_Point>();
+                m_grid.Read(reader2);
             }
             return base.Read(reader);
         }

@@ -46,8 +46,8 @@ namespace PTComponentLibrary
         /// </summary>
         public override IGH_Goo Duplicate()
         {
-            // Duplicate therefore returns a grid that aliases the same tree as this one.
-            return new PtGrid(this);
+            // The duplicate holds its own copy of the tree, so changes to it stay out of this grid.
+            return new PtGrid(Value?.Duplicate());
         }
 
         /// <summary>
@@ -122,19 +122,18 @@ namespace PTComponentLibrary
         public override bool CastTo<Q>(ref Q target)
         {
             // Cast to Goo object
-            if (typeof(Q).IsAssignableFrom(typeof(GH_Structure<GH_Point>)))
+            if (Value == null && typeof(Q).IsAssignableFrom(typeof(GH_Structure<GH_Point>)))
             {
-                // Hands out the contained tree itself, not a copy. With a null Value, the cast
-                // still succeeds and target becomes null.
+                // With a null Value, the cast still succeeds and target becomes null.
                 object ptr = Value;
                 target = (Q)ptr;
                 return true;
             }
 
-            // Cast to Goo object
+            // Cast to Goo object: a copy of the tree, so changes made to it leave this grid unchanged
             if (typeof(Q).IsAssignableFrom(typeof(GH_Structure<GH_Point>)))
             {
-                object ptr = new GH_Structure<GH_Point>(Value, true);
+                object ptr = new GH_Structure<GH_Point>(Value, false);
                 target = (Q)ptr;
                 return true;
             }

@@ -115,7 +115,7 @@ bool ReadPattern(int count_x, const int* x_list, int count_y, const int* y_list,
     pn.di = x_list[k];
     pn.dj = y_list[k];
     pn.g = z_list ? z_list[k] : 0;
-    if (pn.di < 0 || pn.dj < 0 || pn.g < 0 || pn.g >= grid_count) return false;
+    if (pn.g < 0 || pn.g >= grid_count) return false;
   }
   return true;
 }
@@ -155,12 +155,13 @@ RH_C_FUNCTION bool PTC_BoxPaneling(const PointGrid* grid, LineArray* wires, Poin
 }
 
 // Connection-string paneling of one grid. Pattern point k is the offset (x_list[k], y_list[k]):
-// x = row offset (i), y = column offset (j), both >= 0. The base node steps shift_x rows and shift_y
-// columns. line_faces gets one open polyline (point list) per placed pattern, line_edges the lines
-// between consecutive pattern points (each shared line once, zero-length steps skipped).
+// x = row offset (i), y = column offset (j), either may be negative. The base node steps shift_x
+// rows and shift_y columns. line_faces gets one open polyline (point list) per placed pattern,
+// line_edges the lines between consecutive pattern points (each shared line once, zero-length
+// steps skipped).
 // Example: "(0,0)(0,1)(1,1)(0,0)" gives the triangle p(i,j), p(i,j+1), p(i+1,j+1), p(i,j).
-// Fails for an empty grid, shifts < 1, an empty or unequal-length pattern, or negative offsets;
-// a pattern that fits nowhere succeeds with empty outputs.
+// Fails for an empty grid, shifts < 1, or an empty or unequal-length pattern; a pattern that fits
+// nowhere succeeds with empty outputs.
 RH_C_FUNCTION bool PTC_ConnectorPaneling(const PointGrid* grid, bool bCalcEdges, LineArray* line_edges,
                                          bool bCalcFaces, PointGrid* line_faces, int shift_x, int shift_y,
                                          int count_x, const int* x_list, int count_y, const int* y_list)

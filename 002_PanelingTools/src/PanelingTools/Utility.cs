@@ -1123,8 +1123,8 @@ namespace PanelingTools
         }
 
         /// <summary>
-        /// These two curve arrays are not wrapped in using blocks and are never disposed in this
-        /// method, unlike the points container.
+        /// These two curve arrays are not wrapped in using blocks; they are disposed once the
+        /// points container is.
         /// </summary>
         public static List<Point3d[]> CreateGridByUVCurves(IEnumerable<Curve> u_crvs, IEnumerable<Curve> v_crvs)
         {
@@ -1145,6 +1145,8 @@ namespace PanelingTools
                     list = points.ToList();
                 }
             }
+            u_curves.Dispose();
+            v_curves.Dispose();
             return list;
         }
 

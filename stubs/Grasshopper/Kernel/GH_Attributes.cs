@@ -20,7 +20,6 @@ namespace Grasshopper.Kernel
         void SetupTooltip(PointF point, GH_TooltipDisplayEventArgs e);
         GH_ObjectResponse RespondToMouseMove(GH_Canvas sender, GH_CanvasMouseEvent e);
         GH_ObjectResponse RespondToMouseDown(GH_Canvas sender, GH_CanvasMouseEvent e);
-        GH_ObjectResponse RespondToMouseDoubleClick(GH_Canvas sender, GH_CanvasMouseEvent e);
     }
 
     /// <summary>Base of attributes belonging to an owner of type T.</summary>
@@ -71,11 +70,6 @@ namespace Grasshopper.Kernel
         }
 
         public virtual GH_ObjectResponse RespondToMouseDown(GH_Canvas sender, GH_CanvasMouseEvent e)
-        {
-            return GH_ObjectResponse.Ignore;
-        }
-
-        public virtual GH_ObjectResponse RespondToMouseDoubleClick(GH_Canvas sender, GH_CanvasMouseEvent e)
         {
             return GH_ObjectResponse.Ignore;
         }

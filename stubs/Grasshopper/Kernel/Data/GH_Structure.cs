@@ -3,6 +3,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using GH_IO.Serialization;
 using Grasshopper.Kernel.Types;
 
 namespace Grasshopper.Kernel.Data
@@ -158,6 +159,50 @@ namespace Grasshopper.Kernel.Data
         }
 
         public GH_Structure<T> Duplicate() { return new GH_Structure<T>(this, false); }
+
+        /// <summary>Writes every path with its items into a chunk: a child chunk per path, one per item.</summary>
+        public bool Write(GH_IWriter writer)
+        {
+            writer.SetInt32("PathCount", m_paths.Count);
+            for (int i = 0; i < m_paths.Count; i++)
+            {
+                var chunk = writer.CreateChunk("Path", i);
+                int[] indices = m_paths[i].Indices;
+                chunk.SetInt32("Length", indices.Length);
+                for (int k = 0; k < indices.Length; k++) chunk.SetInt32("Index", k, indices[k]);
+                chunk.SetInt32("Count", m_branches[i].Count);
+                for (int j = 0; j < m_branches[i].Count; j++)
+                    if (m_branches[i][j] != null && !m_branches[i][j].Write(chunk.CreateChunk("Item", j))) return false;
+            }
+            return true;
+        }
+
+        /// <summary>Replaces the contents with what Write put into a chunk (a missing item stays null).</summary>
+        public bool Read(GH_IReader reader)
+        {
+            Clear();
+            int count = reader.GetInt32("PathCount");
+            for (int i = 0; i < count; i++)
+            {
+                var chunk = reader.FindChunk("Path", i);
+                var indices = new int[chunk.GetInt32("Length")];
+                for (int k = 0; k < indices.Length; k++) indices[k] = chunk.GetInt32("Index", k);
+                var branch = EnsurePath(new GH_Path(indices));
+                int n = chunk.GetInt32("Count");
+                for (int j = 0; j < n; j++)
+                {
+                    var itemChunk = chunk.FindChunk("Item", j);
+                    T item = default(T);
+                    if (itemChunk != null)
+                    {
+                        item = Activator.CreateInstance<T>();
+                        if (!item.Read(itemChunk)) return false;
+                    }
+                    branch.Add(item);
+                }
+            }
+            return true;
+        }
 
         /// <summary>Appends every branch of another tree to the branch at the same path here.</summary>
         public void MergeStructure(GH_Structure<T> other)

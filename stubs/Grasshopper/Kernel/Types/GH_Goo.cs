@@ -18,6 +18,8 @@ namespace Grasshopper.Kernel.Types
         bool CastTo<T>(out T target);
         /// <summary>Takes its value from another object; false when it cannot.</summary>
         bool CastFrom(object source);
+        bool Write(GH_IWriter writer);
+        bool Read(GH_IReader reader);
     }
 
     /// <summary>An item that holds geometry.</summary>

@@ -1,6 +1,7 @@
 // Part of the stand-in for the node editor: the data types the plug-in reads and writes
 // (Grasshopper.Kernel.Types). Each wraps one value; the geometric ones also give a bounding box.
 using System.Globalization;
+using GH_IO.Serialization;
 using Rhino.Geometry;
 
 namespace Grasshopper.Kernel.Types
@@ -10,6 +11,18 @@ namespace Grasshopper.Kernel.Types
         public GH_Point() { }
         public GH_Point(Point3d value) : base(value) { }
         public override IGH_Goo Duplicate() { return new GH_Point(Value); }
+        public override bool Write(GH_IWriter writer)
+        {
+            writer.SetDouble("X", Value.X);
+            writer.SetDouble("Y", Value.Y);
+            writer.SetDouble("Z", Value.Z);
+            return true;
+        }
+        public override bool Read(GH_IReader reader)
+        {
+            Value = new Point3d(reader.GetDouble("X"), reader.GetDouble("Y"), reader.GetDouble("Z"));
+            return true;
+        }
         public override bool IsValid { get { return Value.IsValid; } }
         public override string TypeName { get { return "Point"; } }
         public BoundingBox Boundingbox { get { return new BoundingBox(Value, Value); } }
