@@ -40,7 +40,7 @@ internal class UnsafeNativeMethods
   ///The pull mode.
   ///</param>
   ///<param name="edges">
-  ///The indices of edges to extract panels from.
+  ///The output curve array.
   ///</param>
   ///<param name="dir">
   ///The pull direction.
@@ -54,14 +54,14 @@ internal class UnsafeNativeMethods
     IntPtr pConstBrep,
     int lineCount,
     [In, Out] Line[] lineEdges,
-    int pull_mode, // 0:none, 1:direction, 2:point
+    int pull_mode, // 0:straight, 1:pull, 2:iso, 3:bridge, 4:projected along dir
     IntPtr edges,
     Vector3d dir);
   ///<summary>
   ///Calculate Meshes.
   ///</summary>
-  ///<param name="line_faces">
-  ///The line face pointer.
+  ///<param name="pClassArrayPolylines">
+  ///The polyline array pointer.
   ///</param>
   ///<param name="pMeshArray">
   ///The mesh array pointer.
@@ -72,7 +72,7 @@ internal class UnsafeNativeMethods
   [DllImport("PT_SDK", CallingConvention = CallingConvention.Cdecl)]
   [return: MarshalAs(UnmanagedType.U1)]
   internal static extern bool PT_CalcMeshes2(
-    IntPtr line_faces,//ON_SimpleArray<int>
+    IntPtr pClassArrayPolylines,//ON_ClassArray<ClassArray<ON_3dPoint> >
     IntPtr pMeshArray);//ON_SimpleArray<ON_Mesh*>
   ///<summary>
   ///Square the Grid.

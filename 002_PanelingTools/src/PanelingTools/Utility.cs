@@ -22,15 +22,14 @@ namespace PanelingTools
         {
             // The brep pointer is const, so the native call reads the brep and does not change it.
             IntPtr ptr_brep = Rhino.Runtime.Interop.NativeGeometryConstPointer(brep);
-            List<Line> lines = new List<Line>(lineEdges);
             // The native signature takes a count plus a contiguous array, so the enumerable is
             // materialized once here; Length and the array passed always agree.
-            Line[] forms = lines.ToArray();
+            Line[] lines = new List<Line>(lineEdges).ToArray();
 
             SimpleArrayCurvePointer curves = new SimpleArrayCurvePointer();
             IntPtr ptr_array_curves = curves.NonConstPointer();
 
-            UnsafeNativeMethods.PTC_CalcEdges(ptr_brep, forms.Length, forms, (int)mode, ptr_array_curves, Vector3d.Unset);
+            UnsafeNativeMethods.PTC_CalcEdges(ptr_brep, lines.Length, lines, (int)mode, ptr_array_curves, Vector3d.Unset);
 
             // ToNonConstArray hands the curves to managed objects before the native container is
             // disposed; disposing first would leave nothing to copy.
@@ -48,13 +47,12 @@ namespace PanelingTools
         public static Curve[] CalculateProjectedEdges(Brep brep, IEnumerable<Line> lineEdges, Vector3d direction)
         {
             IntPtr ptr_brep = Rhino.Runtime.Interop.NativeGeometryConstPointer(brep);
-            List<Line> lines = new List<Line>(lineEdges);
-            Line[] forms = lines.ToArray();
+            Line[] lines = new List<Line>(lineEdges).ToArray();
 
             SimpleArrayCurvePointer curves = new SimpleArrayCurvePointer();
             IntPtr ptr_array_curves = curves.NonConstPointer();
 
-            UnsafeNativeMethods.PTC_CalcEdges(ptr_brep, forms.Length, forms, 4, ptr_array_curves, direction);
+            UnsafeNativeMethods.PTC_CalcEdges(ptr_brep, lines.Length, lines, 4, ptr_array_curves, direction);
 
             Curve[] rc = curves.ToNonConstArray();
             curves.Dispose();
@@ -73,17 +71,12 @@ namespace PanelingTools
             // there would skip that call.
             IntPtr ptr_pl_arr = UnsafeNativeMethods.PT_PolylineArrayNew();
 
-            int count;
-            Point3d[] forms;
-
             foreach ( Polyline poly in polylines)
             {
                 // Count and the point array describe the same polyline, so the native side
                 // receives matching lengths. An empty sequence of polylines still creates and
                 // deletes the native array.
-                count = poly.Count;
-                forms = poly.ToArray();
-                UnsafeNativeMethods.PT_PolylineArrayAdd(ptr_pl_arr, count, forms);
+                UnsafeNativeMethods.PT_PolylineArrayAdd(ptr_pl_arr, poly.Count, poly.ToArray());
 
             }
 
@@ -98,9 +91,6 @@ namespace PanelingTools
                     rc = meshes.ToNonConstArray();
 
                 UnsafeNativeMethods.PT_PolylineArrayDelete(ptr_pl_arr);
-                // This explicit Dispose sits inside a using block, so the container is disposed a
-                // second time when the block exits.
-                meshes.Dispose();
 
                 return rc;
             }
@@ -132,10 +122,7 @@ namespace PanelingTools
         /// </summary>
         private static double[] ArrayFromIEnumerable(IEnumerable<double> e)
         {
-            List<double> list = new List<double>(e);
-            double[] forms = list.ToArray();
-
-            return forms;
+            return new List<double>(e).ToArray();
         }
 
         /// <summary>
@@ -145,7 +132,7 @@ namespace PanelingTools
         public static Point3d[] DivideCurveByVariableDistances(Curve curve, IEnumerable<double> p_list, bool normalize)
         {
             IntPtr ptr_curve = Rhino.Runtime.Interop.NativeGeometryConstPointer(curve);
-            double[] forms = ArrayFromIEnumerable(p_list);
+            double[] parameters = ArrayFromIEnumerable(p_list);
 
             Point3d[] rc = null;
 
@@ -153,7 +140,7 @@ namespace PanelingTools
             {
                 IntPtr ptr_points = points.NonConstPointer();
 
-                if (UnsafeNativeMethods.PTC_DivideCurveByVariableDistance(ptr_curve, forms.Length, forms, ptr_points, normalize))
+                if (UnsafeNativeMethods.PTC_DivideCurveByVariableDistance(ptr_curve, parameters.Length, parameters, ptr_points, normalize))
                 {
                     rc = points.ToArray();
                 }
@@ -487,7 +474,6 @@ namespace PanelingTools
         {
             IntPtr ptr_points;
             IntPtr ptr_srf;
-            GeometryBase geom;
             NurbsSurface srf;
 
             if (points.Count > 0)
@@ -499,8 +485,7 @@ namespace PanelingTools
 
                     // The surface is wrapped before gridPoints is disposed; the returned geometry
                     // does not depend on that container.
-                    geom = Rhino.Runtime.Interop.CreateFromNativePointer(ptr_srf);
-                    srf = geom as NurbsSurface;
+                    srf = Rhino.Runtime.Interop.CreateFromNativePointer(ptr_srf) as NurbsSurface;
                 }
             }
             else
@@ -524,12 +509,10 @@ namespace PanelingTools
                 {
                     IntPtr ptr_points = gridPoints.NonConstPointer();
                     IntPtr ptr_weights = gridWeights.NonConstPointer();
-                    // The pointer comes from a NurbsSurface even though the variable name says
-                    // brep.
-                    IntPtr ptr_brep = Rhino.Runtime.Interop.NativeGeometryConstPointer(srf);
+                    IntPtr ptr_srf = Rhino.Runtime.Interop.NativeGeometryConstPointer(srf);
 
 
-                    if (UnsafeNativeMethods.PTC_ShuffleGrid_Weights(ptr_points, ptr_brep, ptr_weights, magnitude))
+                    if (UnsafeNativeMethods.PTC_ShuffleGrid_Weights(ptr_points, ptr_srf, ptr_weights, magnitude))
                     {
                         points = gridPoints.ToList();
                         return true;
@@ -553,9 +536,9 @@ namespace PanelingTools
                 {
                     IntPtr ptr_points = gridPoints.NonConstPointer();
                     IntPtr ptr_weights = gridWeights.NonConstPointer();
-                    IntPtr ptr_brep = Rhino.Runtime.Interop.NativeGeometryConstPointer(srf);
+                    IntPtr ptr_srf = Rhino.Runtime.Interop.NativeGeometryConstPointer(srf);
 
-                    if (UnsafeNativeMethods.PTC_ShuffleGrid_Gauss(ptr_points, ptr_brep, towards, magnitude, ptr_weights))
+                    if (UnsafeNativeMethods.PTC_ShuffleGrid_Gauss(ptr_points, ptr_srf, towards, magnitude, ptr_weights))
                     {
                         points = gridPoints.ToList();
                         weights = gridWeights.ToList();
@@ -579,10 +562,10 @@ namespace PanelingTools
                 {
                     IntPtr ptr_points = gridPoints.NonConstPointer();
                     IntPtr ptr_weights = gridWeights.NonConstPointer();
-                    IntPtr ptr_brep = Rhino.Runtime.Interop.NativeGeometryConstPointer(srf);
+                    IntPtr ptr_srf = Rhino.Runtime.Interop.NativeGeometryConstPointer(srf);
 
 
-                    if (UnsafeNativeMethods.PTC_ShuffleGrid_Mean(ptr_points, ptr_brep, towards, magnitude, ptr_weights))
+                    if (UnsafeNativeMethods.PTC_ShuffleGrid_Mean(ptr_points, ptr_srf, towards, magnitude, ptr_weights))
                     {
                         points = gridPoints.ToList();
                         weights = gridWeights.ToList();
@@ -608,9 +591,9 @@ namespace PanelingTools
 
                     IntPtr ptr_points = gridPoints.NonConstPointer();
                     IntPtr ptr_weights = gridWeights.NonConstPointer();
-                    IntPtr ptr_brep = Rhino.Runtime.Interop.NativeGeometryConstPointer(srf);
+                    IntPtr ptr_srf = Rhino.Runtime.Interop.NativeGeometryConstPointer(srf);
 
-                    if (UnsafeNativeMethods.PTC_ShuffleGrid_Points(ptr_points, ptr_brep, count, att_pts, towards, magnitude, ptr_weights))
+                    if (UnsafeNativeMethods.PTC_ShuffleGrid_Points(ptr_points, ptr_srf, count, att_pts, towards, magnitude, ptr_weights))
                     {
                         points = gridPoints.ToList();
                         weights = gridWeights.ToList();
@@ -721,9 +704,9 @@ namespace PanelingTools
                 {
                     IntPtr ptr_points = gridPoints.NonConstPointer();
                     IntPtr ptr_weights = gridWeights.NonConstPointer();
-                    IntPtr ptr_brep = Rhino.Runtime.Interop.NativeGeometryConstPointer(srf);
+                    IntPtr ptr_srf = Rhino.Runtime.Interop.NativeGeometryConstPointer(srf);
 
-                    if (UnsafeNativeMethods.PTC_ShuffleGrid_Vector(ptr_points, ptr_brep, ref dir, towards, magnitude, ptr_weights))
+                    if (UnsafeNativeMethods.PTC_ShuffleGrid_Vector(ptr_points, ptr_srf, ref dir, towards, magnitude, ptr_weights))
                     {
                         points = gridPoints.ToList();
                         weights = gridWeights.ToList();
@@ -748,9 +731,9 @@ namespace PanelingTools
                 {
                     IntPtr ptr_points = gridPoints.NonConstPointer();
                     IntPtr ptr_weights = gridWeights.NonConstPointer();
-                    IntPtr ptr_brep = Rhino.Runtime.Interop.NativeGeometryConstPointer(srf);
+                    IntPtr ptr_srf = Rhino.Runtime.Interop.NativeGeometryConstPointer(srf);
 
-                    if (UnsafeNativeMethods.PTC_ShuffleGrid_DraftAngle(ptr_points, ptr_brep, ref dir, magnitude, ptr_weights))
+                    if (UnsafeNativeMethods.PTC_ShuffleGrid_DraftAngle(ptr_points, ptr_srf, ref dir, magnitude, ptr_weights))
                     {
                         points = gridPoints.ToList();
                         weights = gridWeights.ToList();
@@ -774,9 +757,9 @@ namespace PanelingTools
                 {
                     IntPtr ptr_points = gridPoints.NonConstPointer();
                     IntPtr ptr_weights = gridWeights.NonConstPointer();
-                    IntPtr ptr_brep = Rhino.Runtime.Interop.NativeGeometryConstPointer(srf);
+                    IntPtr ptr_srf = Rhino.Runtime.Interop.NativeGeometryConstPointer(srf);
 
-                    if (UnsafeNativeMethods.PTC_ShuffleGrid_Random(ptr_points, ptr_brep, magnitude, ptr_weights))
+                    if (UnsafeNativeMethods.PTC_ShuffleGrid_Random(ptr_points, ptr_srf, magnitude, ptr_weights))
                     {
                         points = gridPoints.ToList();
                         weights = gridWeights.ToList();
@@ -1243,12 +1226,10 @@ namespace PanelingTools
         }
 
         /// <summary>
-        /// panel_shape is a raw integer forwarded to the native side. rc stays false, so every
-        /// failure returns false.
+        /// panel_shape is a raw integer forwarded to the native side. Every failure returns false.
         /// </summary>
         public static bool PanelGrid(List<Point3d[]> points, int panel_shape, Brep srf, ref Curve[] out_borders)
         {
-            bool rc = false;
 
             if (points.Count > 0)
             {
@@ -1265,7 +1246,7 @@ namespace PanelingTools
                     }
                 }
             }
-            return rc;
+            return false;
         }
 
         /// <summary>
@@ -1274,7 +1255,6 @@ namespace PanelingTools
         /// </summary>
         public static bool PanelGrid_FlatFaces(List<Point3d[]> points, int ff_method, Brep brep, ref Brep[] out_flat_faces, ref double[] out_deviation)
         {
-            bool rc = false;
             if (points.Count > 0)
             {
                 using (ClassArrayPointArray gridPoints = new ClassArrayPointArray(points))
@@ -1293,7 +1273,7 @@ namespace PanelingTools
                     }
                 }
             }
-            return rc;
+            return false;
         }
 
         /// <summary>
@@ -1301,7 +1281,6 @@ namespace PanelingTools
         /// </summary>
         public static bool PanelGrid_Faces(List<Point3d[]> points, int panel_shape, Brep srf, ref Brep[] out_faces)
         {
-            bool rc = false;
 
             if (points.Count > 0)
             {
@@ -1319,7 +1298,7 @@ namespace PanelingTools
                     }
                 }
             }
-            return rc;
+            return false;
         }
 
         /// <summary>
@@ -1370,8 +1349,7 @@ namespace PanelingTools
         {
             if (grid1.Count > 0 && grid2.Count > 0)
             {
-                List<BoundingBox> bbox_list = new List<BoundingBox>(bboxs);
-                BoundingBox[] bboxes = bbox_list.ToArray(); 
+                BoundingBox[] bboxes = new List<BoundingBox>(bboxs).ToArray();
 
                 using (ClassArrayPointArray gridPoints1 = new ClassArrayPointArray(grid1))
                 using (ClassArrayPointArray gridPoints2 = new ClassArrayPointArray(grid2))
@@ -1406,11 +1384,8 @@ namespace PanelingTools
         {
             if (grid1.Count > 0 && grid2.Count > 0)
             {
-                List<BoundingBox> startBbox_list = new List<BoundingBox>(startBboxes);
-                List<BoundingBox> endBbox_list = new List<BoundingBox>(endBboxes);
-
-                BoundingBox[] startBboxArray = startBbox_list.ToArray();
-                BoundingBox[] endBboxArray = endBbox_list.ToArray();
+                BoundingBox[] startBboxArray = new List<BoundingBox>(startBboxes).ToArray();
+                BoundingBox[] endBboxArray = new List<BoundingBox>(endBboxes).ToArray();
 
                 using (ClassArrayPointArray gridPoints1 = new ClassArrayPointArray(grid1))
                 using (ClassArrayPointArray gridPoints2 = new ClassArrayPointArray(grid2))
