@@ -67,27 +67,26 @@ namespace PTComponentLibrary
                 return;
             }
 
-            List<List<Point3d[]>> gridListList = new List<List<Point3d[]>>();
+            List<List<Point3d[]>> grids = new List<List<Point3d[]>>();
 
-            // Splits the tree into grids, each a list of point arrays, by filling gridListList
+            // Splits the tree into grids, each a list of point arrays, by filling grids
             // through ref.
-            var checkTree = PtUtility.PtGhTreeToListOfListArrayPoint(ghTree, ref gridListList);
-            if(!checkTree)
+            if (!PtUtility.PtGhTreeToListOfListArrayPoint(ghTree, ref grids))
             {
                 AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "Failed to convert GH tree to Rhino list array.");
                 return;
             }
 
-            if (gridListList.Count < 1)
+            if (grids.Count < 1)
             {
                 AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "There is less than 1 grid.  Could not create a paneling grid");
                 return;
             }
 
             // - Bake -
-            for (int k = 0; k < gridListList.Count; k++)
+            for (int k = 0; k < grids.Count; k++)
             {
-                List<Point3d[]> grid = gridListList[k];
+                List<Point3d[]> grid = grids[k];
                 // Each grid is named by appending its index to Name. For example, Name "roof" with
                 // three grids gives "roof0", "roof1" and "roof2". bake is always true by this
                 // point.

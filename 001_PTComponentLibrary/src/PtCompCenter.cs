@@ -99,28 +99,27 @@ namespace PTComponentLibrary
             // solve with no output, even if earlier grids succeeded.
             for (int i = 0; i < gridList.Count && i < srfList.Count; i++)
             {
-                var pts = gridList[i];
-                var item = ExtractCenterGrid(pts, srfList[i]?.ToBrep());
-                if (item == null || item.Count < 1)
+                var centerGrid = ExtractCenterGrid(gridList[i], srfList[i]?.ToBrep());
+                if (centerGrid == null || centerGrid.Count < 1)
                 {
                     AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "Failed to change grid direction");
                     return;
                 }
                 else
                 {
-                    gridList[i] = item;
+                    gridList[i] = centerGrid;
                 }
             }
 
             GH_Structure<GH_Point> tree = new GH_Structure<GH_Point>();
             for (int i = 0; i < gridList.Count; i++)
             {
-                var itemList = gridList[i];
+                var grid = gridList[i];
                 // Output paths are the target path of input 0 with the grid index appended, so
                 // each grid keeps its own branch group.
                 GH_Path path = new GH_Path(DA.ParameterTargetPath(0));
                 path = path.AppendElement(i);
-                if (!PtUtility.PtListArrayToGhTreePoint(itemList, ref tree, path))
+                if (!PtUtility.PtListArrayToGhTreePoint(grid, ref tree, path))
                 {
                     AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "Failed to convert Rhino list array to GH tree.");
                     return;

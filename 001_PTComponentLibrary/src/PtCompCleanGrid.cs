@@ -85,8 +85,6 @@ namespace PTComponentLibrary
             }
 
             DA.SetDataTree(0, outGrids);
-
-            return;
         }
 
         protected override System.Drawing.Bitmap Icon

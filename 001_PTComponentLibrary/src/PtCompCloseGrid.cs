@@ -48,31 +48,31 @@ namespace PTComponentLibrary
             if (gridTree.PathCount < 1) { AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "Invalid grid. There is less than 1 path."); return; }
 
             // Convert to grid
-            var newGrid = new List<List<Point3d[]>>();
-            if(!PtUtility.PtGhTreeToListOfListArrayPoint(gridTree, ref newGrid)) { AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "Failed to convert GH tree to Rhino list array."); return; }
+            var grids = new List<List<Point3d[]>>();
+            if(!PtUtility.PtGhTreeToListOfListArrayPoint(gridTree, ref grids)) { AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "Failed to convert GH tree to Rhino list array."); return; }
             
             // Wrap grid
-            for(var i = 0; i < newGrid.Count; i++)
+            for(var i = 0; i < grids.Count; i++)
             {
                 // WrapGrid replaces the list through ref, so a copy is passed in and written back
                 // afterwards.
-                var grid = new List<Point3d[]>(newGrid[i]);
+                var grid = new List<Point3d[]>(grids[i]);
                 var success = PanelingTools.Utility.WrapGrid(ref grid, direction, steps, startIndex);
                 // A failure on any grid ends the solve before anything is output.
                 if (!success || grid == null || grid.Count < 1) { AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "Failed to convert to diamond grid"); return; }
-                newGrid[i] = grid;
+                grids[i] = grid;
             }
 
             // Convert to GH tree
             var newGridTree = new GH_Structure<GH_Point>();
-            for(var i = 0; i < newGrid.Count; i++)
+            for(var i = 0; i < grids.Count; i++)
             {
-                var grid = newGrid[i];
+                var grid = grids[i];
                 // Each wrapped grid is stored under the Grid target path plus its position in the
                 // list.
-                var gridIndex = new GH_Path(DA.ParameterTargetPath(0));
-                gridIndex = gridIndex.AppendElement(i);
-                if (!PtUtility.PtListArrayToGhTreePoint(grid, ref newGridTree, gridIndex)) { AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "Failed to convert Rhino list array to GH tree."); return; }
+                var path = new GH_Path(DA.ParameterTargetPath(0));
+                path = path.AppendElement(i);
+                if (!PtUtility.PtListArrayToGhTreePoint(grid, ref newGridTree, path)) { AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "Failed to convert Rhino list array to GH tree."); return; }
             }
 
             // Output

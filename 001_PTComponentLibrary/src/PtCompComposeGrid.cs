@@ -127,7 +127,7 @@ namespace PTComponentLibrary
 			var ghPaths = new List<GH_Path>();
 			// One path per row from iMin to iMax, so rows with no points still get a path; rows 3
 			// to 5 give paths {3}, {4}, {5}.
-			for (i = iMin; i <= iMax; i++) { var ghPath = new GH_Path(i); ghPaths.Add(ghPath); }
+			for (i = iMin; i <= iMax; i++) { ghPaths.Add(new GH_Path(i)); }
 
 
 			// populate

@@ -77,26 +77,26 @@ namespace PTComponentLibrary
 		{
 			// get input data
 			var points = new List<GH_Point>();
-			var count = 0;
+			var rowCount = 0;
 
 			// collect pts
 			if (!DA.GetDataList("Points", points)) { return; }
 
 			// collect number of rows
-			if (!DA.GetData("RowNum", ref count)) { return; }
+			if (!DA.GetData("RowNum", ref rowCount)) { return; }
 
 
 			// do a few checks
 			if (points.Count < 1) { return; }
 			// A zero row count would divide by zero below, so it ends the solve with no output.
-			if (count == 0) { return; }
+			if (rowCount == 0) { return; }
 
 
 			// make indices
-			int cc = points.Count / count;
+			int columnCount = points.Count / rowCount;
 			// Items per row is rounded up so every point fits; 10 points over 3 rows gives 4 per
 			// row.
-			if (points.Count % count > 0) { cc++; }
+			if (points.Count % rowCount > 0) { columnCount++; }
 
 
 			// composed tree
@@ -104,23 +104,23 @@ namespace PTComponentLibrary
 
 			// populate
 			int i;
-			// ii runs across all rows, so points are placed row by row in input order.
-			int ii = 0;
+			// pointIndex runs across all rows, so points are placed row by row in input order.
+			int pointIndex = 0;
 			// for each row
-			for (i = 0; i <= count; i++)
+			for (i = 0; i <= rowCount; i++)
 			{
 				// generate path
 				var ghPath = new GH_Path(i);
 
 				// for each point
-				for (int x = 0; x < cc; x++)
+				for (int col = 0; col < columnCount; col++)
 				{
 					// The final row may be short; with 10 points, 3 rows and 4 per row, the rows
 					// hold 4, 4 and 2 points.
-					if (ii < points.Count)
+					if (pointIndex < points.Count)
 					{
-						GridTree.Insert(points[ii], ghPath, x);
-						ii++;
+						GridTree.Insert(points[pointIndex], ghPath, col);
+						pointIndex++;
 					}
 				}
 			}

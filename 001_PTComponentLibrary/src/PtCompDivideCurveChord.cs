@@ -53,9 +53,8 @@ namespace PTComponentLibrary
 
             Point3d[] dividePts = Utility.DivideCurveByChordLength(crv, distance, addEnd);
 
-            int ptCount = dividePts.GetLength(0);
             // An empty result reports an error and leaves the output unset.
-            if (ptCount < 1)
+            if (dividePts.GetLength(0) < 1)
             {
                 AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "No divide points found");
                 return;

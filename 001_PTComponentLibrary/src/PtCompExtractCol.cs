@@ -52,9 +52,9 @@ namespace PTComponentLibrary
         protected override void SolveInstance(IGH_DataAccess DA)
         {
             GH_Structure<GH_Point> pointTree;
-            var inList = new List<int>();
+            var colIndices = new List<int>();
             if (!DA.GetDataTree("Grid", out pointTree)) return;
-            if (!DA.GetDataList("Col", inList)) return;
+            if (!DA.GetDataList("Col", colIndices)) return;
 
             if (pointTree.PathCount < 1)
             {
@@ -75,34 +75,32 @@ namespace PTComponentLibrary
             var newGridList = new List<List<Point3d[]>>();
             for (int k = 0; k < gridList.Count; k++)
             {
-                var item = new List<Point3d[]>();
-                var array2d = new List<Point3d[]>(gridList[k]);
-                for (int i = 0; i < inList.Count; i++)
+                var columns = new List<Point3d[]>();
+                var grid = new List<Point3d[]>(gridList[k]);
+                for (int i = 0; i < colIndices.Count; i++)
                 {
-                    var resultList = new List<Point3d>();
-                    for (int j = 0; j < array2d.Count; j++)
+                    var column = new List<Point3d>();
+                    for (int j = 0; j < grid.Count; j++)
                     {
-                        var items = array2d[j];
-                        Point3d ptItem = Point3d.Unset;
+                        var row = grid[j];
                         // The index is wrapped in each row by that row's own length. An empty row
                         // gives no point.
-                        int itemNumber = inList[i];
-                        if (items.Length > 0) itemNumber %= items.Length;
-                        if (itemNumber < 0)
+                        int colIndex = colIndices[i];
+                        if (row.Length > 0) colIndex %= row.Length;
+                        if (colIndex < 0)
                         {
-                            itemNumber += items.Length;
+                            colIndex += row.Length;
                         }
-                        if (itemNumber < items.Length && itemNumber >= 0)
+                        if (colIndex < row.Length && colIndex >= 0)
                         {
-                            ptItem = items[itemNumber];
-                            resultList.Add(ptItem);
+                            column.Add(row[colIndex]);
                         }
                     }
                     // Rows that give no point leave no gap, so one column array can be shorter
                     // than the number of rows.
-                    item.Add(resultList.ToArray());
+                    columns.Add(column.ToArray());
                 }
-                newGridList.Add(item);
+                newGridList.Add(columns);
             }
 
 

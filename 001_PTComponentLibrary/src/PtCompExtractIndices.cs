@@ -78,10 +78,10 @@ namespace PTComponentLibrary
                 // j. Both are taken from list positions, not from point coordinates.
                 for (int j = 0; j < grid.Count; j++)
                 {
-                    var points = grid[j];
+                    var row = grid[j];
                     var iResult = new List<double>();
                     var jResult = new List<double>();
-                    for (int k = 0; k < points.Length; k++)
+                    for (int k = 0; k < row.Length; k++)
                     {
                         iResult.Add(j);
                         jResult.Add(k);
@@ -97,19 +97,19 @@ namespace PTComponentLibrary
             GH_Structure<GH_Number> jTree = new GH_Structure<GH_Number>();
             for (int i = 0; i < iValueList.Count && i < jValueList.Count; i++)
             {
-                var itemList = iValueList[i];
-                var jitemList = jValueList[i];
+                var iIndices = iValueList[i];
+                var jIndices = jValueList[i];
                 // Paths start from a fixed {0} and not from the input's target path, so the output
                 // branch names do not follow the input tree's paths.
                 GH_Path path = new GH_Path(0);
                 path = path.AppendElement(i);
-                if (!PtUtility.PtListArrayToGhTreeNumber(itemList, ref iTree, path))
+                if (!PtUtility.PtListArrayToGhTreeNumber(iIndices, ref iTree, path))
                 {
                     AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "Failed to convert Rhino list array to GH tree.");
                     return;
                 }
 
-                if (!PtUtility.PtListArrayToGhTreeNumber(jitemList, ref jTree, path))
+                if (!PtUtility.PtListArrayToGhTreeNumber(jIndices, ref jTree, path))
                 {
                     AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "Failed to convert Rhino list array to GH tree.");
                     return;

@@ -53,11 +53,11 @@ namespace PTComponentLibrary
         protected override void SolveInstance(IGH_DataAccess DA)
         {
             GH_Structure<GH_Point> pointTree;
-            var inList = new List<int>();
-            var nList = new List<int>();
+            var rowIndices = new List<int>();
+            var colIndices = new List<int>();
             if (!DA.GetDataTree("Grid", out pointTree)) return;
-            if (!DA.GetDataList("Row", inList)) return;
-            if (!DA.GetDataList("Column", nList)) return;
+            if (!DA.GetDataList("Row", rowIndices)) return;
+            if (!DA.GetDataList("Column", colIndices)) return;
 
             if (pointTree.PathCount < 1)
             {
@@ -70,20 +70,20 @@ namespace PTComponentLibrary
             // count. For example, rows {1,2} with columns {0,1,2,3} become rows {1,2,1,2}. An
             // empty list would throw here, but GetDataList returning false on empty input is what
             // guards against that.
-            if (inList.Count < nList.Count)
+            if (rowIndices.Count < colIndices.Count)
             {
                 int j = 0;
-                for (int i = inList.Count; i < nList.Count; i++)
+                for (int i = rowIndices.Count; i < colIndices.Count; i++)
                 {
-                    inList.Add(inList[j++]);
+                    rowIndices.Add(rowIndices[j++]);
                 }
             }
-            else if (nList.Count < inList.Count)
+            else if (colIndices.Count < rowIndices.Count)
             {
                 int j = 0;
-                for (int i = nList.Count; i < inList.Count; i++)
+                for (int i = colIndices.Count; i < rowIndices.Count; i++)
                 {
-                    nList.Add(nList[j++]);
+                    colIndices.Add(colIndices[j++]);
                 }
             }
 
@@ -98,23 +98,22 @@ namespace PTComponentLibrary
             List<Point3d[]> returnList = new List<Point3d[]>();
             for (int k = 0; k < gridList.Count; k++)
             {
-                var array2d = new List<Point3d[]>(gridList[k]);
+                var grid = new List<Point3d[]>(gridList[k]);
                 var result = new List<Point3d>();
                 // Each (row, column) pair picks one point. Pairs outside the grid are skipped
                 // silently, so results can be shorter than the index lists and no longer line up
                 // with them.
-                for (int i = 0; i < inList.Count && i < nList.Count; i++)
+                for (int i = 0; i < rowIndices.Count && i < colIndices.Count; i++)
                 {
-                    int j1 = inList[i];
-                    int j2 = nList[i];
+                    int row = rowIndices[i];
+                    int col = colIndices[i];
 
                     // Negative indices are rejected here rather than wrapped, unlike Extract Row
                     // and Extract Column. The column is checked against the chosen row's own
                     // length, so ragged grids are allowed.
-                    if (j1 >= 0 && j2 >= 0 && j1 < array2d.Count && j2 < array2d[j1].Length)
+                    if (row >= 0 && col >= 0 && row < grid.Count && col < grid[row].Length)
                     {
-                        var ptItem = array2d[j1][j2];
-                        result.Add(ptItem);
+                        result.Add(grid[row][col]);
                     }
                 }
                 // Every grid adds one array, which may be empty, so the output branches stay in

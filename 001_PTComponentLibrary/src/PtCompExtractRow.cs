@@ -51,9 +51,9 @@ namespace PTComponentLibrary
         protected override void SolveInstance(IGH_DataAccess DA)
         {
             GH_Structure<GH_Point> pointTree;
-            var inList = new List<int>();
+            var rowIndices = new List<int>();
             if (!DA.GetDataTree("Grid", out pointTree)) return;
-            if (!DA.GetDataList("Row", inList)) return;
+            if (!DA.GetDataList("Row", rowIndices)) return;
 
             if (pointTree.PathCount < 1)
             {
@@ -71,39 +71,37 @@ namespace PTComponentLibrary
             var newGridList = new List<List<Point3d[]>>();
             for (int k = 0; k < gridList.Count; k++)
             {
-                var item = new List<Point3d[]>();
-                var array2d = new List<Point3d[]>(gridList[k]);
-                for (int i = 0; i < inList.Count; i++)
+                var rows = new List<Point3d[]>();
+                var grid = new List<Point3d[]>(gridList[k]);
+                for (int i = 0; i < rowIndices.Count; i++)
                 {
-                    var resultList = new List<Point3d>();
-                    int ItemNum = inList[i];
-                    Point3d ptItem = Point3d.Unset; ;
+                    var row = new List<Point3d>();
+                    int rowIndex = rowIndices[i];
                     // Row indices wrap around, so -1 gives the last row and a count of 5 with
                     // index 7 gives row 2. C# % keeps the sign of the dividend, so a negative
                     // remainder is moved back into range here. A grid with no rows makes % divide
                     // by zero and throw.
-                    ItemNum %= array2d.Count;
-                    if (ItemNum < 0)
+                    rowIndex %= grid.Count;
+                    if (rowIndex < 0)
                     {
-                        ItemNum += array2d.Count;
+                        rowIndex += grid.Count;
                     }
 
                     // After wrapping this always holds for a non-empty grid; the check only keeps
                     // the row access in range.
-                    if (ItemNum < array2d.Count && ItemNum >= 0)
+                    if (rowIndex < grid.Count && rowIndex >= 0)
                     {
-                        for (int j = 0; j < array2d[ItemNum].Length; j++)
+                        for (int j = 0; j < grid[rowIndex].Length; j++)
                         {
-                            ptItem = array2d[ItemNum][j];
-                            resultList.Add(ptItem);
+                            row.Add(grid[rowIndex][j]);
                         }
 
                     }
                     // One output array is added for each requested index, so duplicate indices
                     // give duplicate rows.
-                    item.Add(resultList.ToArray());
+                    rows.Add(row.ToArray());
                 }
-                newGridList.Add(item);
+                newGridList.Add(rows);
             }
 
             GH_Structure<GH_Point> tree = new GH_Structure<GH_Point>();
