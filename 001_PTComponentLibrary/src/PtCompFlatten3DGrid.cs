@@ -46,8 +46,8 @@ namespace PTComponentLibrary
             // ACTION
             GH_Structure<GH_Point> newGrid1;
             GH_Structure<GH_Point> newGrid2;
-            var cellIndex = new List<int>();
-            PtUtility.PtFlatten3DGhTree(gridTree1, gridTree2, out newGrid1, out newGrid2, ref cellIndex);
+            var cellGridIndices = new List<int>();
+            PtUtility.PtFlatten3DGhTree(gridTree1, gridTree2, out newGrid1, out newGrid2, ref cellGridIndices);
 
             // OUTPUT 
             DA.SetDataTree(0, newGrid1);

@@ -200,19 +200,19 @@ namespace PTComponentLibrary
                     GH_Path path2 = new GH_Path(i);
                     path2 = path2.AppendElement(j);
                     vectorIndex = 0;
-                    var grid1 = grid[j - 1];
-                    var grid2 = grid[j];
+                    var row1 = grid[j - 1];
+                    var row2 = grid[j];
 
                     // One vector per origin point: with AddEnds off the last point is skipped.
-                    for (int k = 0; k < grid1.Length - (calcEnds ? 0 : 1); k++)
+                    for (int k = 0; k < row1.Length - (calcEnds ? 0 : 1); k++)
                     {
-                        var point1 = grid1[k];
+                        var point1 = row1[k];
                         GH_Vector ghVector = null;
                         // A null vector is inserted when the next row is shorter, which keeps
                         // later indices in line.
-                        if (point1.IsValid && k < grid2.Length)
+                        if (point1.IsValid && k < row2.Length)
                         {
-                            var point2 = grid2[k];
+                            var point2 = row2[k];
                             Vector3d vector = point2 - point1;
                             ghVector = new GH_Vector(vector);
                         }
@@ -230,8 +230,6 @@ namespace PTComponentLibrary
             DA.SetDataTree(1, vectorsRow);
             DA.SetDataTree(2, vectorsColumn);
             DA.SetDataTree(3, surfaceNormal);
-
-            return;
         }
 
         protected override System.Drawing.Bitmap Icon

@@ -90,8 +90,7 @@ namespace PTComponentLibrary
             // writes a separate branch. For example, path {0} with index 2 becomes {0;2}.
             GH_Path pth = new GH_Path(DA.ParameterTargetPath(0));
             pth = pth.AppendElement(DA.ParameterTargetIndex(0));
-            var flag = PtUtility.PtListArrayToGhTreePoint(pointsList, ref tree, pth);
-            if (flag == false)
+            if (!PtUtility.PtListArrayToGhTreePoint(pointsList, ref tree, pth))
             {
                 AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "Failed to convert Rhino list array to GH tree.");
                 return;

@@ -68,8 +68,7 @@ namespace PTComponentLibrary
             // solve iteration its own branch.
             GH_Path pth = new GH_Path(DA.ParameterTargetPath(0));
             pth = pth.AppendElement(DA.ParameterTargetIndex(0));
-            var flag = PtUtility.PtListArrayToGhTreePoint(pointsList, ref tree, pth);
-            if (flag == false)
+            if (!PtUtility.PtListArrayToGhTreePoint(pointsList, ref tree, pth))
             {
                 AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "Failed to convert Rhino list array to GH tree.");
                 return;

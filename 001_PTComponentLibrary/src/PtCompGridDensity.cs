@@ -48,13 +48,13 @@ namespace PTComponentLibrary
             GH_Structure<GH_Point> ghTree;
             int Uincrement = 1;
             int Vincrement = 1;
-            var surftList = new List<Surface>();
+            var surfaceList = new List<Surface>();
 
 
             if (!DA.GetDataTree("Grid", out ghTree)) return;
-            // The result is ignored because the input is optional. Absent surfaces leave surftList
+            // The result is ignored because the input is optional. Absent surfaces leave surfaceList
             // empty.
-            DA.GetDataList("Surface", surftList);
+            DA.GetDataList("Surface", surfaceList);
             if (!DA.GetData("Di", ref Uincrement)) return;
             if (!DA.GetData("Dj", ref Vincrement)) return;
 
@@ -65,25 +65,24 @@ namespace PTComponentLibrary
             }
 
             // Logic
-            List<List<Point3d[]>> gridListList = new List<List<Point3d[]>>();
-            var checkTree = PtUtility.PtGhTreeToListOfListArrayPoint(ghTree, ref gridListList);
-            if (!checkTree)
+            List<List<Point3d[]>> grids = new List<List<Point3d[]>>();
+            if (!PtUtility.PtGhTreeToListOfListArrayPoint(ghTree, ref grids))
             {
                 AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "Failed to convert GH tree to Rhino list array.");
                 return;
             }
 
             // Alter Grid
-            for (int i = 0; i < gridListList.Count; i++)
+            for (int i = 0; i < grids.Count; i++)
             {
                 Brep srf = null;
                 // Surfaces are paired by index only when their count equals the grid count. Any
                 // other count, including zero, passes null for every grid.
-                if (surftList.Count == gridListList.Count) srf = surftList[i].ToBrep();
+                if (surfaceList.Count == grids.Count) srf = surfaceList[i].ToBrep();
 
                 // Only the outer list is copied, so the routine can rebuild it without touching
-                // gridListList until it succeeds. The point arrays themselves are shared.
-                List<Point3d[]> gridList = new List<Point3d[]>(gridListList[i]);
+                // grids until it succeeds. The point arrays themselves are shared.
+                List<Point3d[]> gridList = new List<Point3d[]>(grids[i]);
                 bool checkGrid = Utility.ChangeGridDensity(ref gridList, srf, Uincrement, Vincrement);
                 // One failing grid stops the whole solve, leaving the output unset.
                 if (!checkGrid || gridList == null || gridList.Count < 1)
@@ -91,19 +90,19 @@ namespace PTComponentLibrary
                     AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "Failed to change grid direction");
                     return;
                 }
-                gridListList[i] = gridList;
+                grids[i] = gridList;
             }
             
             GH_Structure<GH_Point> outGrid = new GH_Structure<GH_Point>();
-            for (int i = 0; i < gridListList.Count; i++)
+            for (int i = 0; i < grids.Count; i++)
             {
-                List<Point3d[]> gridListFinal = gridListList[i];
+                List<Point3d[]> gridListFinal = grids[i];
                 // For example, target path {0} with three grids gives {0;0}, {0;1} and {0;2}.
-                GH_Path ghPathInput = new GH_Path(DA.ParameterTargetPath(0));
-                ghPathInput = ghPathInput.AppendElement(i);
+                GH_Path outPath = new GH_Path(DA.ParameterTargetPath(0));
+                outPath = outPath.AppendElement(i);
                 // A conversion failure stops the solve before any output is set, discarding grids
                 // already added.
-                if (!PtUtility.PtListArrayToGhTreePoint(gridListFinal, ref outGrid, ghPathInput))
+                if (!PtUtility.PtListArrayToGhTreePoint(gridListFinal, ref outGrid, outPath))
                 {
                     AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "Failed to convert Rhino list array to GH tree.");
                     return;

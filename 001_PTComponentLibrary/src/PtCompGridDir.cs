@@ -65,24 +65,22 @@ namespace PTComponentLibrary
 
 
             // Logic
-            List<List<Point3d[]>> gridListList = new List<List<Point3d[]>>();
-            // Splits the tree into grids, each a list of point arrays, by filling gridListList
+            List<List<Point3d[]>> grids = new List<List<Point3d[]>>();
+            // Splits the tree into grids, each a list of point arrays, by filling grids
             // through ref.
-            var checkTree = PtUtility.PtGhTreeToListOfListArrayPoint(ghTree, ref gridListList);
-
-            if (!checkTree)
+            if (!PtUtility.PtGhTreeToListOfListArrayPoint(ghTree, ref grids))
             {
                 AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "Failed to convert GH tree to Rhino list array.");
                 return;
             }
 
             // Alter Grid
-            for (int i = 0; i < gridListList.Count; i++)
+            for (int i = 0; i < grids.Count; i++)
             {
                 // Only the outer list is copied, so the routine can replace or reorder rows
-                // without touching gridListList until it succeeds. The point arrays themselves are
+                // without touching grids until it succeeds. The point arrays themselves are
                 // shared.
-                List<Point3d[]> gridList = new List<Point3d[]>(gridListList[i]);
+                List<Point3d[]> gridList = new List<Point3d[]>(grids[i]);
                 bool checkGrid = Utility.ChangeGridDir(ref gridList, Ureverse, Vreverse);
                 // One failing grid stops the whole solve, leaving the output unset.
                 if (!checkGrid || gridList == null || gridList.Count < 1)
@@ -90,19 +88,19 @@ namespace PTComponentLibrary
                     AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "Failed to change grid direction");
                     return;
                 }
-                gridListList[i] = gridList;
+                grids[i] = gridList;
             }
 
             GH_Structure<GH_Point> outGrid = new GH_Structure<GH_Point>();
-            for (int i = 0; i < gridListList.Count; i++)
+            for (int i = 0; i < grids.Count; i++)
             {
-                List<Point3d[]> gridListFinal = gridListList[i];
+                List<Point3d[]> gridListFinal = grids[i];
                 // For example, target path {0} with three grids gives {0;0}, {0;1} and {0;2}.
-                GH_Path ghPathInput = new GH_Path(DA.ParameterTargetPath(0));
-                ghPathInput = ghPathInput.AppendElement(i);
+                GH_Path outPath = new GH_Path(DA.ParameterTargetPath(0));
+                outPath = outPath.AppendElement(i);
                 // A conversion failure stops the solve before any output is set, discarding grids
                 // already added.
-                if (!PtUtility.PtListArrayToGhTreePoint(gridListFinal, ref outGrid, ghPathInput))
+                if (!PtUtility.PtListArrayToGhTreePoint(gridListFinal, ref outGrid, outPath))
                 {
                     AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "Failed to convert Rhino list array to GH tree.");
                     return;

@@ -69,8 +69,8 @@ namespace PTComponentLibrary
 			double magnitude = double.NaN;
 
 			// processing containers
-			List<List<Point3d[]>> plGrid = new List<List<Point3d[]>>();
-			List<List<double[]>> RND_weights = new List<List<double[]>>();
+			List<List<Point3d[]>> grids = new List<List<Point3d[]>>();
+			List<List<double[]>> gridWeights = new List<List<double[]>>();
 
 
 			// #1 collect input
@@ -93,7 +93,7 @@ namespace PTComponentLibrary
 			// #2 type casting
 
 			// GH_Structure<GH_Point> -> List<List<Point3d[]>>
-			if (!PtUtility.PtGhTreeToListOfListArrayPoint(ghTree_Grid, ref plGrid))
+			if (!PtUtility.PtGhTreeToListOfListArrayPoint(ghTree_Grid, ref grids))
 			{
 				AddRuntimeMessage(GH_RuntimeMessageLevel.Error,
 					"Failed to convert GH tree to Rhino list array.");
@@ -104,11 +104,11 @@ namespace PTComponentLibrary
 
 			// #3 main pt shuffle
 
-			for (int i = 0; i < plGrid.Count; i++)
+			for (int i = 0; i < grids.Count; i++)
 			{
 				// copy input grid
-				List<Point3d[]> grid_before = new List<Point3d[]>(plGrid[i]);
-				List<Point3d[]> grid_after = new List<Point3d[]>(plGrid[i]);
+				List<Point3d[]> grid_before = new List<Point3d[]>(grids[i]);
+				List<Point3d[]> grid_after = new List<Point3d[]>(grids[i]);
 
 				List<double[]> weights = new List<double[]>();
 				// A null surface is passed to the shuffle call rather than falling back to weights
@@ -126,10 +126,10 @@ namespace PTComponentLibrary
 				PtUtility.PtMatchGrids(grid_before, ref grid_after, ref weights);
 
 				// replace
-				plGrid[i] = grid_after;
-				// Weights are added in the same order as plGrid, so index i pairs each grid with
+				grids[i] = grid_after;
+				// Weights are added in the same order as grids, so index i pairs each grid with
 				// its weight map.
-				RND_weights.Add(weights);
+				gridWeights.Add(weights);
 			}
 
 
@@ -140,10 +140,10 @@ namespace PTComponentLibrary
 
 			// Both lists are bounded because a grid without a matching weight list must not be
 			// written.
-			for (int i = 0; i < plGrid.Count && i < RND_weights.Count; i++)
+			for (int i = 0; i < grids.Count && i < gridWeights.Count; i++)
 			{
 				// grid
-				List<Point3d[]> grid = plGrid[i];
+				List<Point3d[]> grid = grids[i];
 				// Output paths extend the target path of the Grid input with the branch index,
 				// e.g. {0;2} for the third branch under {0}.
 				GH_Path ghPath = new GH_Path(DA.ParameterTargetPath(0));
@@ -157,9 +157,7 @@ namespace PTComponentLibrary
 				}
 
 				// weights
-				List<double[]> wgUV = RND_weights[i];
-
-				if (!PtUtility.PtListArrayToGhTreeNumber(wgUV, ref ghTree_Weights, ghPath))
+				if (!PtUtility.PtListArrayToGhTreeNumber(gridWeights[i], ref ghTree_Weights, ghPath))
 				{
 					AddRuntimeMessage(GH_RuntimeMessageLevel.Error,
 						"Failed to convert Rhino list array to GH tree.");

@@ -50,8 +50,8 @@ namespace PTComponentLibrary
         protected override void SolveInstance(IGH_DataAccess DA)
         {
             GH_Structure<GH_Point> PointsGH;
-            List<int> Xs = new List<int>();
-            List<int> Ys = new List<int>();
+            List<int> rowIndices = new List<int>();
+            List<int> columnIndices = new List<int>();
             List<Point3d> Items = new List<Point3d>();
 
             if (!DA.GetDataTree("Grid", out PointsGH))
@@ -64,12 +64,12 @@ namespace PTComponentLibrary
                 return;
             }
 
-            if (!DA.GetDataList("Row", Xs))
+            if (!DA.GetDataList("Row", rowIndices))
             {
                 return;
             }
 
-            if (!DA.GetDataList("Column", Ys))
+            if (!DA.GetDataList("Column", columnIndices))
             {
                 return;
             }
@@ -82,7 +82,7 @@ namespace PTComponentLibrary
 
             // The check passes when Items matches either index list, so one of Row or Column may
             // be shorter; the shorter one is padded below.
-            if (Items.Count != Xs.Count && Items.Count != Ys.Count)
+            if (Items.Count != rowIndices.Count && Items.Count != columnIndices.Count)
             {
                 AddRuntimeMessage(GH_RuntimeMessageLevel.Warning, "Input need to have matching length.");
                 return;
@@ -90,20 +90,20 @@ namespace PTComponentLibrary
 
             // The shorter index list is extended by repeating its own values from the start, e.g.
             // Row {2} with Column {0,1,2} becomes Row {2,2,2}.
-            if (Xs.Count < Ys.Count)
+            if (rowIndices.Count < columnIndices.Count)
             {
                 int j = 0;
-                for (int i = Xs.Count; i < Ys.Count; i++)
+                for (int i = rowIndices.Count; i < columnIndices.Count; i++)
                 {
-                    Xs.Add(Xs[j++]);
+                    rowIndices.Add(rowIndices[j++]);
                 }
             }
-            else if (Ys.Count < Xs.Count)
+            else if (columnIndices.Count < rowIndices.Count)
             {
                 int j = 0;
-                for (int i = Ys.Count; i < Xs.Count; i++)
+                for (int i = columnIndices.Count; i < rowIndices.Count; i++)
                 {
-                    Ys.Add(Ys[j++]);
+                    columnIndices.Add(columnIndices[j++]);
                 }
             }
 
@@ -117,11 +117,11 @@ namespace PTComponentLibrary
             {
                 // Row is a branch position in the tree, not a path value, so rows are counted in
                 // branch order.
-                if (Xs[i] >= 0 && Xs[i] < GridGH.PathCount)
+                if (rowIndices[i] >= 0 && rowIndices[i] < GridGH.PathCount)
                 {
-                    var path = GridGH.get_Path(Xs[i]);
+                    var path = GridGH.get_Path(rowIndices[i]);
                     var list = GridGH.get_Branch(path);
-                    if (Ys[i] < 0 || Ys[i] >= list.Count)
+                    if (columnIndices[i] < 0 || columnIndices[i] >= list.Count)
                     {
                         AddRuntimeMessage(GH_RuntimeMessageLevel.Warning, "j is out of bound.");
                         // One bad index stops the whole solve with no output, even if earlier
@@ -129,7 +129,7 @@ namespace PTComponentLibrary
                         return;
                     }
                     var point = new GH_Point(Items[i]);
-                    GridGH.get_DataList(path)[Ys[i]] = point;
+                    GridGH.get_DataList(path)[columnIndices[i]] = point;
                 }
                 else
                 {

@@ -107,8 +107,6 @@ namespace PTComponentLibrary
             // NRow and NColumn hold one entry per grid, in the same order as the output grids.
             DA.SetDataList(1, NRow);
             DA.SetDataList(2, NColumn);
-
-            return;
         }
 
         protected override System.Drawing.Bitmap Icon

@@ -68,7 +68,7 @@ namespace PTComponentLibrary
 
             // Extract subgrid 
             var outGrids = new List<GH_Structure<GH_Point>>();
-            var newRowIndex = 0;
+            var newItemIndex = 0;
             for (var i = 0; i < gridList.Count; i++)
             {
                 var inGrid = gridList[i];
@@ -84,14 +84,14 @@ namespace PTComponentLibrary
                         var branch = inGrid.get_Branch(path);
                         // Numbering restarts for each row, so every kept row starts at index 0.
                         // For example, x0=2, x1=4 on a row of 6 points maps items 2,3,4 to 0,1,2.
-                        newRowIndex = 0;
+                        newItemIndex = 0;
                         for(int k = 0; k < branch.Count; k++)
                         {
                             if(k >= minX && k <=maxX)
                             {
                                 var pt = inGrid.get_DataList(path)[k];
-                                outGrid.Insert(pt, path, newRowIndex);
-                                newRowIndex++;
+                                outGrid.Insert(pt, path, newItemIndex);
+                                newItemIndex++;
                             }
                         }
                     }

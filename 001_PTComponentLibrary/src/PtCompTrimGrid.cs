@@ -62,32 +62,32 @@ namespace PTComponentLibrary
             if (trimBrep == null) { AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "Invalid brep."); return; }
 
             // Convert to grid
-            var newGrid = new List<List<Point3d[]>>();
-            if(!PtUtility.PtGhTreeToListOfListArrayPoint(gridTree, ref newGrid)) { AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "Failed to convert GH tree to Rhino list array."); return; }
+            var grids = new List<List<Point3d[]>>();
+            if(!PtUtility.PtGhTreeToListOfListArrayPoint(gridTree, ref grids)) { AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "Failed to convert GH tree to Rhino list array."); return; }
 
             // Trim grid
-            for(var i = 0; i < newGrid.Count; i++)
+            for(var i = 0; i < grids.Count; i++)
             {
                 // The trim call replaces the list it is given, so it works on a copy. The result
                 // is then stored back for grid i.
-                var grid = new List<Point3d[]>(newGrid[i]);
+                var grid = new List<Point3d[]>(grids[i]);
                 var success = PanelingTools.Utility.TrimGrid(ref grid, trimBrep, trimMode);
                 // One grid that fails or comes back empty aborts the whole solve, so no partial
                 // tree is output.
                 if (!success || grid == null || grid.Count < 1) { AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "Failed to change grid direction"); return; }
-                newGrid[i] = grid;
+                grids[i] = grid;
             }
 
             // Convert to GH tree
             var newGridTree = new GH_Structure<GH_Point>();
-            for(var i = 0; i < newGrid.Count; i++)
+            for(var i = 0; i < grids.Count; i++)
             {
-                var grid = newGrid[i];
+                var grid = grids[i];
                 // Each grid goes under the target path of the Grid input plus its grid index. For
                 // example, the second grid at target {0} lands on {0;1}.
-                var gridIndex = new GH_Path(DA.ParameterTargetPath(0));
-                gridIndex = gridIndex.AppendElement(i);
-                if (!PtUtility.PtListArrayToGhTreePoint(grid, ref newGridTree, gridIndex)) { AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "Failed to convert Rhino list array to GH tree."); return; }
+                var path = new GH_Path(DA.ParameterTargetPath(0));
+                path = path.AppendElement(i);
+                if (!PtUtility.PtListArrayToGhTreePoint(grid, ref newGridTree, path)) { AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "Failed to convert Rhino list array to GH tree."); return; }
             }
 
             // Output
