@@ -86,10 +86,8 @@ namespace PTComponentLibrary
 			}
 
 			GH_Structure<GH_Line> wTree = new GH_Structure<GH_Line>();
-			GH_Structure<GH_Point> bTree = new GH_Structure<GH_Point>();
+			GH_Structure<GH_Point> cellTree = new GH_Structure<GH_Point>();
 			GH_Structure<GH_Mesh> mTree = new GH_Structure<GH_Mesh>();
-
-			int z;
 
 			// The extra bound on PointsList2 is redundant after the count check above.
 			for(int r=0;r<PointsList1.Count && r<PointsList2.Count;r++) {
@@ -111,12 +109,12 @@ namespace PTComponentLibrary
 					subGrid_B.Add(rb[c]);
 
 					Line[] wires;
-					List<Point3d[]> boxes;
+					List<Point3d[]> cells;
 					Mesh[] meshes;
 
 					// One failed cell aborts the whole solve. No tree is set, so earlier cells are
 					// dropped too.
-					if (!PanelingTools.Utility.CellulateGrid3D(subGrid_A, subGrid_B, out wires, out boxes, out meshes)) {
+					if (!PanelingTools.Utility.CellulateGrid3D(subGrid_A, subGrid_B, out wires, out cells, out meshes)) {
 						AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "Failed to cellulate 3D grids.");
 						return;
 					}
@@ -124,16 +122,14 @@ namespace PTComponentLibrary
 					// Wires and meshes of a strip share path {r;c}, indexed by their position in
 					// the returned array.
 					if (wires!=null) {
-						z=0;
-						for(;z<wires.Length;z++) {
+						for(int z=0;z<wires.Length;z++) {
 							Grasshopper.Kernel.Types.GH_Line line = new Grasshopper.Kernel.Types.GH_Line(wires[z]);
 							wTree.Insert(line, outP, z);
 						}
 					}
 
 					if (meshes!=null) {
-						z=0;
-						for(;z<meshes.Length;z++) {
+						for(int z=0;z<meshes.Length;z++) {
 							Grasshopper.Kernel.Types.GH_Mesh mesh = new Grasshopper.Kernel.Types.GH_Mesh(meshes[z]);
 							mTree.Insert(mesh, outP, z);
 						}
@@ -141,10 +137,9 @@ namespace PTComponentLibrary
 
 					// Each box gets its own branch {r;c;z} holding its vertices in order. Box 2 of
 					// strip {0;1} lands in {0;1;2}.
-					if (boxes!=null) {
-						z=0;
-						for(;z<boxes.Count;z++) {
-							Point3d[] verts = boxes[z];
+					if (cells!=null) {
+						for(int z=0;z<cells.Count;z++) {
+							Point3d[] verts = cells[z];
 							GH_Path outP2 = new GH_Path(r);
 							outP2 = outP2.AppendElement(c);
 							outP2 = outP2.AppendElement(z);
@@ -152,7 +147,7 @@ namespace PTComponentLibrary
 							for(int i=0;i<verts.Length;i++) {
 								Grasshopper.Kernel.Types.GH_Point pt = new Grasshopper.Kernel.Types.GH_Point(verts[i]);
 								// The Cells output is a point tree of vertex lists, not curves.
-								bTree.Insert(pt, outP2, i);
+								cellTree.Insert(pt, outP2, i);
 							}
 						}
 					}
@@ -161,7 +156,7 @@ namespace PTComponentLibrary
 			}
 			
 			DA.SetDataTree(0, wTree);
-			DA.SetDataTree(1, bTree);
+			DA.SetDataTree(1, cellTree);
 			DA.SetDataTree(2, mTree);
 		}
 

@@ -59,13 +59,13 @@ namespace PTComponentLibrary
 		{
 			GH_Structure<GH_Point> PointsTree1 = new GH_Structure<GH_Point>();
 			GH_Structure<GH_Point> PointsTree2 = new GH_Structure<GH_Point>();
-			int shiftA=1, shiftB=1;
+			int shiftI=1, shiftJ=1;
 			string Pattern=null;
 
 			if (!DA.GetDataTree("Grid1", out PointsTree1)) return;
 			if (!DA.GetDataTree("Grid2", out PointsTree2)) return;
-			if (!DA.GetData("Shift_i", ref shiftA)) return;
-			if (!DA.GetData("Shift_j", ref shiftB)) return;
+			if (!DA.GetData("Shift_i", ref shiftI)) return;
+			if (!DA.GetData("Shift_j", ref shiftJ)) return;
 			if (!DA.GetData("Pattern", ref Pattern)) return;
 
 			if (PointsTree1.PathCount<1 || PointsTree2.PathCount<1) {
@@ -73,7 +73,7 @@ namespace PTComponentLibrary
 				return;
 			}
 			// This is checked before the grids are converted, so a bad shift fails fast.
-			if (shiftA<1 || shiftB<1) {
+			if (shiftI<1 || shiftJ<1) {
 				AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "Shift value needs to be at least 1.");
 				return;
 			}
@@ -98,11 +98,11 @@ namespace PTComponentLibrary
 			// Brackets, colons and semicolons count as separators; spaces and signs stay within
 			// a piece. Only comma-joined pieces survive as candidate triples.
 			char[] delimiters = new char[]{'(',')',':',';','[',']','}','{'};
-			string[] delimPattern = Pattern.Split(delimiters);
+			string[] tokens = Pattern.Split(delimiters);
 			List<int> val_i = new List<int>();
 			List<int> val_j = new List<int>();
 			List<int> val_k = new List<int>();
-			foreach (string item in delimPattern) {
+			foreach (string item in tokens) {
 				// Pieces without exactly two commas are skipped. For example, "(0,0,0)(0,1,1)"
 				// yields the triples (0,0,0) and (0,1,1), and the empty pieces between brackets
 				// drop out.
@@ -110,9 +110,9 @@ namespace PTComponentLibrary
 				if (ijk.Length==3) {
 					// Convert.ToInt32 throws FormatException on a non-numeric part such as "a". A
 					// triple like "1,,2" fails here.
-					int i=Convert.ToInt32(ijk[0]); val_i.Add(i);
-					int j=Convert.ToInt32(ijk[1]); val_j.Add(j);
-					int k=Convert.ToInt32(ijk[2]); val_k.Add(k);
+					val_i.Add(Convert.ToInt32(ijk[0]));
+					val_j.Add(Convert.ToInt32(ijk[1]));
+					val_k.Add(Convert.ToInt32(ijk[2]));
 				}
 			}
 
@@ -132,7 +132,7 @@ namespace PTComponentLibrary
 				List<Point3d[]> polyline_cells = null;
 
 				// The same parsed pattern and shifts apply to every grid.
-				if (!PanelingTools.Utility.ManagedPaneling3D(ra, rb, ref wires, ref polyline_cells, shiftA, shiftB, val_i.ToArray(), val_j.ToArray(), val_k.ToArray())) {
+				if (!PanelingTools.Utility.ManagedPaneling3D(ra, rb, ref wires, ref polyline_cells, shiftI, shiftJ, val_i.ToArray(), val_j.ToArray(), val_k.ToArray())) {
 					AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "Failed to panel.");
 					// Any failure, including a null result, ends the solve with no outputs set.
 					// Rows already processed are discarded.
@@ -150,29 +150,23 @@ namespace PTComponentLibrary
 				// Index x is kept aligned, so polylines[x], its curve and cell x share one index
 				// in path {r}.
 				Polyline[] polylines = new Polyline[polyline_cells.Count];
-				int x; x=0;
-				for (x=0;x<polyline_cells.Count;x++) {
-					Polyline pline = new Polyline(polyline_cells[x]);
-					polylines[x] = pline;
+				for (int x=0;x<polyline_cells.Count;x++) {
+					polylines[x] = new Polyline(polyline_cells[x]);
 				}
-				Mesh[] meshes = null;
 				// A null mesh result is tolerated, and the Meshes output stays empty for that
 				// grid.
-				meshes = PanelingTools.Utility.CalculateMeshes(polylines);
+				Mesh[] meshes = PanelingTools.Utility.CalculateMeshes(polylines);
 				
-				x=0;
-				for(;x<wires.Length;x++) {
+				for(int x=0;x<wires.Length;x++) {
 					wTree.Insert(new Grasshopper.Kernel.Types.GH_Line(wires[x]), outP, x);
 				}
 				if (meshes!=null) {
-					x=0;
-					for(;x<meshes.Length;x++) {
+					for(int x=0;x<meshes.Length;x++) {
 						mTree.Insert(new Grasshopper.Kernel.Types.GH_Mesh(meshes[x]), outP, x);
 					}
 				}
 
-				x=0;
-				for(;x<polylines.Length;x++) {
+				for(int x=0;x<polylines.Length;x++) {
 					PolylineCurve pCrv = new PolylineCurve(polylines[x]);
 					pTree.Insert(new Grasshopper.Kernel.Types.GH_Curve(pCrv), outP, x);
 				}

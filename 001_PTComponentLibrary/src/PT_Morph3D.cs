@@ -75,17 +75,17 @@ namespace PTComponentLibrary
 
             List<IGH_GeometricGoo> boundaryGeomGoo = new List<IGH_GeometricGoo>();
 
-            int byVal_i = 0;
-            int byVal_j = 0;
+            int base_i = 0;
+            int base_j = 0;
             int shift_i = 1;
             int shift_j = 1;
             bool pull = false;
-            bool gotSurfaces = false;
-            bool gotGoo = false;
+            bool gotSrfs1 = false;
+            bool gotSrfs2 = false;
             List<Surface> srfs1 = new List<Surface>();
             List<Surface> srfs2 = new List<Surface>();
 
-            BoundingBox boundery = BoundingBox.Unset;
+            BoundingBox bbox = BoundingBox.Unset;
 
 
             // Each branch of a grid tree is one grid, and Grid1 and Grid2 are paired branch by
@@ -112,11 +112,11 @@ namespace PTComponentLibrary
                     geom.Add(geo);
                     if (first)
                     {
-                        boundery = geo.GetBoundingBox(true);
+                        bbox = geo.GetBoundingBox(true);
                     }
                     else
                     {
-                        boundery.Union(geo.GetBoundingBox(true));
+                        bbox.Union(geo.GetBoundingBox(true));
                     }
                     first = false;
                 }
@@ -131,11 +131,11 @@ namespace PTComponentLibrary
                 {
                     if (first2)
                     {
-                        boundery = goo.Boundingbox;
+                        bbox = goo.Boundingbox;
                     }
                     else
                     {
-                        boundery.Union(goo.Boundingbox);
+                        bbox.Union(goo.Boundingbox);
                     }
                     first2 = false;
                 }
@@ -148,8 +148,8 @@ namespace PTComponentLibrary
             // surfaces go to the morph.
             if (pull)
             {
-                gotSurfaces = DA.GetDataList("Srf1", srfs1);
-                gotGoo = DA.GetDataList("Srf2", srfs2);
+                gotSrfs1 = DA.GetDataList("Srf1", srfs1);
+                gotSrfs2 = DA.GetDataList("Srf2", srfs2);
             }
 
             //validate input
@@ -190,7 +190,7 @@ namespace PTComponentLibrary
             if (pull)
             {
                 //check surfaces against grid
-                if (!gotSurfaces || srfs1.Count != ptLst1.Count)
+                if (!gotSrfs1 || srfs1.Count != ptLst1.Count)
                 {
                     srfs1.Clear();
                     for (int i = 0; i < ptLst1.Count; i++)
@@ -208,7 +208,7 @@ namespace PTComponentLibrary
                         }
                     }
                 }
-                if (!gotGoo || srfs2.Count != ptLst2.Count)
+                if (!gotSrfs2 || srfs2.Count != ptLst2.Count)
                 {
                     srfs2.Clear();
                     for (int i = 0; i < ptLst2.Count; i++)
@@ -251,25 +251,25 @@ namespace PTComponentLibrary
                 if (g < srfs1.Count) srf1 = srfs1[g];
                 Surface srf2 = null;
                 if (g < srfs2.Count) srf2 = srfs2[g];
-                // gIdxM numbers the pattern objects within grid g, so the output path is {g;
+                // objIndex numbers the pattern objects within grid g, so the output path is {g;
                 // objectIndex}.
-                int gIdxM = 0;
+                int objIndex = 0;
                 //loop through all objects
                 foreach (GeometryBase geo in geom)
                 {
                     GeometryBase[] geo_in = { geo };
                     GeometryBase[] geo_out = null;
-                    // Each object is morphed on its own call with the shared bounding box. byVal_i
-                    // and byVal_j stay 0 here. One failure aborts the whole solve and sets no
+                    // Each object is morphed on its own call with the shared bounding box. base_i
+                    // and base_j stay 0 here. One failure aborts the whole solve and sets no
                     // output.
-                    if (!PanelingTools.Utility.MorphTo3DGrid_list(bd1, bd2, geo_in, boundery, pull, srf1, srf2,
-                        shift_i, shift_j, byVal_i, byVal_j, ref geo_out) || geo_out == null)
+                    if (!PanelingTools.Utility.MorphTo3DGrid_list(bd1, bd2, geo_in, bbox, pull, srf1, srf2,
+                        shift_i, shift_j, base_i, base_j, ref geo_out) || geo_out == null)
                     {
                         AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "Failed to morph to grid.");
                         return;
                     }
                     GH_Path pth = new GH_Path(g); //add path to list
-                    pth = pth.AppendElement(gIdxM++);
+                    pth = pth.AppendElement(objIndex++);
 
                     for (int i = 0; i < geo_out.Length; i++)
                     {

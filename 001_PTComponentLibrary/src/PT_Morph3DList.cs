@@ -49,8 +49,8 @@ namespace PTComponentLibrary
             GH_Structure<GH_Number> weights = new GH_Structure<GH_Number>();
             GH_Structure<IGH_GeometricGoo> patternObjGoos = new GH_Structure<IGH_GeometricGoo>();
             List<IGH_GeometricGoo> boundingObjGoos = new List<IGH_GeometricGoo>();
-            int shiftX = 0;
-            int shiftY = 0;
+            int baseX = 0;
+            int baseY = 0;
             int shiftI = 1;
             int shiftJ = 1;
             bool pull = false;
@@ -68,28 +68,28 @@ namespace PTComponentLibrary
             if (!DA.GetDataTree("Weights", out weights)) { return; }
 
             // get objects from grom and convert them to rhino and store in geometry
-            List<GeometryBase[]> patObjs0 = new List<GeometryBase[]>();
+            List<GeometryBase[]> patternModules = new List<GeometryBase[]>();
             if (!DA.GetDataTree("PatternObjects", out patternObjGoos)) { return; }
-            if (!PTComponentLibrary.PtUtility.PtGhTreeToListArrayGeometry(patternObjGoos, ref patObjs0))
+            if (!PTComponentLibrary.PtUtility.PtGhTreeToListArrayGeometry(patternObjGoos, ref patternModules))
             {
                 AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "Failed to convert GH tree to Rhino list array.");
                 return;
             }
 
             // find the bounding box of each object
-            foreach (GeometryBase[] array0 in patObjs0)
+            foreach (GeometryBase[] branchObjs in patternModules)
             {
                 // Each pattern branch gets one box, the union of its non-null objects. A branch
                 // with no usable object keeps BoundingBox.Empty, so bboxList stays index-aligned
-                // with patObjs0.
+                // with patternModules.
                 BoundingBox bb = BoundingBox.Empty;
-                int count1 = 0;
-                foreach (GeometryBase thing in array0)
+                int usedCount = 0;
+                foreach (GeometryBase obj in branchObjs)
                 {
-                    if (thing != null)
+                    if (obj != null)
                     {
-                        if ((count1++ == 0)) { bb = thing.GetBoundingBox(true); }
-                        else { bb.Union(thing.GetBoundingBox(true)); }
+                        if (usedCount++ == 0) { bb = obj.GetBoundingBox(true); }
+                        else { bb.Union(obj.GetBoundingBox(true)); }
                     }
                 }
                 bboxList.Add(bb);
@@ -101,17 +101,16 @@ namespace PTComponentLibrary
                 // Custom boxes must match the pattern-branch count. Extras are dropped, and a
                 // short list is padded by repeating the last box. For example, with 4 branches and
                 // 2 boxes, the result is b0, b1, b1, b1.
-                int cnt1 = bboxList.Count;
+                int branchCount = bboxList.Count;
 
                 bboxList.Clear();
-                foreach (IGH_GeometricGoo goo1 in boundingObjGoos)
+                foreach (IGH_GeometricGoo goo in boundingObjGoos)
                 {
                     // Uses the axis-aligned box of the goo, not its actual shape.
-                    BoundingBox bb1 = goo1.Boundingbox;
-                    bboxList.Add(bb1);
+                    bboxList.Add(goo.Boundingbox);
                 }
-                if (bboxList.Count > cnt1) { bboxList.RemoveRange(cnt1, bboxList.Count - cnt1); }
-                else if (bboxList.Count < cnt1) { for (int i = bboxList.Count; i < cnt1; i++) { bboxList.Add(bboxList[bboxList.Count - 1]); } }
+                if (bboxList.Count > branchCount) { bboxList.RemoveRange(branchCount, bboxList.Count - branchCount); }
+                else if (bboxList.Count < branchCount) { for (int i = bboxList.Count; i < branchCount; i++) { bboxList.Add(bboxList[bboxList.Count - 1]); } }
             }
 
             if (!DA.GetData("Shift_i", ref shiftI)) { return; }
@@ -173,10 +172,10 @@ namespace PTComponentLibrary
                     {
                         List<Point3d[]> gridPts1 = gridPtsList1[idx1];
 
-                        NurbsSurface sampleTemp = PanelingTools.Utility.SurfaceFromGrid(gridPts1, true);
-                        if (!(sampleTemp is null))
+                        NurbsSurface srf = PanelingTools.Utility.SurfaceFromGrid(gridPts1, true);
+                        if (!(srf is null))
                         {
-                            wrappingSrfs1.Add(sampleTemp);
+                            wrappingSrfs1.Add(srf);
                         }
                         else
                         {
@@ -189,14 +188,14 @@ namespace PTComponentLibrary
                 if (createSrf2 || wrappingSrfs2.Count != gridPtsList2.Count)
                 {
                     wrappingSrfs2.Clear();
-                    for (int idx1 = 0; idx1 < gridPtsList2.Count; idx1++)
+                    for (int i = 0; i < gridPtsList2.Count; i++)
                     {
-                        List<Point3d[]> gridPts2 = gridPtsList2[idx1];
+                        List<Point3d[]> gridPts2 = gridPtsList2[i];
 
-                        NurbsSurface sampleTemp = PanelingTools.Utility.SurfaceFromGrid(gridPts2, true);
-                        if (!(sampleTemp is null))
+                        NurbsSurface srf = PanelingTools.Utility.SurfaceFromGrid(gridPts2, true);
+                        if (!(srf is null))
                         {
-                            wrappingSrfs2.Add(sampleTemp);
+                            wrappingSrfs2.Add(srf);
                         }
                         else
                         {
@@ -222,7 +221,7 @@ namespace PTComponentLibrary
             GH_Structure<IGH_GeometricGoo> tree = new GH_Structure<IGH_GeometricGoo>();
             // Stops at the shortest of the three lists, so extra branches in any input are
             // silently ignored.
-            for (int n1 = 0; ((n1 < gridPtsList1.Count) && (n1 < gridPtsList2.Count) && (n1 < weightList.Count)); n1++)
+            for (int n1 = 0; (n1 < gridPtsList1.Count) && (n1 < gridPtsList2.Count) && (n1 < weightList.Count); n1++)
             {
                 List<Point3d[]> gridPts1 = gridPtsList1[n1];
                 List<Point3d[]> gridPts2 = gridPtsList2[n1];
@@ -248,21 +247,21 @@ namespace PTComponentLibrary
                     gridPts1,
                     gridPts2,
                     weightArray,
-                    patObjs0,
+                    patternModules,
                     bboxList.ToArray(),
                     pull,
                     wrapSrf1,
                     wrapSrf2,
                     shiftI,
                     shiftJ,
-                    shiftX,
-                    shiftY,
+                    baseX,
+                    baseY,
                     tol,
                     ref resultObjs);
 
                 // Any failure ends the solve with no output, even if earlier branches succeeded.
-                if ((!success)) { AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "Failed to morph to grid."); return; }
-                if ((resultObjs == null)) { AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "Failed to morph to grid."); return; }
+                if (!success) { AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "Failed to morph to grid."); return; }
+                if (resultObjs == null) { AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "Failed to morph to grid."); return; }
 
                 for (int n2 = 0; n2 < resultObjs.Length; n2++)
                 {

@@ -76,11 +76,11 @@ namespace PTComponentLibrary
             bool repeat = false;
 
             bool pull = false;
-            bool gotSurfaces = false;
-            bool gotGoo = false;
+            bool gotSrfs1 = false;
+            bool gotSrfs2 = false;
             List<Surface> srfs1 = new List<Surface>();
             List<Surface> srfs2 = new List<Surface>();
-            List<BoundingBox> boundery = new List<BoundingBox>();
+            List<BoundingBox> moduleBoxes = new List<BoundingBox>();
 
             if (!DA.GetDataTree("Grid1", out grid1)) return;
             if (!DA.GetDataTree("Grid2", out grid2)) return;
@@ -97,8 +97,7 @@ namespace PTComponentLibrary
                 if (geo != null)
                 {
                     geom.Add(geo);
-                    BoundingBox bnd = geo.GetBoundingBox(true);
-                    boundery.Add(bnd);
+                    moduleBoxes.Add(geo.GetBoundingBox(true));
                 }
             }
             // geom[0] is read later as the starting module, so an empty list has to stop here.
@@ -114,11 +113,10 @@ namespace PTComponentLibrary
             // order. Their count may differ from the module count.
             if (DA.GetDataList("BoundingObjects", boundaryGeomGoo))
             {
-                boundery.Clear();
+                moduleBoxes.Clear();
                 foreach (IGH_GeometricGoo goo in boundaryGeomGoo)
                 {
-                    BoundingBox b = goo.Boundingbox;
-                    boundery.Add(b);
+                    moduleBoxes.Add(goo.Boundingbox);
                 }
             }
             //get flatten
@@ -129,8 +127,8 @@ namespace PTComponentLibrary
             if (!DA.GetData("Pull", ref pull)) return;
             if (pull)
             {
-                gotSurfaces = DA.GetDataList("Srf1", srfs1);
-                gotGoo = DA.GetDataList("Srf2", srfs2);
+                gotSrfs1 = DA.GetDataList("Srf1", srfs1);
+                gotSrfs2 = DA.GetDataList("Srf2", srfs2);
             }
             
             //validate input
@@ -189,7 +187,7 @@ namespace PTComponentLibrary
             if (pull)
             {
                 //check surfaces against grid
-                if (!gotSurfaces)
+                if (!gotSrfs1)
                 {
                     if (!flatten) //only make surface once
                     {
@@ -212,15 +210,15 @@ namespace PTComponentLibrary
                     {
                         // With flatten on, ptLst1 holds single cells, so the surfaces are built
                         // from the unflattened grid to get one surface per original grid.
-                        List<List<Point3d[]>> ptLst1_tmp = new List<List<Point3d[]>>();
-                        if (!PtUtility.PtGhTreeToListOfListArrayPoint(grid1, ref ptLst1_tmp))
+                        List<List<Point3d[]>> unflatGrids1 = new List<List<Point3d[]>>();
+                        if (!PtUtility.PtGhTreeToListOfListArrayPoint(grid1, ref unflatGrids1))
                         {
                             AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "Failed to convert GH tree to Rhino list array.");
                             pull = false;
                         }
-                        for (int i = 0; i < ptLst1_tmp.Count; i++)
+                        for (int i = 0; i < unflatGrids1.Count; i++)
                         {
-                            List<Point3d[]> ptLst = ptLst1_tmp[i];
+                            List<Point3d[]> ptLst = unflatGrids1[i];
                             NurbsSurface srf = PanelingTools.Utility.SurfaceFromGrid(ptLst, true);
                             if (srf != null)
                             {
@@ -234,7 +232,7 @@ namespace PTComponentLibrary
                         }
                     }
                 }
-                if (!gotGoo)
+                if (!gotSrfs2)
                 {
                     if (!flatten) //only make surface once
                     {
@@ -255,15 +253,15 @@ namespace PTComponentLibrary
                     }
                     else //make surface multiple times
                     {
-                        List<List<Point3d[]>> ptLst2_tmp = new List<List<Point3d[]>>();
-                        if (!PtUtility.PtGhTreeToListOfListArrayPoint(grid2, ref ptLst2_tmp))
+                        List<List<Point3d[]>> unflatGrids2 = new List<List<Point3d[]>>();
+                        if (!PtUtility.PtGhTreeToListOfListArrayPoint(grid2, ref unflatGrids2))
                         {
                             AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "Failed to convert GH tree to Rhino list array.");
                             pull = false;
                         }
-                        for (int i = 0; i < ptLst2_tmp.Count; i++)
+                        for (int i = 0; i < unflatGrids2.Count; i++)
                         {
-                            List<Point3d[]> ptLst = ptLst2_tmp[i];
+                            List<Point3d[]> ptLst = unflatGrids2[i];
                             NurbsSurface srf = PanelingTools.Utility.SurfaceFromGrid(ptLst, true);
                             if (srf != null)
                             {
@@ -291,7 +289,7 @@ namespace PTComponentLibrary
 
             GH_Structure<IGH_GeometricGoo> geomOut = new GH_Structure<IGH_GeometricGoo>();
             GeometryBase module = geom[0];
-            BoundingBox boundery_ = BoundingBox.Unset;
+            BoundingBox moduleBox = BoundingBox.Unset;
             //loop through all input grids
             for (int g = 0; g < ptLst1.Count && g < ptLst2.Count; g++)
             {
@@ -307,8 +305,8 @@ namespace PTComponentLibrary
                     {
                         if (loopPath.Count > g)
                         {
-                            int loopP = loopPath[g];
-                            if (loopP < srfs1.Count) srf1 = srfs1[loopP];
+                            int sourceGrid = loopPath[g];
+                            if (sourceGrid < srfs1.Count) srf1 = srfs1[sourceGrid];
                         }
                     }
                     else
@@ -324,8 +322,8 @@ namespace PTComponentLibrary
                     {
                         if (loopPath.Count > g)
                         {
-                            int loopP = loopPath[g];
-                            if (loopP < srfs2.Count) srf2 = srfs2[loopP];
+                            int sourceGrid = loopPath[g];
+                            if (sourceGrid < srfs2.Count) srf2 = srfs2[sourceGrid];
                         }
                     }
                     else
@@ -347,20 +345,20 @@ namespace PTComponentLibrary
                     break;
                 }
 
-                // boundery_ keeps the last assigned box once the boxes run out, so later cells
+                // moduleBox keeps the last assigned box once the boxes run out, so later cells
                 // reuse it. If the box list is empty it stays Unset.
-                if (g < boundery.Count)
+                if (g < moduleBoxes.Count)
                 {
-                    boundery_ = boundery[g];
+                    moduleBox = moduleBoxes[g];
                 }
 
 
                 {
                     GeometryBase[] geo_in = { module };
                     GeometryBase[] geo_out = null;
-                    // Shift is fixed at 1 and byVal at 0, so each call fills only the one cell or
+                    // Shift is fixed at 1 and base at 0, so each call fills only the one cell or
                     // grid g with one module. One failure aborts the whole solve.
-                    if (!PanelingTools.Utility.MorphTo3DGrid_list(bd1, bd2, geo_in, boundery_, pull, srf1, srf2, 1, 1, 0, 0, ref geo_out) || geo_out == null)
+                    if (!PanelingTools.Utility.MorphTo3DGrid_list(bd1, bd2, geo_in, moduleBox, pull, srf1, srf2, 1, 1, 0, 0, ref geo_out) || geo_out == null)
                     {
                         AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "Failed to morph to grid.");
                         return;

@@ -51,12 +51,12 @@ namespace PTComponentLibrary
             List<GeometryBase> patternObjs = new List<GeometryBase>();
             List<IGH_GeometricGoo> patObjGoos = new List<IGH_GeometricGoo>();
             BoundingBox totalBBox = new BoundingBox();
-            int shiftX = 0;
-            int shiftY = 0;
+            int baseX = 0;
+            int baseY = 0;
             int shiftI = 1;
             int shiftJ = 1;
-            int shiftU = 1;
-            int shiftV = 1;
+            int xLength = 1;
+            int yLength = 1;
             bool rigid = false;
             List<Surface> wrappingSrfs = new List<Surface>();
             Point3d basePoint = Point3d.Unset;
@@ -73,8 +73,7 @@ namespace PTComponentLibrary
             bool firstObj = true;
             foreach (IGH_GeometricGoo goo in patObjGoos)
             {
-                GeometryBase rhinoGeo = null;
-                rhinoGeo = GH_Convert.ToGeometryBase(goo);
+                GeometryBase rhinoGeo = GH_Convert.ToGeometryBase(goo);
                 if (rhinoGeo != null)
                 {
                     patternObjs.Add(rhinoGeo);
@@ -127,11 +126,9 @@ namespace PTComponentLibrary
             List<Brep> grdSrfs = new List<Brep>();
             for (int i = 0; i < wrappingSrfs.Count; i++)
             {
-                Brep grdSrf = null;
                 if (wrappingSrfs[i] != null)
                 {
-                    grdSrf = wrappingSrfs[i].ToBrep();
-                    grdSrfs.Add(grdSrf);
+                    grdSrfs.Add(wrappingSrfs[i].ToBrep());
                 }
             }
             #endregion
@@ -147,8 +144,8 @@ namespace PTComponentLibrary
                 return;
             }
 
-            List<List<Point3d[]>> gridPts0 = new List<List<Point3d[]>>();
-            if (!PtUtility.PtGhTreeToListOfListArrayPoint(gridPoints, ref gridPts0))
+            List<List<Point3d[]>> grids = new List<List<Point3d[]>>();
+            if (!PtUtility.PtGhTreeToListOfListArrayPoint(gridPoints, ref grids))
             {
                 AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "Failed to convert GH tree to Rhino list array.");
                 return;
@@ -156,9 +153,9 @@ namespace PTComponentLibrary
 
             GH_Structure<IGH_GeometricGoo> tree = new GH_Structure<IGH_GeometricGoo>();
 
-            for (int n1 = 0; n1 < gridPts0.Count; n1++)
+            for (int n1 = 0; n1 < grids.Count; n1++)
             {
-                List<Point3d[]> gridPts = gridPts0[n1];
+                List<Point3d[]> gridPts = grids[n1];
 
                 Rhino.Geometry.Brep gridSrf = null;
                 // Grid branches without a matching surface get a null surface.
@@ -167,7 +164,7 @@ namespace PTComponentLibrary
                     gridSrf = grdSrfs[n1];
                 }
 
-                int count2 = 0;
+                int patternIndex = 0;
 
                 foreach (var patternObj in patternObjs)
                 {
@@ -176,17 +173,17 @@ namespace PTComponentLibrary
 
                     // Each pattern object is oriented alone, while the reference points come from
                     // the box of all objects, so objects keep their relative placement.
-                    bool success = PanelingTools.Utility.OrientToGrid(gridPts, objsAttArray, basePoint, xPoint, yPoint, refPoint, rigid, gridSrf, shiftI, shiftJ, shiftX, shiftY, flip, shiftU, shiftV, ref resultObjs);
+                    bool success = PanelingTools.Utility.OrientToGrid(gridPts, objsAttArray, basePoint, xPoint, yPoint, refPoint, rigid, gridSrf, shiftI, shiftJ, baseX, baseY, flip, xLength, yLength, ref resultObjs);
 
                     // One failed call aborts the whole solve, and nothing is output, not even
                     // branches that finished.
-                    if ((!success)) { AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "Failed to morph to grid."); return; }
-                    if ((resultObjs == null)) { AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "Failed to morph to grid."); return; }
+                    if (!success) { AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "Failed to morph to grid."); return; }
+                    if (resultObjs == null) { AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "Failed to morph to grid."); return; }
 
                     // Output path is {grid branch; pattern index}. For example, grid branch 2 with
                     // the third pattern gives {2;2}.
                     GH_Path path = new GH_Path(n1);
-                    path = path.AppendElement(count2++);
+                    path = path.AppendElement(patternIndex++);
 
                     for (int n2 = 0; n2 < resultObjs.Length; n2++)
                     {

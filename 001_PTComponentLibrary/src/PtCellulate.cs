@@ -53,30 +53,29 @@ namespace PTComponentLibrary
 
             // Each path of the input tree becomes one grid, and each grid is cellulated
             // separately.
-            List<List<Point3d[]>> inputGridRevUv = new List<List<Point3d[]>>();
-            var flag = PtUtility.PtGhTreeToListOfListArrayPoint(ghTreeGrid, ref inputGridRevUv);
-            if (flag == false)
+            List<List<Point3d[]>> grids = new List<List<Point3d[]>>();
+            if (!PtUtility.PtGhTreeToListOfListArrayPoint(ghTreeGrid, ref grids))
             {
                 AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "Failed to convert GH tree to Rhino list array.");
                 return;
             }
 
             #region [definition]
-            List<List<Point3d[]>> cellsCellulateGridUv = new List<List<Point3d[]>>();
+            List<List<Point3d[]>> gridCells = new List<List<Point3d[]>>();
             #endregion
 
-            for (int i = 0; i < inputGridRevUv.Count; i++)
+            for (int i = 0; i < grids.Count; i++)
             {
                 // This makes a new list holding the same point arrays, so the input list itself is
                 // not handed to CellulateGrid.
-                List<Point3d[]> panelingGridRevUv = new List<Point3d[]>(inputGridRevUv[i]);
+                List<Point3d[]> grid = new List<Point3d[]>(grids[i]);
 
-                Rhino.Geometry.Line[] cellsCellulate = null;
-                List<Point3d[]> cellsCellulateGrid = null;
+                Rhino.Geometry.Line[] wires = null;
+                List<Point3d[]> cells = null;
 
                 // A single grid that fails ends the whole solve with no outputs set, even if
                 // earlier grids succeeded.
-                if (!Utility.CellulateGrid(panelingGridRevUv, ref cellsCellulate, ref cellsCellulateGrid))
+                if (!Utility.CellulateGrid(grid, ref wires, ref cells))
                 {
                     AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "Failed to cellulate a grid.");
                     return;
@@ -84,40 +83,39 @@ namespace PTComponentLibrary
 
                 // Grids that yield no cells are skipped. The output path number therefore counts
                 // only the grids that produced cells and can differ from the input path index.
-                if (cellsCellulateGrid != null)
+                if (cells != null)
                 {
-                    cellsCellulateGridUv.Add(cellsCellulateGrid);
+                    gridCells.Add(cells);
                 }
             }
             
             // When no grid produced cells, the outputs are left unset.
-            if(cellsCellulateGridUv.Count < 1)
+            if(gridCells.Count < 1)
             {
                 return;
             }
 
             #region [set outputs]
-            GH_Structure<GH_Point> ptgrid = new GH_Structure<GH_Point>();
+            GH_Structure<GH_Point> cellTree = new GH_Structure<GH_Point>();
             GH_Structure<GH_Line> lines = new GH_Structure<GH_Line>();
             GH_Structure<GH_Mesh> cellMeshes = new GH_Structure<GH_Mesh>();
-            for (int i = 0; i < cellsCellulateGridUv.Count; i++)
+            for (int i = 0; i < gridCells.Count; i++)
             {
-                List<Point3d[]> ptsj = cellsCellulateGridUv[i];
+                List<Point3d[]> gridCellList = gridCells[i];
                 GH_Path pth = new GH_Path(i);
-                var flag2 = PtUtility.PtListArrayToGhTreePoint(ptsj, ref ptgrid, pth);
-                if (flag2 == false)
+                if (!PtUtility.PtListArrayToGhTreePoint(gridCellList, ref cellTree, pth))
                 {
                     AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "Failed to convert Rhino list array to GH tree.");
                     return;
                 }
 
-                Polyline[] polyline = new Polyline[ptsj.Count];
-                for (int j = 0; j < ptsj.Count; j++)
+                Polyline[] polylines = new Polyline[gridCellList.Count];
+                for (int j = 0; j < gridCellList.Count; j++)
                 {
                     GH_Path pthLine = new GH_Path(pth);
                     pthLine = pthLine.AppendElement(j);
 
-                    Polyline poly = new Polyline(ptsj[j]);
+                    Polyline poly = new Polyline(gridCellList[j]);
                     // The first point is repeated so the closing edge also becomes a wire. For
                     // example, 4 corners become 5 points and 4 segments. A one-point cell stays
                     // open and gives no segments.
@@ -126,7 +124,7 @@ namespace PTComponentLibrary
                         poly.Add(poly[0]); // add close
                     }
 
-                    polyline[j] = poly;
+                    polylines[j] = poly;
 
                     for (int k = 0; k < poly.SegmentCount; k++)
                     {
@@ -138,7 +136,7 @@ namespace PTComponentLibrary
 
                 // Meshes are built from the closed polylines. Each mesh gets its own branch {i;j},
                 // at item 0.
-                var meshes = Utility.CalculateMeshes(polyline);
+                var meshes = Utility.CalculateMeshes(polylines);
                 for(int j = 0; j < meshes.Length; j++)
                 {
                     GH_Path pthMeshes = new GH_Path(pth);
@@ -149,7 +147,7 @@ namespace PTComponentLibrary
 
             // The output indices follow the registration order: wires, then cells, then meshes.
             DA.SetDataTree(0, lines);
-            DA.SetDataTree(1, ptgrid);
+            DA.SetDataTree(1, cellTree);
             DA.SetDataTree(2, cellMeshes);
             #endregion
         }

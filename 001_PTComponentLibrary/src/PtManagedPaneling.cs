@@ -77,9 +77,8 @@ namespace PTComponentLibrary
                 return;
             }
 
-            List<List<Point3d[]>> inputGridRevUv = new List<List<Point3d[]>>();
-            var flag = PtUtility.PtGhTreeToListOfListArrayPoint(ghTreeGrid, ref inputGridRevUv);
-            if (flag == false)
+            List<List<Point3d[]>> grids = new List<List<Point3d[]>>();
+            if (!PtUtility.PtGhTreeToListOfListArrayPoint(ghTreeGrid, ref grids))
             {
                 AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "Failed to convert GH tree to Rhino list array.");
                 return;
@@ -89,25 +88,25 @@ namespace PTComponentLibrary
             // "(0,0)(0,1)" gives "", "0,0", "", "0,1", "". Spaces and signs stay within a token,
             // so "(0, -1)" is the pair 0 and -1.
             char[] delimiters = new char[] { '(', ')', ':', ';', '[', ']', '}', '{' };
-            string[] mConnectionStrings = pattern.Split(delimiters);
+            string[] tokens = pattern.Split(delimiters);
 
             List<int> shift_j_list = new List<int>();
             List<int> shift_i_list = new List<int>();
 
 
-            foreach (var connectionString in mConnectionStrings)
+            foreach (var connectionString in tokens)
             {
-                string[] mConnectionStrings2 = connectionString.Split(',');
+                string[] pairParts = connectionString.Split(',');
                 // Only a token with exactly one comma becomes a pair. Empty tokens and any other
                 // text are dropped, and the pairs are never checked against the grid here.
-                if (mConnectionStrings2.Length == 2)
+                if (pairParts.Length == 2)
                 {
-                    int shiftIi = Convert.ToInt32(mConnectionStrings2[0]);
-                    int shiftIj = Convert.ToInt32(mConnectionStrings2[1]);
+                    int offsetI = Convert.ToInt32(pairParts[0]);
+                    int offsetJ = Convert.ToInt32(pairParts[1]);
                     // Both lists are filled together, so index k in each list forms pattern pair
                     // k, in the order the pairs were written.
-                    shift_j_list.Add(shiftIj);
-                    shift_i_list.Add(shiftIi);
+                    shift_j_list.Add(offsetJ);
+                    shift_i_list.Add(offsetI);
                 }
             }
             #endregion
@@ -118,50 +117,49 @@ namespace PTComponentLibrary
             GH_Structure<GH_Mesh> meshes = new GH_Structure<GH_Mesh>();
             #endregion
 
-            for (int i = 0; i < inputGridRevUv.Count; i++)
+            for (int i = 0; i < grids.Count; i++)
             {
                 // A new list over the same arrays, so the input list itself is not passed to
                 // ManagedPaneling.
-                List<Point3d[]> panelingGridRevUv = new List<Point3d[]>(inputGridRevUv[i]);
+                List<Point3d[]> grid = new List<Point3d[]>(grids[i]);
                 GH_Path pth = new GH_Path(i);
 
-                Line[] snappingConnectionLines = null;
-                List<Point3d[]> snappingConnectionGrid = null;
+                Line[] wires = null;
+                List<Point3d[]> cells = null;
 
                 // A null result counts as a failure too. Any failing grid ends the whole solve
                 // before the outputs are set.
-                if (!Utility.ManagedPaneling(panelingGridRevUv, ref snappingConnectionLines, ref snappingConnectionGrid, shift_i, shift_j, shift_i_list.ToArray(), shift_j_list.ToArray()) || 
-                    snappingConnectionLines == null || snappingConnectionGrid == null)
+                if (!Utility.ManagedPaneling(grid, ref wires, ref cells, shift_i, shift_j, shift_i_list.ToArray(), shift_j_list.ToArray()) || 
+                    wires == null || cells == null)
                 {
                     AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "Failed to panel.");
                     return;
                 }
                 
-                for(int j = 0; j < snappingConnectionLines.Length; j++)
+                for(int j = 0; j < wires.Length; j++)
                 {
                     GH_Path pthLine = new GH_Path(pth);
                     pthLine = pthLine.AppendElement(j);
                     // Every connection line gets its own branch {i;j} at item 0.
-                    lines.Insert(new GH_Line(snappingConnectionLines[j]), pthLine, 0);
+                    lines.Insert(new GH_Line(wires[j]), pthLine, 0);
                 }
 
-                Polyline[] polylines = new Polyline[snappingConnectionGrid.Count];
-                for (int j = 0; j < snappingConnectionGrid.Count; j++)
+                Polyline[] polylines = new Polyline[cells.Count];
+                for (int j = 0; j < cells.Count; j++)
                 {
                     GH_Path pthCur = new GH_Path(pth);
                     pthCur = pthCur.AppendElement(j);
 
                     // The polylines are not closed here, unlike in Cellulate. A closed cell
                     // depends on the pattern repeating its first pair.
-                    Polyline poly = new Polyline(snappingConnectionGrid[j]);
+                    Polyline poly = new Polyline(cells[j]);
                     PolylineCurve cur = new PolylineCurve(poly);
                     curves.Insert(new GH_Curve(cur), pthCur, 0);
 
                     polylines[j] = poly;
                 }
 
-                Mesh[] ms = null;
-                ms = Utility.CalculateMeshes(polylines);
+                Mesh[] ms = Utility.CalculateMeshes(polylines);
                 // The mesh output is skipped for this grid when no meshes are returned, while its
                 // wires and curves are still kept.
                 if (ms != null)

@@ -13,7 +13,6 @@ using Grasshopper.Kernel;
 using Grasshopper.GUI;
 using Grasshopper.GUI.Canvas;
 using Grasshopper.GUI.HTML;
-using Grasshopper.Kernel;
 using Grasshopper.Kernel.Attributes;
 using Grasshopper.Kernel.Data;
 using Grasshopper.Kernel.Parameters;
@@ -105,8 +104,8 @@ namespace PTComponentLibrary
             int iShift_i = 1;
             int iShift_j = 1;
             bool bPull = false;
-            bool bMissingSrc1 = false;
-            bool bMissingSrc2 = false;
+            bool bMissingSrf1 = false;
+            bool bMissingSrf2 = false;
             List<Surface> srfs1 = new List<Surface>();
             List<Surface> srfs2 = new List<Surface>();
             List<BoundingBox> startBoundingBoxes = new List<BoundingBox>();
@@ -121,7 +120,6 @@ namespace PTComponentLibrary
                 return;
             if (!DA.GetDataTree("Weights", out gWeightsGrid))
                 return;
-            List<GeometryBase[]> resultObjs = new List<GeometryBase[]>();
             if (!DA.GetDataList("StartObjects", startObjects))
                 return;
             if (!DA.GetDataList("EndObjects", endObjects))
@@ -229,9 +227,9 @@ namespace PTComponentLibrary
             if (bPull)
             {
                 if (!DA.GetDataList("Srf1", srfs1))
-                    bMissingSrc1 = true;
+                    bMissingSrf1 = true;
                 if (!DA.GetDataList("Srf2", srfs2))
-                    bMissingSrc2 = true;
+                    bMissingSrf2 = true;
             }
 
             // An empty grid tree gives nothing to morph, so solving stops with a warning.
@@ -273,7 +271,7 @@ namespace PTComponentLibrary
             {
                 // If the surface count does not match the grid count, one surface is built per
                 // grid in place of the supplied ones.
-                if (bMissingSrc1 || srfs1.Count != grids1.Count)
+                if (bMissingSrf1 || srfs1.Count != grids1.Count)
                 {
                     srfs1.Clear();
                     for (int i = 0; i < grids1.Count; i++)
@@ -291,7 +289,7 @@ namespace PTComponentLibrary
                         }
                     }
                 }
-                if (bMissingSrc2 || srfs2.Count != grids2.Count)
+                if (bMissingSrf2 || srfs2.Count != grids2.Count)
                 {
                     srfs2.Clear();
                     for (int i = 0; i < grids2.Count; i++)

@@ -55,7 +55,6 @@ namespace PTComponentLibrary
             GH_Structure<GH_Point> iTreeGrid;
             int iShape = 0;
             List<Brep> iSurfaces = new List<Brep>();
-            double iTolerance = GH_Component.DocumentTolerance();
 
 
             // Collect Inputs
@@ -102,8 +101,7 @@ namespace PTComponentLibrary
                     NurbsSurface newSrf = Utility.SurfaceFromGrid(localGrid, true);
                     if (newSrf != null)
                     {
-                        Brep newBrep = newSrf.ToBrep();
-                        iSurfaces.Add(newBrep);
+                        iSurfaces.Add(newSrf.ToBrep());
                     }
                     else
                     {

@@ -69,8 +69,7 @@ namespace PTComponentLibrary
 					// after this loop.
 					NurbsSurface nSurface = PanelingTools.Utility.SurfaceFromGrid(Row, true);
 					if (nSurface!=null) {
-						Brep bSurface = nSurface.ToBrep();
-						Surfaces.Add(bSurface);
+						Surfaces.Add(nSurface.ToBrep());
 					} else {
 						AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "Failed to generate surfaces from grids.");
 						// One failed grid stops the whole solve, so no partial output is set.
@@ -82,7 +81,7 @@ namespace PTComponentLibrary
 			if (Shape<0) Shape=0;
 			if (Shape>3) Shape=3;
 
-			GH_Structure<GH_Brep> BreptTree = new GH_Structure<GH_Brep>();
+			GH_Structure<GH_Brep> BrepTree = new GH_Structure<GH_Brep>();
 			for (int r=0;r<PointsList.Count;r++) {
 				List<Point3d[]> PointsRow = PointsList[r];
 				Brep Surface = null;
@@ -107,12 +106,12 @@ namespace PTComponentLibrary
 					// A null result leaves that path empty and is not reported.
 					if (Breps!=null) {
 						for(int i=0;i<Breps.Length;i++) {
-							BreptTree.Insert(new GH_Brep(Breps[i]), outP, i);
+							BrepTree.Insert(new GH_Brep(Breps[i]), outP, i);
 						}
 					}
 				}
 			}
-			DA.SetDataTree(0, BreptTree);
+			DA.SetDataTree(0, BrepTree);
 		}
 
 		protected override System.Drawing.Bitmap Icon

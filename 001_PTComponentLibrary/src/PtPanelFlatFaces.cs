@@ -105,7 +105,7 @@ namespace PTComponentLibrary
 				}
 			}
 
-			GH_Structure<GH_Brep> BreptTree = new GH_Structure<GH_Brep>();
+			GH_Structure<GH_Brep> BrepTree = new GH_Structure<GH_Brep>();
 			GH_Structure<GH_Number> DevTree = new GH_Structure<GH_Number>();
 			for (int r=0;r<PointsList.Count;r++) {
 				List<Point3d[]> PointsRow = PointsList[r];
@@ -134,14 +134,14 @@ namespace PTComponentLibrary
 						// {r;c} path and index. For example, 5 faces with 4 deviations emit 4
 						// pairs.
 						for(int i=0;i<Breps.Length && i<Deviation.Length;i++) {
-							BreptTree.Insert(new GH_Brep(Breps[i]), outP, i);
+							BrepTree.Insert(new GH_Brep(Breps[i]), outP, i);
 							DevTree.Insert(new GH_Number(Deviation[i]), outP, i);
 						}
 					}
 				}
 			}
 
-			DA.SetDataTree(0, BreptTree);
+			DA.SetDataTree(0, BrepTree);
 			DA.SetDataTree(1, DevTree);
 		}
 
