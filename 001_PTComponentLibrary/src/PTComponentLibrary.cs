@@ -197,11 +197,10 @@ namespace PTComponentLibrary
 
         // The shuffle works on a new list, so rtGrid keeps the input until it succeeds.
         List<Point3d[]> cGrid = new List<Point3d[]>(rtGrid[i]);
-        List<double[]> cWeights = rtWeights[i];
         // The surface is built from the unshuffled points before the shuffle replaces cGrid.
-        var srfInputCopy = PanelingTools.Utility.SurfaceFromGrid(cGrid, true);
+        var surfGrid = PanelingTools.Utility.SurfaceFromGrid(cGrid, true);
 
-        if (!PanelingTools.Utility.ShuffleGrid_Weights(ref cGrid, srfInputCopy, cWeights, dblMagnitude))
+        if (!PanelingTools.Utility.ShuffleGrid_Weights(ref cGrid, surfGrid, rtWeights[i], dblMagnitude))
         {
           AddRuntimeMessage(GH_RuntimeMessageLevel.Warning, "Unable to shuffle grid.");
           return;
@@ -317,9 +316,9 @@ namespace PTComponentLibrary
 
       //reset objects
       GH_Structure<GH_Point> ghGrid;
-      List<Surface> ghSurface = new List<Surface>();
+      List<Surface> surfaces = new List<Surface>();
       double dblMagnitude = double.NaN;
-      bool mode = true;  //to determine invert mode for calculations
+      bool isPull = true;  //to determine invert mode for calculations
 
 
       //if failed to retrieve data, return
@@ -330,7 +329,7 @@ namespace PTComponentLibrary
 
       // The return value is ignored because Surface is optional. An empty list is then handled by
       // the count check below.
-      DA.GetDataList("Surface", ghSurface);
+      DA.GetDataList("Surface", surfaces);
 
       if (!DA.GetData("Magnitude", ref dblMagnitude))
       {        
@@ -349,7 +348,7 @@ namespace PTComponentLibrary
       //check if we should invert calculation
       if (dblMagnitude < 0)
       {
-        mode = false;
+        isPull = false;
         dblMagnitude *= -1;
       }
 
@@ -369,7 +368,7 @@ namespace PTComponentLibrary
       // Surfaces are used only when there is exactly one per grid branch. Any other count,
       // including an empty optional input, makes every grid use a surface built from its own
       // points.
-      if (ghSurface.Count != rtGrid.Count)
+      if (surfaces.Count != rtGrid.Count)
       {
         AddRuntimeMessage(GH_RuntimeMessageLevel.Warning, "Input surfaces ignored. Number of input surfaces is not equal to number of input grids. Surfaces will be created from grid.");
         builtSrf = true;
@@ -381,27 +380,27 @@ namespace PTComponentLibrary
       for (int i = 0; i < rtGrid.Count; i++)
       {
 
-        // Two separate list copies, so the shuffle can reorder cPreserve while cGrid keeps the
+        // Two separate list copies, so the shuffle can reorder grid_after while grid_before keeps the
         // input order for matching. Both lists still hold the same row arrays as rtGrid.
-        List<Point3d[]> cGrid = new List<Point3d[]>(rtGrid[i]);
-        List<Point3d[]> cPreserve = new List<Point3d[]>(rtGrid[i]);
+        List<Point3d[]> grid_before = new List<Point3d[]>(rtGrid[i]);
+        List<Point3d[]> grid_after = new List<Point3d[]>(rtGrid[i]);
         List<double[]> cWeights = new List<double[]>();
 
 
         NurbsSurface inputSrf = null;
         if (!builtSrf)
-          inputSrf = ghSurface[i].ToNurbsSurface();
+          inputSrf = surfaces[i].ToNurbsSurface();
 
 
 
         // Also covers a supplied surface that cannot convert to NURBS, so that branch still gets a
         // surface.
         if (inputSrf == null)
-          inputSrf = PanelingTools.Utility.SurfaceFromGrid(cPreserve, true);
+          inputSrf = PanelingTools.Utility.SurfaceFromGrid(grid_after, true);
 
 
 
-        if (!PanelingTools.Utility.ShuffleGrid_Gauss(ref cPreserve, ref cWeights, inputSrf, dblMagnitude, mode))
+        if (!PanelingTools.Utility.ShuffleGrid_Gauss(ref grid_after, ref cWeights, inputSrf, dblMagnitude, isPull))
         {
           // Any failing branch stops the whole solve, so no partial tree is output.
           AddRuntimeMessage(GH_RuntimeMessageLevel.Warning, "Unable to shuffle grid.");
@@ -410,13 +409,13 @@ namespace PTComponentLibrary
 
 
         //for some reason the gauss shift seems to shift whole lists randomly. Here we correct that.
-        PtUtility.PtMatchGrids(cGrid, ref cPreserve, ref cWeights);
+        PtUtility.PtMatchGrids(grid_before, ref grid_after, ref cWeights);
 
 
 
         // The realigned points and weights are stored at the same index, which keeps the two
         // outputs in step.
-        rtGrid[i] = cPreserve;
+        rtGrid[i] = grid_after;
         listWeights.Add(cWeights);
 
       }
@@ -527,9 +526,9 @@ namespace PTComponentLibrary
     {
       //reset objects
       GH_Structure<GH_Point> ghGrid;
-      List<Surface> ghSurface = new List<Surface>();
+      List<Surface> surfaces = new List<Surface>();
       double dblMagnitude = double.NaN;
-      bool mode = true;  //to determine invert mode for calculations
+      bool isPull = true;  //to determine invert mode for calculations
 
 
       //if failed to retrieve data, return
@@ -538,7 +537,7 @@ namespace PTComponentLibrary
         return;
       }
 
-      DA.GetDataList("Surface", ghSurface);
+      DA.GetDataList("Surface", surfaces);
 
       if (!DA.GetData("Magnitude", ref dblMagnitude))
       {        
@@ -557,7 +556,7 @@ namespace PTComponentLibrary
       //check if we should invert calculation
       if (dblMagnitude < 0)
       {
-        mode = false;
+        isPull = false;
         dblMagnitude *= -1;
       }
 
@@ -576,7 +575,7 @@ namespace PTComponentLibrary
       bool builtSrf = false;
       // The pairing is by index, so one surface is needed per grid branch. Otherwise every branch
       // falls back to a surface built from the grid.
-      if (ghSurface.Count != rtGrid.Count)
+      if (surfaces.Count != rtGrid.Count)
       {
         AddRuntimeMessage(GH_RuntimeMessageLevel.Warning, "Input surfaces ignored. Number of input surfaces is not equal to number of input grids. Surfaces will be created from grid.");
         builtSrf = true;
@@ -588,26 +587,26 @@ namespace PTComponentLibrary
       for (int i = 0; i < rtGrid.Count; i++)
       {
 
-        // cGrid keeps the input row order for the match step below, and cPreserve is the list the
+        // grid_before keeps the input row order for the match step below, and grid_after is the list the
         // shuffle works on. Both lists share the row arrays.
-        List<Point3d[]> cGrid = new List<Point3d[]>(rtGrid[i]);
-        List<Point3d[]> cPreserve = new List<Point3d[]>(rtGrid[i]);
+        List<Point3d[]> grid_before = new List<Point3d[]>(rtGrid[i]);
+        List<Point3d[]> grid_after = new List<Point3d[]>(rtGrid[i]);
         List<double[]> cWeights = new List<double[]>();
 
 
         NurbsSurface inputSrf = null;
         if (!builtSrf)
-          inputSrf = ghSurface[i].ToNurbsSurface();
+          inputSrf = surfaces[i].ToNurbsSurface();
 
 
 
         // Fallback when no surface was supplied or the conversion returned null.
         if (inputSrf == null)
-          inputSrf = PanelingTools.Utility.SurfaceFromGrid(cPreserve, true);
+          inputSrf = PanelingTools.Utility.SurfaceFromGrid(grid_after, true);
 
 
 
-        if (!PanelingTools.Utility.ShuffleGrid_Mean(ref cPreserve, ref cWeights, inputSrf, dblMagnitude, mode))
+        if (!PanelingTools.Utility.ShuffleGrid_Mean(ref grid_after, ref cWeights, inputSrf, dblMagnitude, isPull))
         {
           AddRuntimeMessage(GH_RuntimeMessageLevel.Warning, "Unable to shuffle grid.");
           return;
@@ -615,11 +614,11 @@ namespace PTComponentLibrary
 
 
         //for some reason the mean shift seems to shift whole lists randomly. Here we correct that.
-        PtUtility.PtMatchGrids(cGrid, ref cPreserve, ref cWeights);
+        PtUtility.PtMatchGrids(grid_before, ref grid_after, ref cWeights);
 
 
 
-        rtGrid[i] = cPreserve;
+        rtGrid[i] = grid_after;
         listWeights.Add(cWeights);
 
       }
@@ -733,7 +732,7 @@ namespace PTComponentLibrary
       //reset objects
       GH_Structure<GH_Point> ghGrid;
       double dblMagnitude = double.NaN;
-      bool mode = true;
+      bool isPull = true;
 
       //input stuff
       List<Point3d> ptAtt = new List<Point3d>();
@@ -767,7 +766,7 @@ namespace PTComponentLibrary
       //check if we should invert calculation
       if (dblMagnitude < 0)
       {
-        mode = false;
+        isPull = false;
         dblMagnitude *= -1;
       }
 
@@ -786,19 +785,19 @@ namespace PTComponentLibrary
       for (int i = 0; i < rtGrid.Count; i++)
       {
 
-        // cGrid is the reference order for the match step, and cPreserve is what gets shuffled.
+        // grid_before is the reference order for the match step, and grid_after is what gets shuffled.
         // Both lists share the row arrays.
-        List<Point3d[]> cGrid = new List<Point3d[]>(rtGrid[i]);
-        List<Point3d[]> cPreserve = new List<Point3d[]>(rtGrid[i]);
+        List<Point3d[]> grid_before = new List<Point3d[]>(rtGrid[i]);
+        List<Point3d[]> grid_after = new List<Point3d[]>(rtGrid[i]);
         List<double[]> cWeights = new List<double[]>();
 
         //input surface just requiring the control point weights to be regular
-        var inputSrf = PanelingTools.Utility.SurfaceFromGrid(cPreserve, true);
+        var inputSrf = PanelingTools.Utility.SurfaceFromGrid(grid_after, true);
 
         //add stuff and evaluate point weights
         if (inputSrf == null)
         {
-          if (!PanelingTools.Utility.CalcWeights_Points(ref cPreserve, ref cWeights, 0, 1, ptAtt.ToArray()))
+          if (!PanelingTools.Utility.CalcWeights_Points(ref grid_after, ref cWeights, 0, 1, ptAtt.ToArray()))
           {
             AddRuntimeMessage(GH_RuntimeMessageLevel.Warning, "Unable to calculate weights.");
             return;
@@ -806,7 +805,7 @@ namespace PTComponentLibrary
         }
         else
         {
-          if (!PanelingTools.Utility.ShuffleGrid_Points(ref cPreserve, ref cWeights, inputSrf, dblMagnitude, mode, ptAtt.ToArray()))
+          if (!PanelingTools.Utility.ShuffleGrid_Points(ref grid_after, ref cWeights, inputSrf, dblMagnitude, isPull, ptAtt.ToArray()))
           {
             AddRuntimeMessage(GH_RuntimeMessageLevel.Warning, "Unable to shuffle grid.");
             return;
@@ -815,10 +814,10 @@ namespace PTComponentLibrary
 
 
         //for some reason the point shift seems to shift whole lists randomly. Here we correct that.
-        PtUtility.PtMatchGrids(cGrid, ref cPreserve, ref cWeights);
+        PtUtility.PtMatchGrids(grid_before, ref grid_after, ref cWeights);
 
 
-        rtGrid[i] = cPreserve;
+        rtGrid[i] = grid_after;
         listWeights.Add(cWeights);
       }
 

@@ -13,7 +13,6 @@ using Grasshopper.Kernel;
 using Grasshopper.GUI;
 using Grasshopper.GUI.Canvas;
 using Grasshopper.GUI.HTML;
-using Grasshopper.Kernel;
 using Grasshopper.Kernel.Attributes;
 using Grasshopper.Kernel.Data;
 using Grasshopper.Kernel.Parameters;
@@ -221,7 +220,7 @@ namespace PTComponentLibrary
         {
             get
             {
-                return (Bitmap)Properties.Resources.PT_SelectGridAction;
+                return Properties.Resources.PT_SelectGridAction;
             }
         }
 
@@ -292,11 +291,11 @@ namespace PTComponentLibrary
             // no grid.
             m_grid = null;
 
-            var reader2 = reader.FindChunk("Points");
-            if (reader2 != null)
+            var pointsChunk = reader.FindChunk("Points");
+            if (pointsChunk != null)
             {
                 m_grid = new GH_Structure<GH_Point>();
-                m_grid.Read(reader2);
+                m_grid.Read(pointsChunk);
             }
             return base.Read(reader);
         }

@@ -26,8 +26,8 @@ namespace PTComponentLibrary
                 if (pts_u.Length > 0)
                 {
                     List<Grasshopper.Kernel.Types.GH_Point> gh_pts = new List<Grasshopper.Kernel.Types.GH_Point>();
-                    foreach (Point3d pts_v in pts_u)
-                        gh_pts.Add(new Grasshopper.Kernel.Types.GH_Point(pts_v));
+                    foreach (Point3d pt in pts_u)
+                        gh_pts.Add(new Grasshopper.Kernel.Types.GH_Point(pt));
                     grid.AppendRange(gh_pts, path.AppendElement(i++));
                 }
             }
@@ -55,8 +55,8 @@ namespace PTComponentLibrary
                         if (pts_u.Length > 0)
                         {
                             List<Grasshopper.Kernel.Types.GH_Point> gh_pts = new List<Grasshopper.Kernel.Types.GH_Point>();
-                            foreach (Point3d pts_v in pts_u)
-                                gh_pts.Add(new Grasshopper.Kernel.Types.GH_Point(pts_v));
+                            foreach (Point3d pt in pts_u)
+                                gh_pts.Add(new Grasshopper.Kernel.Types.GH_Point(pt));
                             grid.AppendRange(gh_pts, path.AppendElement(j++));
                         }
                     }
@@ -166,11 +166,11 @@ namespace PTComponentLibrary
                 double[] rhArray = new double[branch.Count];
                 for (j = 0; j < branch.Count; j++)
                 {
-                    double wTemp = 0.0;
+                    double weight;
                     // A null item in the branch would throw here, because there is no type check
                     // as in the point version.
-                    inWgrid.get_DataItem(path, j).CastTo<double>(out wTemp);
-                    rhArray[j] = wTemp;
+                    inWgrid.get_DataItem(path, j).CastTo<double>(out weight);
+                    rhArray[j] = weight;
                 }
                 wGrid.Add(rhArray);
             }
@@ -213,9 +213,9 @@ namespace PTComponentLibrary
                 double[] wArray = new double[branch.Count];
                 for (j = 0; j < branch.Count; j++)
                 {
-                    double wTemp = 0.0;
-                    inWgrid.get_DataItem(path, j).CastTo<double>(out wTemp);
-                    wArray[j] = wTemp;
+                    double weight;
+                    inWgrid.get_DataItem(path, j).CastTo<double>(out weight);
+                    wArray[j] = weight;
                 }
                 wGrid.Add(wArray);
             }
@@ -318,8 +318,8 @@ namespace PTComponentLibrary
                     // the point and number writers.
                     GH_Path path = new GH_Path(i++);
                     j = 0;
-                    foreach (Curve crvs_v in crvs_u)
-                        grid.Insert(new Grasshopper.Kernel.Types.GH_Curve(crvs_v), path, j++);
+                    foreach (Curve crv in crvs_u)
+                        grid.Insert(new Grasshopper.Kernel.Types.GH_Curve(crv), path, j++);
                 }
             }
             return true;
@@ -337,8 +337,8 @@ namespace PTComponentLibrary
                 {
                     GH_Path path = new GH_Path(i++);
                     int j = 0;
-                    foreach (Brep breps_v in breps_u)
-                        grid.Insert(new Grasshopper.Kernel.Types.GH_Brep(breps_v), path, j++);
+                    foreach (Brep brep in breps_u)
+                        grid.Insert(new Grasshopper.Kernel.Types.GH_Brep(brep), path, j++);
                 }
             }
             return true;
@@ -368,7 +368,7 @@ namespace PTComponentLibrary
                 return 1;
             }
 
-            int gridIndex = 0;
+            int gridCount = 0;
 
             // check if all the path have the same dimension
             for (int i = 0; i < inGrid.PathCount; i++)
@@ -386,35 +386,35 @@ namespace PTComponentLibrary
             }
 
             // get the index numbers of butt
-            int prevIndex_0 = inGrid.get_Path(0).Indices[pathLength - 2];
+            int prevGridIndex = inGrid.get_Path(0).Indices[pathLength - 2];
             // Each entry is the first path position of a new grid, found where the second-to-last
             // index changes. The grouping assumes paths of one grid are consecutive. A grid index
             // that comes back later starts a separate grid.
-            List<int> pathIndex = new List<int>();
+            List<int> gridEnds = new List<int>();
             for (int j = 0; j < inGrid.PathCount; j++)
             {
                 GH_Path path = inGrid.get_Path(j);
                 var path_index = path.Indices;
-                if (path_index[path_index.Length - 2] != prevIndex_0)
+                if (path_index[path_index.Length - 2] != prevGridIndex)
                 {
-                    pathIndex.Add(j);
-                    prevIndex_0 = path_index[path_index.Length - 2];
+                    gridEnds.Add(j);
+                    prevGridIndex = path_index[path_index.Length - 2];
                 }
             }
 
             // add the last index number
-            pathIndex.Add(inGrid.PathCount);
-            // pathIndex ends with PathCount, so each pair (pathIndexPrev, value) bounds one grid's
+            gridEnds.Add(inGrid.PathCount);
+            // gridEnds ends with PathCount, so each pair (gridStart, gridEnd) bounds one grid's
             // paths in the original order.
-            int pathIndexPrev = 0;
+            int gridStart = 0;
             // Grab pts on tree paths
-            foreach (var value in pathIndex)
+            foreach (var gridEnd in gridEnds)
             {
                 // Every grid starts as a copy of the full tree and is then trimmed down to its own
                 // range of paths.
                 GH_Structure<Grasshopper.Kernel.Types.GH_Point> newGrid = new GH_Structure<Grasshopper.Kernel.Types.GH_Point>(inGrid, false);
                 // Cut off the end
-                for (int i = inGrid.PathCount - 1; i >= value; i--)
+                for (int i = inGrid.PathCount - 1; i >= gridEnd; i--)
                 {
                     // Trailing paths go first, from the back. Removing them leaves the positions
                     // of the earlier paths unchanged, so the top trim below can still use original
@@ -424,20 +424,20 @@ namespace PTComponentLibrary
                 }
 
                 // Cut off the top
-                for (int i = pathIndexPrev - 1; i >= 0; i--)
+                for (int i = gridStart - 1; i >= 0; i--)
                 {
                     // Removal runs from high positions to low so each get_Path(i) still refers to
                     // an untouched leading path.
                     GH_Path path = newGrid.get_Path(i);
                     newGrid.RemovePath(path);
                 }
-                pathIndexPrev = value;
+                gridStart = gridEnd;
 
                 gridList.Add(newGrid);
-                gridIndex++;
+                gridCount++;
             }
 
-            return gridIndex;
+            return gridCount;
         }
 
         /// <summary>
@@ -634,36 +634,35 @@ namespace PTComponentLibrary
             // Add all grid names to dictionary and corresponding pointref
             foreach (ObjRef objRef in pointsRefs)
             {
-                Point source = objRef.Point();
-                if (source != null && source.IsValid)
+                Point point = objRef.Point();
+                if (point != null && point.IsValid)
                 {
                     string gridName = objRef.Object().Attributes.Name;
                     // Filter only name contains (
-                    int valueIndex = gridName.IndexOf("(");
-                    if (valueIndex >= 0)
+                    int parenIndex = gridName.IndexOf("(");
+                    if (parenIndex >= 0)
                     {
-                        string trimedGridName = gridName.Substring(0, valueIndex);
+                        string familyName = gridName.Substring(0, parenIndex);
                         // Keyed by ObjRef, so adding the same reference twice throws.
-                        gridNameDic.Add(objRef, trimedGridName);
+                        gridNameDic.Add(objRef, familyName);
                     }
                 }
             }
 
             // Grab unique keys for grid family names
-            var sortedFamilyName = gridNameDic.Values.ToList();
             // Distinct keeps first-seen order, so grids come out in the order their families first
             // appear in pointsRefs.
-            var sortedFamilyNameDistinct = sortedFamilyName.Distinct().ToList();
+            var familyNames = gridNameDic.Values.Distinct().ToList();
 
             // Use unique keys to make ObjRef lists and pass into sorting algorithm
-            foreach (var val in sortedFamilyNameDistinct)
+            foreach (var familyName in familyNames)
             {
-                List<ObjRef> objGrids = gridNameDic.Where(item => item.Value.Equals(val)).Select(item => item.Key).ToList();
-                if (objGrids.Count > 0)
+                List<ObjRef> familyRefs = gridNameDic.Where(item => item.Value.Equals(familyName)).Select(item => item.Key).ToList();
+                if (familyRefs.Count > 0)
                 {
                     // Ordering within a family is delegated to PanelingTools using the full object
                     // names.
-                    List<Point3d[]> grid = PanelingTools.Utility.OrderGridByName(objGrids);
+                    List<Point3d[]> grid = PanelingTools.Utility.OrderGridByName(familyRefs);
                     grids.Add(grid);
                 }
             }
@@ -712,7 +711,7 @@ namespace PTComponentLibrary
         /// </summary>
         public static List<Point3d[]> CreatePlanarGridList(Point3d base_pt, int u_num, List<double> u_spacing, Vector3d u_dir, int v_num, List<double> v_spacing, Vector3d v_dir)
         {
-            List<Point3d[]> grids = new List<Point3d[]>();
+            List<Point3d[]> grid = new List<Point3d[]>();
             int num_u_spacing = u_spacing.Count;
             int num_v_spacing = v_spacing.Count;
 
@@ -732,12 +731,12 @@ namespace PTComponentLibrary
                     u_pts.Add(pt);
                     pt += u_spacing[j % num_u_spacing] * u_dir;
                 }
-                grids.Add(u_pts.ToArray());
+                grid.Add(u_pts.ToArray());
                 // The next row starts from the previous row's start, not from the last u point.
                 pt = base_pt + v_spacing[i % num_v_spacing] * v_dir;
                 base_pt = pt;
             }
-            return grids;
+            return grid;
         }
 
         /// <summary>
@@ -747,11 +746,11 @@ namespace PTComponentLibrary
         /// </summary>
         public static List<Point3d[]> CreatePolarGridList(Plane base_plane, Plane revolve_plane, int u_num, List<double> u_spacing, int v_num, List<double> v_angle, bool full_circle)
         {
-            List<Point3d[]> grids = new List<Point3d[]>();
+            List<Point3d[]> grid = new List<Point3d[]>();
             int num_u_spacing = u_spacing.Count;
-            int num_v_spacing = v_angle.Count;
+            int num_v_angles = v_angle.Count;
 
-            if (num_u_spacing < 1 || num_v_spacing < 1)
+            if (num_u_spacing < 1 || num_v_angles < 1)
                 return null;
 
             // With full_circle, v_num is recomputed from the angles, and the caller's value is
@@ -762,10 +761,10 @@ namespace PTComponentLibrary
                 for (int i = 0; i < v_angle.Count; i++)
                     totalAngle += v_angle[i];
                 // Get the number of full cycle of curve
-                v_num = (int)(360.0 / totalAngle) * num_v_spacing;
+                v_num = (int)(360.0 / totalAngle) * num_v_angles;
 
                 // Figure out the remain angle; the row at the remain angle itself is the first extra row
-                double remainAngle = (v_num / num_v_spacing) * totalAngle;
+                double remainAngle = (v_num / num_v_angles) * totalAngle;
                 if(remainAngle < 360)
                 {
                     int j = 1;
@@ -792,7 +791,7 @@ namespace PTComponentLibrary
                 pts_base.Add(pt_base);
                 pt_base += u_spacing[i%num_u_spacing] * revolve_plane.ZAxis;
             }
-            grids.Add(pts_base.ToArray());
+            grid.Add(pts_base.ToArray());
 
             // Revolve pts
             Transform t = Transform.Identity;
@@ -801,7 +800,7 @@ namespace PTComponentLibrary
             {
                 // Row i is rotated by the cumulative total of angles 0..i-1 taken cyclically. For
                 // example, angles {30} give rows at 0°, 30°, 60° and so on.
-                angle += RhinoMath.ToRadians(v_angle[(i - 1) % num_v_spacing]);
+                angle += RhinoMath.ToRadians(v_angle[(i - 1) % num_v_angles]);
                 t = Transform.Rotation(angle, base_plane.ZAxis, base_plane.Origin);
                 List<Point3d> pts_arr = new List<Point3d>();
                 for(int j=0; j<pts_base.Count(); j++)
@@ -810,9 +809,9 @@ namespace PTComponentLibrary
                     pt.Transform(t);
                     pts_arr.Add(pt);
                 }
-                grids.Add(pts_arr.ToArray());
+                grid.Add(pts_arr.ToArray());
             }
-            return grids;
+            return grid;
         }
     }
 }
