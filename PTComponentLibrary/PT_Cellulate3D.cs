@@ -91,22 +91,22 @@ namespace PTComponentLibrary
 
 			// The extra bound on PointsList2 is redundant after the count check above.
 			for(int r=0;r<PointsList1.Count && r<PointsList2.Count;r++) {
-				List<Point3d[]> ra=PointsList1[r];
-				List<Point3d[]> rb=PointsList2[r];
+				List<Point3d[]> gridA=PointsList1[r];
+				List<Point3d[]> gridB=PointsList2[r];
 
 				// Only rows present in both grids are used. Five rows against four give strips 1
 				// to 3.
-				for(int c=1;c<ra.Count && c<rb.Count;c++) {
+				for(int c=1;c<gridA.Count && c<gridB.Count;c++) {
 					GH_Path outP = new GH_Path(r);
 					outP = outP.AppendElement(c);
 
 					List<Point3d[]> subGrid_A=new List<Point3d[]>();
-					subGrid_A.Add(ra[c-1]);
-					subGrid_A.Add(ra[c]);
+					subGrid_A.Add(gridA[c-1]);
+					subGrid_A.Add(gridA[c]);
 
 					List<Point3d[]> subGrid_B=new List<Point3d[]>();
-					subGrid_B.Add(rb[c-1]);
-					subGrid_B.Add(rb[c]);
+					subGrid_B.Add(gridB[c-1]);
+					subGrid_B.Add(gridB[c]);
 
 					Line[] wires;
 					List<Point3d[]> cells;

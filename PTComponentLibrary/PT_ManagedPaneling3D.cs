@@ -123,8 +123,8 @@ namespace PTComponentLibrary
 			// Unlike the cellulate component, each whole grid pair is paneled in one call, so all
 			// outputs for grid r share path {r}.
 			for(int r=0;r<PointsList1.Count;r++) {
-				List<Point3d[]> ra=PointsList1[r];
-				List<Point3d[]> rb=PointsList2[r];
+				List<Point3d[]> gridA=PointsList1[r];
+				List<Point3d[]> gridB=PointsList2[r];
 
 				GH_Path outP = new GH_Path(r);
 
@@ -132,7 +132,7 @@ namespace PTComponentLibrary
 				List<Point3d[]> polyline_cells = null;
 
 				// The same parsed pattern and shifts apply to every grid.
-				if (!PanelingTools.Utility.ManagedPaneling3D(ra, rb, ref wires, ref polyline_cells, shiftI, shiftJ, val_i.ToArray(), val_j.ToArray(), val_k.ToArray())) {
+				if (!PanelingTools.Utility.ManagedPaneling3D(gridA, gridB, ref wires, ref polyline_cells, shiftI, shiftJ, val_i.ToArray(), val_j.ToArray(), val_k.ToArray())) {
 					AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "Failed to panel.");
 					// Any failure, including a null result, ends the solve with no outputs set.
 					// Rows already processed are discarded.

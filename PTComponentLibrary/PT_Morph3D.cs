@@ -243,8 +243,8 @@ namespace PTComponentLibrary
             //loop through all input grids
             for (int g = 0; g < ptLst1.Count && g < ptLst2.Count; g++)
             {
-                List<Point3d[]> bd1 = ptLst1[g];
-                List<Point3d[]> bd2 = ptLst2[g];
+                List<Point3d[]> gridPts1 = ptLst1[g];
+                List<Point3d[]> gridPts2 = ptLst2[g];
                 Surface srf1 = null;
                 // A missing surface stays null, which the morph receives as no surface for that
                 // side.
@@ -262,7 +262,7 @@ namespace PTComponentLibrary
                     // Each object is morphed on its own call with the shared bounding box. base_i
                     // and base_j stay 0 here. One failure aborts the whole solve and sets no
                     // output.
-                    if (!PanelingTools.Utility.MorphTo3DGrid_list(bd1, bd2, geo_in, bbox, pull, srf1, srf2,
+                    if (!PanelingTools.Utility.MorphTo3DGrid_list(gridPts1, gridPts2, geo_in, bbox, pull, srf1, srf2,
                         shift_i, shift_j, base_i, base_j, ref geo_out) || geo_out == null)
                     {
                         AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "Failed to morph to grid.");

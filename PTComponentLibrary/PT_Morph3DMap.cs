@@ -293,8 +293,8 @@ namespace PTComponentLibrary
             //loop through all input grids
             for (int g = 0; g < ptLst1.Count && g < ptLst2.Count; g++)
             {
-                List<Point3d[]> bd1 = ptLst1[g];
-                List<Point3d[]> bd2 = ptLst2[g];
+                List<Point3d[]> gridPts1 = ptLst1[g];
+                List<Point3d[]> gridPts2 = ptLst2[g];
                 Surface srf1 = null;
                 // Flattened cells map to their source grid's surface through loopPath and get null
                 // if it is out of range. Unflattened grids reuse the last surface when there are
@@ -358,7 +358,7 @@ namespace PTComponentLibrary
                     GeometryBase[] geo_out = null;
                     // Shift is fixed at 1 and base at 0, so each call fills only the one cell or
                     // grid g with one module. One failure aborts the whole solve.
-                    if (!PanelingTools.Utility.MorphTo3DGrid_list(bd1, bd2, geo_in, moduleBox, pull, srf1, srf2, 1, 1, 0, 0, ref geo_out) || geo_out == null)
+                    if (!PanelingTools.Utility.MorphTo3DGrid_list(gridPts1, gridPts2, geo_in, moduleBox, pull, srf1, srf2, 1, 1, 0, 0, ref geo_out) || geo_out == null)
                     {
                         AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "Failed to morph to grid.");
                         return;

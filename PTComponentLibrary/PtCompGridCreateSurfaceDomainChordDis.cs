@@ -46,8 +46,8 @@ namespace PTComponentLibrary
             Surface surface = null;
             double lengthU = 0.0;
             double lengthV = 0.0;
-            double startPtU = 0.0;
-            double startPtV = 0.0;
+            double startU = 0.0;
+            double startV = 0.0;
             Point3d refPt = Point3d.Unset;
 
             if (!DA.GetData(0, ref surface))
@@ -69,22 +69,22 @@ namespace PTComponentLibrary
             {
                 if (surface.IsValid)
                 {
-                    startPtU = surface.Domain(0).Min;
-                    startPtV = surface.Domain(1).Min;
+                    startU = surface.Domain(0).Min;
+                    startV = surface.Domain(1).Min;
                 }
             }
             else if (surface.IsValid)
             {
-                surface.ClosestPoint(refPt, out startPtU, out startPtV);
+                surface.ClosestPoint(refPt, out startU, out startV);
             }
             if (!surface.IsValid)
             {
                 return;
             }
 
-            // The grid is divided starting from (startPtU, startPtV) with steps uD and vD, so a
+            // The grid is divided starting from (startU, startV) with steps uD and vD, so a
             // reference point moves where the division begins.
-            List<Point3d[]> pointsList = Utility.DivideSurfaceDomainByChordDistance(surface, lengthU, lengthV, startPtU, startPtV);
+            List<Point3d[]> pointsList = Utility.DivideSurfaceDomainByChordDistance(surface, lengthU, lengthV, startU, startV);
             GH_Structure<GH_Point> tree = new GH_Structure<GH_Point>();
             // The output branch is the input's target path plus its index, so each solve iteration
             // writes a separate branch. For example, path {0} with index 2 becomes {0;2}.

@@ -64,10 +64,10 @@ namespace PTComponentLibrary
 				if (Surfaces.Count>0) AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "Input surfaces ignored. Number of input surfaces is not equal to number of input grids. Surfaces will be created from grid.");
 				Surfaces.Clear();
 
-				foreach (List<Point3d[]> Row in PointsList) {
+				foreach (List<Point3d[]> GridPoints in PointsList) {
 					// Each grid gets its own surface, so Surfaces[r] lines up with PointsList[r]
 					// after this loop.
-					NurbsSurface nSurface = PanelingTools.Utility.SurfaceFromGrid(Row, true);
+					NurbsSurface nSurface = PanelingTools.Utility.SurfaceFromGrid(GridPoints, true);
 					if (nSurface!=null) {
 						Surfaces.Add(nSurface.ToBrep());
 					} else {
@@ -83,22 +83,22 @@ namespace PTComponentLibrary
 
 			GH_Structure<GH_Brep> BrepTree = new GH_Structure<GH_Brep>();
 			for (int r=0;r<PointsList.Count;r++) {
-				List<Point3d[]> PointsRow = PointsList[r];
+				List<Point3d[]> GridPoints = PointsList[r];
 				Brep Surface = null;
 
 				// For shape 0 with fewer surfaces than grids, the later grids get a null surface.
 				if (r<Surfaces.Count) Surface = Surfaces[r];
 				// Each cell strip uses two neighbouring point rows. Four rows give strips 1 to 3,
 				// and a grid with one row yields no faces.
-				for (int c=1;c<PointsRow.Count;c++) {
+				for (int c=1;c<GridPoints.Count;c++) {
 					// Output path is {r;c}, for example {0;2} for the strip between rows 1 and 2
 					// of the first grid.
 					GH_Path outP = new GH_Path(r);
 					outP = outP.AppendElement(c);
 
 					List<Point3d[]> SubGrid = new List<Point3d[]>();
-					SubGrid.Add(PointsRow[c-1]);
-					SubGrid.Add(PointsRow[c]);
+					SubGrid.Add(GridPoints[c-1]);
+					SubGrid.Add(GridPoints[c]);
 
 					Brep[] Breps = null;
 					PanelingTools.Utility.PanelGrid_Faces(SubGrid, Shape, Surface, ref Breps);

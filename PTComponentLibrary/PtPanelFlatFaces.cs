@@ -93,8 +93,8 @@ namespace PTComponentLibrary
 				if (Bases.Count>0) AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "Input base ignored. Number of input breps is not equal to number of input grids. Base breps will be created from grid.");
 				Bases.Clear();
 
-				foreach (List<Point3d[]> Row in PointsList) {
-					NurbsSurface nSurface = PanelingTools.Utility.SurfaceFromGrid(Row, true);
+				foreach (List<Point3d[]> GridPoints in PointsList) {
+					NurbsSurface nSurface = PanelingTools.Utility.SurfaceFromGrid(GridPoints, true);
 					if (nSurface!=null) {
 						Bases.Add(nSurface.ToBrep());
 					} else {
@@ -108,20 +108,20 @@ namespace PTComponentLibrary
 			GH_Structure<GH_Brep> BrepTree = new GH_Structure<GH_Brep>();
 			GH_Structure<GH_Number> DevTree = new GH_Structure<GH_Number>();
 			for (int r=0;r<PointsList.Count;r++) {
-				List<Point3d[]> PointsRow = PointsList[r];
+				List<Point3d[]> GridPoints = PointsList[r];
 				Brep Base = null;
 
 				// With method 0 and too few bases, later grids get a null base.
 				if (r<Bases.Count) Base = Bases[r];
 				// A strip is two neighbouring point rows. A grid of n rows yields n-1 strips, and
 				// one row yields none.
-				for (int c=1;c<PointsRow.Count;c++) {
+				for (int c=1;c<GridPoints.Count;c++) {
 					GH_Path outP = new GH_Path(r);
 					outP = outP.AppendElement(c);
 
 					List<Point3d[]> SubGrid = new List<Point3d[]>();
-					SubGrid.Add(PointsRow[c-1]);
-					SubGrid.Add(PointsRow[c]);
+					SubGrid.Add(GridPoints[c-1]);
+					SubGrid.Add(GridPoints[c]);
 
 					Brep[] Breps = null;
 					double[] Deviation = null;

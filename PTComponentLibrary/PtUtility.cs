@@ -803,7 +803,7 @@ namespace PTComponentLibrary
                 angle += RhinoMath.ToRadians(v_angle[(i - 1) % num_v_angles]);
                 t = Transform.Rotation(angle, base_plane.ZAxis, base_plane.Origin);
                 List<Point3d> pts_arr = new List<Point3d>();
-                for(int j=0; j<pts_base.Count(); j++)
+                for(int j=0; j<pts_base.Count; j++)
                 {
                     Point3d pt = pts_base[j];
                     pt.Transform(t);
