@@ -33,8 +33,8 @@ namespace PTComponentLibrary
                 }
             }
 
-            // Second-to-last index: for path {0;3;1}, length 3 gives gridKeyPosition 1, so the branch is
-            // grouped under 3.
+            // Second-to-last index: for path {0;3;1}, length 3 gives gridKeyPosition 1, so the
+            // branch is grouped under 3.
             var gridKeyPosition = pathLength - 2;
 
             // Length-one paths have no second-to-last index, so one grid keyed by the first index

@@ -380,8 +380,8 @@ namespace PTComponentLibrary
       for (int i = 0; i < rtGrid.Count; i++)
       {
 
-        // Two separate list copies, so the shuffle can reorder grid_after while grid_before keeps the
-        // input order for matching. Both lists still hold the same row arrays as rtGrid.
+        // Two separate list copies, so the shuffle can reorder grid_after while grid_before keeps
+        // the input order for matching. Both lists still hold the same row arrays as rtGrid.
         List<Point3d[]> grid_before = new List<Point3d[]>(rtGrid[i]);
         List<Point3d[]> grid_after = new List<Point3d[]>(rtGrid[i]);
         List<double[]> cWeights = new List<double[]>();
@@ -587,8 +587,8 @@ namespace PTComponentLibrary
       for (int i = 0; i < rtGrid.Count; i++)
       {
 
-        // grid_before keeps the input row order for the match step below, and grid_after is the list the
-        // shuffle works on. Both lists share the row arrays.
+        // grid_before keeps the input row order for the match step below, and grid_after is the
+        // list the shuffle works on. Both lists share the row arrays.
         List<Point3d[]> grid_before = new List<Point3d[]>(rtGrid[i]);
         List<Point3d[]> grid_after = new List<Point3d[]>(rtGrid[i]);
         List<double[]> cWeights = new List<double[]>();
@@ -785,8 +785,8 @@ namespace PTComponentLibrary
       for (int i = 0; i < rtGrid.Count; i++)
       {
 
-        // grid_before is the reference order for the match step, and grid_after is what gets shuffled.
-        // Both lists share the row arrays.
+        // grid_before is the reference order for the match step, and grid_after is what gets
+        // shuffled. Both lists share the row arrays.
         List<Point3d[]> grid_before = new List<Point3d[]>(rtGrid[i]);
         List<Point3d[]> grid_after = new List<Point3d[]>(rtGrid[i]);
         List<double[]> cWeights = new List<double[]>();
